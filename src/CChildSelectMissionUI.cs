@@ -1,0 +1,490 @@
+using System;
+using UnityEngine;
+
+public class CChildSelectMissionUI : CChildUI
+{
+	/// <summary>
+	/// Starts at zone 1 so a player with no qualifying clear still gets a valid zone.
+	/// </summary>
+	private ushort m_usLastClearZone = 1;
+
+	private bool m_bOpenStage;
+
+	private int m_iZoneCount;
+
+	private int m_iSelectIndex;
+
+	private GameObject goPlayer;
+
+	public CChildSelectMissionUI()
+	{
+	}
+
+	private void OnDestroy()
+	{
+		// Without a user there is nothing to restore.
+		if (CSingleton<CClient>.Instance.pUser == null || CSingleton<CClient>.Instance.pUser.pUserInfo == null)
+		{
+			return;
+		}
+		// The character is detached before this UI goes away, because Unity destroys children
+		// along with their parent.
+		if (this.goPlayer != null)
+		{
+			this.goPlayer.transform.parent = null;
+		}
+		else if (this.m_CUI != null && this.m_CUI.m_goUIRoot != null)
+		{
+			// When Start found no character by name, the first CAnimatorUser under the UI root is
+			// taken as the character instead.
+			CAnimatorUser[] componentsInChildren = this.m_CUI.m_goUIRoot.transform.GetComponentsInChildren<CAnimatorUser>(true);
+			if (componentsInChildren != null && componentsInChildren.Length > 0)
+			{
+				this.goPlayer = componentsInChildren[0].gameObject;
+				this.goPlayer.transform.parent = null;
+			}
+		}
+		// Asks the global UI to reposition the character after it is detached or shown again.
+		CSingleton<CGlobalUI>.Instance.bReDrawCharacterPosition = true;
+	}
+
+	private void Awake()
+	{
+	}
+
+	private void Start()
+	{
+		this.InitClearMapList();
+		CSingleton<CGlobalUI>.Instance.bReDrawCharacterPosition = true;
+		// The character object is found by a name built from the user sequence, "c" and the
+		// character index. When nothing matches, goPlayer stays null.
+		this.goPlayer = GameObject.Find(this.m_CUI.SbString(new object[]
+		{
+			CSingleton<CClient>.Instance.pUser.lUserSeq,
+			"c",
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iCharacterIndex
+		}));
+	}
+
+	public override bool Escape()
+	{
+		return false;
+	}
+
+	private void Update()
+	{
+	}
+
+	private void InitClearMapList()
+	{
+		this.InitScroll(0f);
+	}
+
+	private void EH_btn_GoPlayReady(object data)
+	{
+		if (this.m_CUI.GetUIData(((GameObject)data).name, UIButtonMessage.Trigger.OnClick) == null)
+		{
+			return;
+		}
+		int iSelectMap = (int)this.m_CUI.GetUIData(((GameObject)data).name, UIButtonMessage.Trigger.OnClick);
+		this.m_iSelectIndex = iSelectMap;
+		CMapControl cMapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
+		stMapInfo mapInfo = cMapControl.GetMapInfo(iSelectMap);
+		// iIndex 0 marks a key with no usable map info, and nothing is recorded or loaded for it.
+		if (mapInfo.iIndex == 0)
+		{
+			return;
+		}
+		CSingleton<CClient>.Instance.pGameMode.fStartTime = Time.time;
+		CDefine.strSceneGamePlay = mapInfo.strScene;
+		CSingleton<CClient>.Instance.pUser.pUserInfo.ResetExperience();
+		CSingleton<CClient>.Instance.pUser.pUserInfo.SetLastSelectMap(mapInfo);
+		CSingleton<CGlobalUI>.Instance.iSelectMap = CSingleton<CClient>.Instance.pGameMode.iSelectMap = this.m_iSelectIndex;
+		CSingleton<CClient>.Instance.pGameMode.SetMapType(mapInfo.eType, false);
+		CSingleton<CGlobalUI>.Instance.dicHuntMonster.Clear();
+		CSingleton<CGlobalUI>.Instance.SetMainUI(this.m_CUI);
+		IgaworksUnityPluginAOS.Adbrix.firstTimeExperience("try_game_" + CSingleton<CClient>.Instance.pGameMode.iSelectMap);
+		IgaworksUnityPluginAOS.Adbrix.retention("try_game_" + CSingleton<CClient>.Instance.pGameMode.iSelectMap);
+		CSingletonMono<IgaworksADPluginIOS>.newInstance.AdbrixFirstTimeExperience("try_game_" + CSingleton<CClient>.Instance.pGameMode.iSelectMap);
+		CSingletonMono<IgaworksADPluginIOS>.newInstance.AdbrixRetention("try_game_" + CSingleton<CClient>.Instance.pGameMode.iSelectMap);
+		Partytrack.sendEvent("try_game");
+		// The loading scene starts last, after the scene name, selected map, map type and hunt
+		// list have been set for the next scene.
+		base.StartCoroutine(this.m_CUI.LoadScene(CDefine.strSceneLoading, 0f));
+	}
+
+	private void InitScroll(float fDelay)
+	{
+		bool flag = true;
+		CMapControl cMapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
+		foreach (int current in cMapControl.dicMapInfo.Keys)
+		{
+			// A zone is picked only when none is selected. The last stage in dictionary order
+			// cleared at clear_s or better sets the zone, and it stays 1 when nothing qualifies.
+			if (CSingleton<CGlobalUI>.Instance.usSelectZone == 0)
+			{
+				if (cMapControl.dicClearMapInfo.ContainsKey(current))
+				{
+					CUserInfo.e_MapResult eMapResult = cMapControl.dicClearMapInfo[current].eMapResult;
+					if (eMapResult >= CUserInfo.e_MapResult.clear_s)
+					{
+						this.m_usLastClearZone = cMapControl.dicMapInfo[current].usZoneNo;
+					}
+				}
+				CSingleton<CGlobalUI>.Instance.usSelectZone = this.m_usLastClearZone;
+			}
+		}
+		stMapInfo lastClearMapInfo = cMapControl.GetLastClearMapInfo();
+		bool flag2 = cMapControl.CheckClearZone(CGlobalUI.E_DIFFICULT.hard);
+		// The screen is built only while its root does not exist yet, so later InitScroll calls
+		// skip stage unlocking and button binding and only refresh the difficulty tabs, the hidden
+		// stage check and the highlight.
+		if (this.m_CUI.GetUI("demong_map_select_set(Clone)") == null)
+		{
+			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/demong_ui/demong_map_select_set"));
+			GameObject gameObject2 = null;
+			this.m_CUI.AddDynamicUI(gameObject.transform, "Anchor", string.Empty);
+			this.m_CUI.AddPopupUI(gameObject.name, CChildUI.EChildID.selectMission);
+			if (this.m_CUI.GetUI("demong_map_select_tab_set(Clone)") == null)
+			{
+				gameObject = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/demong_ui/demong_map_select_tab_set"));
+				this.m_CUI.AddDynamicUI(gameObject.transform, "demong_map_select_set(Clone)", string.Empty);
+			}
+			this.m_bOpenStage = cMapControl.CheckOpenStage();
+			int num = lastClearMapInfo.iCalcOrderZoneMapSubNo;
+			stMapInfo zoneStartStage = cMapControl.GetZoneStartStage(2);
+			int num2 = 0;
+			// Walks demong_stage1_set, demong_stage2_set and so on until a prefab fails to load,
+			// so the number of difficulty tabs follows the prefabs present, and set N holds the
+			// stages whose eDifficult is N-1. The loop starts only because gameObject still refers
+			// to the last instantiated set.
+			while (gameObject != null)
+			{
+				num2++;
+				gameObject = (GameObject)ResourceSwitcher.Load(this.m_CUI.SbString(new object[]
+				{
+					"Prefabs/demong_ui/demong_stage",
+					num2,
+					"_set"
+				}));
+				if (gameObject == null)
+				{
+					break;
+				}
+				if (this.m_CUI.GetUI(this.m_CUI.SbString(new object[]
+				{
+					"demong_stage",
+					num2,
+					"_set",
+					num2
+				})) == null)
+				{
+					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject);
+					this.m_CUI.AddDynamicUI(gameObject2.transform, "map_select_list_Panel", num2.ToString());
+					this.m_CUI.SetLocalPosition(this.m_CUI.SbString(new object[]
+					{
+						"demong_stage",
+						num2,
+						"_set",
+						num2
+					}), Vector3.zero, null);
+					foreach (int current2 in cMapControl.dicMapInfo.Keys)
+					{
+						stMapInfo stMapInfo = cMapControl.dicMapInfo[current2];
+						if (stMapInfo.iIndex != 0)
+						{
+							if ((int)stMapInfo.eDifficult == num2 - 1)
+							{
+								ushort usZoneNo = stMapInfo.usZoneNo;
+								// A stage is reachable when its order number is not beyond that of
+								// the last cleared stage. For example, with last cleared order 5,
+								// orders 1 to 5 open.
+								bool flag3 = num >= stMapInfo.iCalcOrderZoneMapSubNo;
+								bool flag4 = false;
+								if (stMapInfo.iCondition > 0)
+								{
+									flag4 = cMapControl.CheckStageClear(stMapInfo.iCondition);
+									this.m_CUI.ActiveUI(this.m_CUI.SbString(new object[]
+									{
+										"Btt_mission",
+										stMapInfo.usMapNo,
+										"_",
+										stMapInfo.usSubNo,
+										usZoneNo
+									}), flag4 || flag3 || cMapControl.CheckClearZone(stMapInfo.eDifficult), true);
+								}
+								bool flag5 = false;
+								bool flag6 = false;
+								if (stMapInfo.iOpenMap > 0)
+								{
+									flag6 = cMapControl.CheckStageClear(stMapInfo.iOpenMap);
+								}
+								// A stage unlocks by clear order, by its condition or open-map
+								// stage being cleared, or by a cleared hard zone. A cleared hard
+								// zone opens every normal stage and the first hard stage.
+								// Otherwise only the stage after the last cleared one opens.
+								if (flag3 || flag4 || flag6)
+								{
+									flag5 = true;
+								}
+								else
+								{
+									// zoneStartStage here is the start stage of zone 2, so this
+									// compares against the first hard stage.
+									bool flag7 = flag2 && ((stMapInfo.eDifficult == CGlobalUI.E_DIFFICULT.normal) || (stMapInfo.eDifficult == CGlobalUI.E_DIFFICULT.hard && stMapInfo.iIndex == zoneStartStage.iIndex));
+									if (flag7)
+									{
+										flag5 = true;
+									}
+									else if (cMapControl.CheckStageClear(lastClearMapInfo.iIndex))
+									{
+										int nextStageIndex = cMapControl.GetNextStageIndex(lastClearMapInfo.iIndex);
+										if (stMapInfo.iIndex == nextStageIndex)
+										{
+											flag5 = true;
+										}
+									}
+								}
+								this.m_CUI.ActiveUI(this.m_CUI.SbString(new object[]
+								{
+									"txt_clear",
+									stMapInfo.usMapNo,
+									"_",
+									stMapInfo.usSubNo,
+									usZoneNo
+								}), cMapControl.CheckStageClear(stMapInfo.iIndex), true);
+								string text = this.m_CUI.SbString(new object[]
+								{
+									"Btt_mission",
+									stMapInfo.usMapNo,
+									"_",
+									stMapInfo.usSubNo,
+									usZoneNo
+								});
+								this.m_CUI.SetUIButtonEnabled(text, flag5, true);
+								// Only unlocked buttons get the click handler. Their data is the
+								// dictionary key, which EH_btn_GoPlayReady passes back to
+								// GetMapInfo.
+								if (flag5)
+								{
+									this.m_CUI.EditButtonLinkScript(text, this, UIButtonMessage.Trigger.OnClick);
+									this.m_CUI.EditButtonLinkFunction(text, "EH_btn_GoPlayReady", UIButtonMessage.Trigger.OnClick);
+									this.m_CUI.SetUIData(text, current2, UIButtonMessage.Trigger.OnClick);
+								}
+							}
+						}
+					}
+					if (num2 == 3)
+					{
+						this.m_CUI.EditButtonLinkScript("Btt_mission0_03", this, UIButtonMessage.Trigger.OnClick);
+						this.m_CUI.EditButtonLinkFunction("Btt_mission0_03", "EH_btn_GoPlayReady", UIButtonMessage.Trigger.OnClick);
+						this.m_CUI.SetUIData("Btt_mission0_03", 99, UIButtonMessage.Trigger.OnClick);
+					}
+					// Only the set of the current difficulty is shown, with eDifficult + 1 giving
+					// its set number.
+					this.m_CUI.ActiveUI(this.m_CUI.SbString(new object[]
+					{
+						"demong_stage",
+						num2,
+						"_set(Clone)",
+						num2
+					}), num2 == (int)(CSingleton<CGlobalUI>.Instance.eDifficult + 1), false);
+				}
+				// Counts every stage set loaded, including one that already existed.
+				this.m_iZoneCount++;
+			}
+		}
+		int iCharacterIndex = CSingleton<CClient>.Instance.pUser.pUserInfo.iCharacterIndex;
+		this.m_CUI.EditButtonLinkScript("Btt_map_select_close", this.m_CUI, UIButtonMessage.Trigger.OnClick);
+		this.m_CUI.EditButtonLinkFunction("Btt_map_select_close", "RemovePopupUI", UIButtonMessage.Trigger.OnClick);
+		this.m_CUI.EditButtonLinkScript("Btt_normal", this, UIButtonMessage.Trigger.OnClick);
+		this.m_CUI.EditButtonLinkFunction("Btt_normal", "EH_btn_MapSelectZone", UIButtonMessage.Trigger.OnClick);
+		this.m_CUI.SetUIData("Btt_normal", (ushort)1, UIButtonMessage.Trigger.OnClick);
+		this.m_CUI.EditButtonLinkScript("Btt_hard", this, UIButtonMessage.Trigger.OnClick);
+		this.m_CUI.EditButtonLinkFunction("Btt_hard", "EH_btn_MapSelectZone", UIButtonMessage.Trigger.OnClick);
+		this.m_CUI.SetUIData("Btt_hard", (ushort)2, UIButtonMessage.Trigger.OnClick);
+		this.m_CUI.SetUIButtonEnabled("Btt_hard", cMapControl.CheckClearZoneCharacter(CGlobalUI.E_DIFFICULT.normal, iCharacterIndex) || flag2 == flag, true);
+		this.m_CUI.EditButtonLinkScript("Btt_hell", this, UIButtonMessage.Trigger.OnClick);
+		this.m_CUI.EditButtonLinkFunction("Btt_hell", "EH_btn_MapSelectZone", UIButtonMessage.Trigger.OnClick);
+		this.m_CUI.SetUIData("Btt_hell", (ushort)3, UIButtonMessage.Trigger.OnClick);
+		this.m_CUI.SetUIButtonEnabled("Btt_hell", cMapControl.CheckClearZoneCharacter(CGlobalUI.E_DIFFICULT.hard, iCharacterIndex), true);
+		ushort num3 = (ushort)(CSingleton<CGlobalUI>.Instance.eDifficult + 1);
+		this.CheckHiddenStage(num3);
+		this.SetSelectedButton(num3);
+	}
+
+	private void EH_btn_SetMapArea(object data)
+	{
+		// The zone number is the text after "Btt_stage" in the button name. A suffix that is not a
+		// number makes ushort.Parse throw.
+		string text = ((GameObject)data).name.Substring("Btt_stage".Length, ((GameObject)data).name.Length - "Btt_stage".Length);
+		// The screen is rebuilt only when the zone actually changes.
+		if (CSingleton<CGlobalUI>.Instance.usSelectZone != ushort.Parse(text))
+		{
+			CSingleton<CGlobalUI>.Instance.usSelectZone = ushort.Parse(text);
+			this.InitScroll(0f);
+		}
+	}
+
+	private void EH_btn_MapSelectZone(object data)
+	{
+		// Buttons without data are ignored. Data must be a boxed ushort zone from 1 to 3 for the
+		// cast to succeed.
+		if (this.m_CUI.GetUIData(((GameObject)data).name, UIButtonMessage.Trigger.OnClick) != null)
+		{
+			ushort usZone = (ushort)this.m_CUI.GetUIData(((GameObject)data).name, UIButtonMessage.Trigger.OnClick);
+			this.ProcMapSelectZone(usZone);
+			this.CheckHiddenStage(usZone);
+			this.SetSelectedButton(usZone);
+		}
+	}
+
+	/// <summary>
+	/// Reveals only stages in this zone that have a cleared condition stage and are not yet cleared
+	/// themselves. m_bOpenStage is tested once before the loop, so one call can reveal several
+	/// stages, but later calls reveal nothing.
+	/// </summary>
+	private void CheckHiddenStage(ushort usZone)
+	{
+		CMapControl cMapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
+		if (this.m_bOpenStage)
+		{
+			foreach (int current in cMapControl.dicMapInfo.Keys)
+			{
+				if (cMapControl.dicMapInfo[current].iCondition > 0)
+				{
+					if (cMapControl.dicMapInfo[current].usZoneNo == usZone)
+					{
+						if (!cMapControl.dicClearMapInfo.ContainsKey(current))
+						{
+							if (cMapControl.dicClearMapInfo.ContainsKey(cMapControl.dicMapInfo[current].iCondition))
+							{
+								stMapInfo stMapInfo = cMapControl.dicMapInfo[current];
+								this.m_CUI.ActiveUI(this.m_CUI.SbString(new object[]
+								{
+									"eff_mission",
+									stMapInfo.usMapNo,
+									"_",
+									stMapInfo.usSubNo,
+									usZone
+								}), true, true);
+								this.m_CUI.AddFadeUI(this.m_CUI.SbString(new object[]
+								{
+									"mission_bg",
+									stMapInfo.usMapNo,
+									"_",
+									stMapInfo.usSubNo,
+									usZone
+								}), 0.5f, 1f, true);
+								this.m_CUI.AddFadeUI(this.m_CUI.SbString(new object[]
+								{
+									"mission_mark",
+									stMapInfo.usMapNo,
+									"_",
+									stMapInfo.usSubNo,
+									usZone
+								}), 0.5f, 1f, true);
+								this.m_CUI.AddFadeUI(this.m_CUI.SbString(new object[]
+								{
+									"txt_mission",
+									stMapInfo.usMapNo,
+									"_",
+									stMapInfo.usSubNo,
+									usZone
+								}), 0.5f, 1f, true);
+								// The revealed state is saved to file right away, so the reveal
+								// effect is not replayed.
+								cMapControl.SaveOpenStage(stMapInfo.iIndex);
+								CSingleton<CFileControl>.Instance.SaveFile(false, false);
+								this.m_bOpenStage = false;
+							}
+						}
+					}
+				}
+			}
+		}
+	}
+
+	private void ProcMapSelectZone(ushort usZone)
+	{
+		CMapControl cMapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
+		// Zone numbers 1 to 3 map to difficulty usZone - 1, and InitScroll reverses this with
+		// eDifficult + 1.
+		CSingleton<CGlobalUI>.Instance.eDifficult = (CGlobalUI.E_DIFFICULT)(usZone - 1);
+		stMapInfo zoneStartStage = cMapControl.GetZoneStartStage(usZone);
+		string text = this.m_CUI.SbString(new object[]
+		{
+			"Btt_mission",
+			zoneStartStage.usMapNo,
+			"_",
+			zoneStartStage.usSubNo,
+			zoneStartStage.usZoneNo
+		});
+		// A stored last selection for this zone wins over the zone start stage, and either choice
+		// is recorded for the current character.
+		int lastSelectMap = CSingleton<CClient>.Instance.pUser.pUserInfo.GetLastSelectMap(usZone);
+		if (lastSelectMap != 0)
+		{
+			stMapInfo mapInfo = cMapControl.GetMapInfo(lastSelectMap);
+			text = this.m_CUI.SbString(new object[]
+			{
+				"Btt_mission",
+				mapInfo.usMapNo,
+				"_",
+				mapInfo.usSubNo,
+				mapInfo.usZoneNo
+			});
+			CSingleton<CClient>.Instance.pUser.pUserInfo.SetLastSelectMapChar(CSingleton<CClient>.Instance.pUser.pUserInfo.iCharacterIndex, mapInfo.usZoneNo, mapInfo.iIndex, string.Empty);
+		}
+		else
+		{
+			CSingleton<CClient>.Instance.pUser.pUserInfo.SetLastSelectMapChar(CSingleton<CClient>.Instance.pUser.pUserInfo.iCharacterIndex, zoneStartStage.usZoneNo, zoneStartStage.iIndex, string.Empty);
+		}
+		// goPlayer must already have been found in Start. Parenting it to the stage button moves
+		// the character with that button, at its origin with z set to -100.
+		this.goPlayer.transform.parent = this.m_CUI.GetUI(text).transform;
+		CDefine.v3Temp.x = (CDefine.v3Temp.y = 0f);
+		CDefine.v3Temp.z = -100f;
+		this.goPlayer.transform.localPosition = CDefine.v3Temp;
+		// Only the stage set for the chosen zone stays active, covering sets 1 to 3.
+		for (ushort num = 1; num < 4; num += 1)
+		{
+			this.m_CUI.ActiveUI(this.m_CUI.SbString(new object[]
+			{
+				"demong_stage",
+				num,
+				"_set(Clone)",
+				num
+			}), num == usZone, false);
+		}
+	}
+
+	private void SetSelectedButton(ushort usZone)
+	{
+		// Zone values other than 1 to 3 leave the tab highlights unchanged.
+		if (usZone != 1)
+		{
+			if (usZone != 2)
+			{
+				if (usZone == 3)
+				{
+					this.m_CUI.ActiveUI("seleted_tab_normal", false, true);
+					this.m_CUI.ActiveUI("seleted_tab_hard", false, true);
+					this.m_CUI.ActiveUI("seleted_tab_hell", true, true);
+				}
+			}
+			else
+			{
+				this.m_CUI.ActiveUI("seleted_tab_normal", false, true);
+				this.m_CUI.ActiveUI("seleted_tab_hard", true, true);
+				this.m_CUI.ActiveUI("seleted_tab_hell", false, true);
+			}
+		}
+		else
+		{
+			this.m_CUI.ActiveUI("seleted_tab_normal", true, true);
+			this.m_CUI.ActiveUI("seleted_tab_hard", false, true);
+			this.m_CUI.ActiveUI("seleted_tab_hell", false, true);
+		}
+	}
+}
