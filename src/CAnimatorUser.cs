@@ -169,7 +169,7 @@ public class CAnimatorUser  : CAnimatorController {
 					CUIManager		l_pAnimatorUIManager;
 					l_pAnimatorUIManager	= (CUIManager)Manager( CManager.EManagerID.MI_UI_MANAGER );
 					if( m_pUnit.pUser.lUserSeq == CSingleton< CClient >.Instance.pUser.lUserSeq &&
-						CSingleton< CInput >.Instance.eAutoFire != CInput.e_AutoFire.off	 )
+						CSingleton< CInput >.Instance.eAutoFire != CInput.e_AutoFire.none	 )
 					{
 						l_pAnimatorUIManager.pGamePlayUI.ResetAutoFire();
 					}
@@ -1022,7 +1022,7 @@ public class CAnimatorUser  : CAnimatorController {
 		
 		
 		if( pUnit.pUser.lUserSeq == CSingleton< CClient >.Instance.pUser.lUserSeq &&
-			CSingleton< CInput >.Instance.eAutoFire != CInput.e_AutoFire.off 	  &&
+			CSingleton< CInput >.Instance.eAutoFire != CInput.e_AutoFire.none 	  &&
 			l_pUnitManager.GetHitType() != CCollisionProcess.cHitInfo.e_Type.unit )
 		{
 			CUIManager		l_pAnimatorUIManager;

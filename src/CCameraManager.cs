@@ -927,7 +927,8 @@ public class CCameraManager : CManager
         normal = 0,
         attackReady,
         AttackIdle,
-        attackShoot
+        attackShoot,
+        end,
     }
     public void SetPlayingCameraView(e_PlayingCameraView view)
     {

@@ -40,7 +40,7 @@ public partial class CCharacter
     private float m_fChargeCooltime = CDefine.ANTI_CHEAT_F; // Charge 스킬 시간
     public List<int> lstConsume = new List<int>();          // 소모품
 
-    public List<CSkill.stSkillPassive> lstPassive = new List<CSkill.stSkillPassive>();  // 장착 패시브 인덱스
+    public List<stSkillPassive> lstPassive = new List<stSkillPassive>();  // 장착 패시브 인덱스
     public byte btSkillSlot = 3;                            // 스킬 슬롯 갯수
     public List<stItemUpgrade> lstItemUpgrade = new List<stItemUpgrade>();  // 장착 아이템 업그레이드 단계
     private Dictionary<int, int> dicHunterInfo = new Dictionary<int, int>(); // 헌팅 정보
@@ -115,7 +115,7 @@ public partial class CCharacter
     public void SetDefaultSkillLevel()
     {
         CCharacterControl controlCharacter = (CCharacterControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CHARACTER_CONTROL);
-        CCharacterControl.stCharacterInfo createCharInfo = controlCharacter.GetCharacterInfo(iCharacterIndex);
+        stCharacterInfo createCharInfo = controlCharacter.GetCharacterInfo(iCharacterIndex);
         // A fresh dictionary replaces the old one, so every learned skill level returns to 0. A
         // skill index listed twice would make Add throw.
         dicSkillLevel = new Dictionary<int, byte>();
@@ -222,7 +222,7 @@ public partial class CCharacter
             foreach (stItemUpgrade itemUpgrade in lstItemUpgrade)
             {
                 // 상점 데이타.
-                CShopControl.stShopPrice rShopPrice = controlShop.GetShopGacha(itemUpgrade.iIndex);
+                stShopPrice rShopPrice = controlShop.GetShopGacha(itemUpgrade.iIndex);
 
                 // The last two decimal digits of the upgrade index select the stat. For example,
                 // an index of 1203 gives 3, the charge-shot case. Other remainders add nothing.
@@ -268,7 +268,7 @@ public partial class CCharacter
                 // to byte. Maps with no relic for their result add nothing.
                 if (controlItem.dicRelicItem[iData].ContainsKey((byte)controlMap.dicClearMapInfo[iMapID].eMapResult))
                 {
-                    CItem.stRelic rRelic = controlItem.dicRelicItem[iData][(byte)controlMap.dicClearMapInfo[iMapID].eMapResult];
+                    stRelic rRelic = controlItem.dicRelicItem[iData][(byte)controlMap.dicClearMapInfo[iMapID].eMapResult];
                     switch (rRelic.eType)
                     {
                         case CItem.e_RelicType.RangeDamageReduce:
@@ -388,13 +388,13 @@ public partial class CCharacter
         SetHunterRank();
 
         CCharacterControl controlChar = (CCharacterControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CHARACTER_CONTROL);
-        CCharacterControl.stCharacterInfo infoChar = controlChar.GetCharacterInfo(iCharacterIndex);
+        stCharacterInfo infoChar = controlChar.GetCharacterInfo(iCharacterIndex);
         strName = infoChar.strName;
         // If the table has no entry for this level, the base stats and charge values keep their
         // earlier values.
         if (infoChar.dicStatus.ContainsKey(btLevel))
         {
-            CCharacterControl.stStatus statusInfo = infoChar.dicStatus[btLevel];
+            stStatus statusInfo = infoChar.dicStatus[btLevel];
             fBaseHP = statusInfo.fBaseHP;
             fBaseAttack = statusInfo.fBaseAttack;
             fBaseDeffence = statusInfo.fBaseDeffence;
@@ -416,13 +416,13 @@ public partial class CCharacter
     {
         CSkillControl controlSkill = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
         CCharacterControl controlCharacter = (CCharacterControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CHARACTER_CONTROL);
-        CCharacterControl.stCharacterInfo createCharInfo = controlCharacter.GetCharacterInfo(iCharacterIndex);
+        stCharacterInfo createCharInfo = controlCharacter.GetCharacterInfo(iCharacterIndex);
 
         for (byte i = 0; i < createCharInfo.lstSkillActive.Count; i++)
         {
             if (createCharInfo.lstSkillActive[i] == iSkill)
             {
-                CSkill.stSkillInfo infoSkill = controlSkill.GetSkillInfo(iSkill);
+                stSkillInfo infoSkill = controlSkill.GetSkillInfo(iSkill);
                 for (byte j = 0; j < infoSkill.lstOption.Count; j++)
                 {
                     if (infoSkill.lstOption[j] == iOption)
@@ -449,13 +449,13 @@ public partial class CCharacter
     {
         CSkillControl controlSkill = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
         CCharacterControl controlCharacter = (CCharacterControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CHARACTER_CONTROL);
-        CCharacterControl.stCharacterInfo createCharInfo = controlCharacter.GetCharacterInfo(iCharacterIndex);
+        stCharacterInfo createCharInfo = controlCharacter.GetCharacterInfo(iCharacterIndex);
 
         for (byte i = 0; i < createCharInfo.lstSkillActive.Count; i++)
         {
             if (createCharInfo.lstSkillActive[i] == iSkill)
             {
-                CSkill.stSkillInfo infoSkill = controlSkill.GetSkillInfo(iSkill);
+                stSkillInfo infoSkill = controlSkill.GetSkillInfo(iSkill);
                 for (byte j = 0; j < infoSkill.lstOption.Count; j++)
                 {
                     if (infoSkill.lstOption[j] == iOption)
@@ -479,19 +479,19 @@ public partial class CCharacter
     {
         // 쿨타임 감소 옵션 검사.
         CSkillControl controlSkill = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
-        CSkill.stSkillInfo infoSkill = controlSkill.GetSkillInfo(iSkill);
+        stSkillInfo infoSkill = controlSkill.GetSkillInfo(iSkill);
         for (byte j = 0; j < infoSkill.lstOption.Count; j++)
         {
             byte btLevel = GetOptionLevel(iSkill, infoSkill.lstOption[j]);
-            CSkillOption.stSkillOption rSkillOption = controlSkill.GetSkillOption(infoSkill.lstOption[j]);
+            stSkillOption rSkillOption = controlSkill.GetSkillOption(infoSkill.lstOption[j]);
             switch (rSkillOption.eType)
             {
-                case CSkillOption.stSkillOption.e_Type.flareLoad_coolTime:
-                case CSkillOption.stSkillOption.e_Type.silverArrow_coolTime:
-                case CSkillOption.stSkillOption.e_Type.holyCross_coolTime:
-                case CSkillOption.stSkillOption.e_Type.godsRevenge_coolTime:
-                case CSkillOption.stSkillOption.e_Type.godsFury_coolTime:
-                case CSkillOption.stSkillOption.e_Type.godsJudge_coolTime:
+                case stSkillOption.e_Type.flareLoad_coolTime:
+                case stSkillOption.e_Type.silverArrow_coolTime:
+                case stSkillOption.e_Type.holyCross_coolTime:
+                case stSkillOption.e_Type.godsRevenge_coolTime:
+                case stSkillOption.e_Type.godsFury_coolTime:
+                case stSkillOption.e_Type.godsJudge_coolTime:
                     if (btLevel == 0)
                     {
                         // An unlearned cooldown option ends the search with 0. Any later options
@@ -541,7 +541,7 @@ public partial class CCharacter
     /// <param name="bGoldUp">true일 경우 골드 x 2</param>
     /// <param name="bExpUp">true일 경우 경험치 x 2</param>
     /// <returns>골드 지급 여부</returns>
-    public bool AddHunterInfo(CCard.stCardInfo sCardInfo, bool bGoldUp = false, bool bExpUp = false)
+    public bool AddHunterInfo(stCardInfo sCardInfo, bool bGoldUp = false, bool bExpUp = false)
     {
         CPlayerInfo pPlayer = GetMainPlayer();
 
@@ -867,7 +867,7 @@ public partial class CCharacter
         if (bAdd == false)
         {
             CSkillControl controlSkill = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
-            CSkill.stSkillPassive rSkill = controlSkill.GetSkillPassive(iIndex);
+            stSkillPassive rSkill = controlSkill.GetSkillPassive(iIndex);
             lstPassive.Add(rSkill);
             bEquip = true;
         }

@@ -1109,7 +1109,7 @@ public class CCharacterUI : CUI {
 						EditUILabelText("label_gold", InsertComma(sPnCCharacter.iPriceGold.ToString()));
 						
 						EditUILabelText("label_nogold", 10000021);
-						bool bEnoughNGold = CSingleton<CClient>.Instance.pUser.pUserInfo.iGold >= sPnCCharacter.iPriceGold;
+						bEnoughNGold = CSingleton<CClient>.Instance.pUser.pUserInfo.iGold >= sPnCCharacter.iPriceGold;
 						SetUIButtonEnabled("Btt_gold", bEnoughNGold);
 						ActiveUI("label_nogold", false == bEnoughNGold);
 					}

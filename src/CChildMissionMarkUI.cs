@@ -48,7 +48,7 @@ public class CChildMissionMarkUI : CChildUI
         m_CUI.EditButtonLinkScript("Btt_relic_hard", this, UIButtonMessage.Trigger.OnClick);
         m_CUI.EditButtonLinkFunction("Btt_relic_hard", "DisplayHard", UIButtonMessage.Trigger.OnClick);
 
-        if (CSingleton<CGlobalUI>.Instance.eDifficult == CGlobalUI.EDifficult.normal)
+        if (CSingleton<CGlobalUI>.Instance.eDifficult == CGlobalUI.E_DIFFICULT.normal)
         {
             DisplayNormal();
         }

@@ -120,13 +120,13 @@ public class CChildSelectMissionUI : CChildUI
 		foreach (int current in cMapControl.dicMapInfo.Keys)
 		{
 			// A zone is picked only when none is selected. The last stage in dictionary order
-			// cleared at clear_s or better sets the zone, and it stays 1 when nothing qualifies.
+			// cleared at S or better sets the zone, and it stays 1 when nothing qualifies.
 			if (CSingleton<CGlobalUI>.Instance.usSelectZone == 0)
 			{
 				if (cMapControl.dicClearMapInfo.ContainsKey(current))
 				{
 					CUserInfo.e_MapResult eMapResult = cMapControl.dicClearMapInfo[current].eMapResult;
-					if (eMapResult >= CUserInfo.e_MapResult.clear_s)
+					if (eMapResult >= CUserInfo.e_MapResult.S)
 					{
 						this.m_usLastClearZone = cMapControl.dicMapInfo[current].usZoneNo;
 					}

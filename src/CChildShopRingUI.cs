@@ -108,11 +108,11 @@ public class CChildShopRingUI : CChildUI
 			}
 		}
 		
-		// Only entries whose eEtcType is ring get a row; all other kinds in the table are skipped.
+		// Only entries whose eEtcType is system (the etc items) get a row; all other kinds are skipped.
 		foreach(int iIndex in pShopControl.dicShopEtc.Keys)
 		{
 			stShopPrice sShopPrice = pShopControl.dicShopEtc[iIndex];
-			if(sShopPrice.eEtcType != stShopPrice.e_EtcType.ring)
+			if(sShopPrice.eEtcType != stShopPrice.e_EtcType.system)
 			{
 				continue;
 			}
@@ -159,18 +159,18 @@ public class CChildShopRingUI : CChildUI
 			
 			switch(sShopPrice.eItemEvent)
 			{
-				case CGlobalUI.e_EventType.none:
+				case e_EventType.none:
 					m_CUI.ActiveUI(m_CUI.SbString("effect_new",iIndex),false,true);
 					break;
-				case CGlobalUI.e_EventType.sale:
+				case e_EventType.sale:
 					m_CUI.ActiveUI(m_CUI.SbString("effect_new",iIndex),true,true);
 					m_CUI.EditUISprite(m_CUI.SbString("effect_new",iIndex),"mark_sale");
 					break;
-				case CGlobalUI.e_EventType.popular:
+				case e_EventType.popular:
 					m_CUI.ActiveUI(m_CUI.SbString("effect_new",iIndex),true,true);
 					m_CUI.EditUISprite(m_CUI.SbString("effect_new",iIndex),"mark_hot");
 					break;
-				case CGlobalUI.e_EventType.newitem:
+				case e_EventType.newitem:
 					m_CUI.ActiveUI(m_CUI.SbString("effect_new",iIndex),true,true);
 					m_CUI.EditUISprite(m_CUI.SbString("effect_new",iIndex),"mark_new");
 					break;
@@ -196,7 +196,7 @@ public class CChildShopRingUI : CChildUI
 		int iGold = sShopPrice.iPriceGold;
 		int iPoint = sShopPrice.iPricePoint;
 	
-		if(sShopPrice.eItemEvent == CGlobalUI.e_EventType.sale)
+		if(sShopPrice.eItemEvent == e_EventType.sale)
 		{
 			iCash = sShopPrice.iSaleCash;
 			iGold = sShopPrice.iSaleGold;

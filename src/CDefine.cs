@@ -42,6 +42,27 @@ public class CDefine
 	public static string strSceneResult = ("result");
 	public static string strSceneCharacter = ("Character");
 	public static string strSceneEnding = ("Ending");
+
+	public const int I_ZERO = 0;
+	public const float _2PI_on_360 = 2.0f * Mathf.PI / 360.0f;
+
+	// Character indices of the character table that get their own handling.
+	public enum E_CHARACTER
+	{
+		BALROG = 1,
+		SEN = 2,
+		LYN = 3,
+		NOIN = 4,
+	}
+
+	// UI objects of the battle HUD, the bow bone of a character model and the level-up FX.
+	public static string strObject_aim_round = ("aim_round");
+	public static string strObject_aim_bar_set = ("aim_bar_set");
+	public static string strObject_aim_set = ("aim_set");
+	public static string strObject_Hit_wind_001_set = ("Hit_wind_001_set");
+	public static string strObject_Joystick_move = ("Joystick_move");
+	public static string strObject_arrow = ("arrow");
+	public static string strPrefabs_FX_Raise = ("Prefabs/FX/FX_Raise");
 	
 	/// <summary>
 	/// These shared scratch fields are overwritten by any helper that uses them.
@@ -325,7 +346,7 @@ public class CDefine
 	/// Truncates toward zero at pointDigits decimals: (3.789, 2) gives 3.78 and -3.789 gives -3.78.
 	/// The int cast overflows for large value*pow.
 	/// </summary>
-	static public float FloorPoint (float value, float pointDigits)
+	static public float FloorPoint (float value, float pointDigits = 0)
 	{
 		float pow = (float)System.Math.Pow(10, pointDigits);
 		return (int)(value * pow)/pow;

@@ -308,7 +308,7 @@ public class CEventControl : CControl
                         if(null != CSingletonMono<CGamePlay>.Instance)
                         {
                             CCameraManager cameraManager = (CCameraManager)CSingletonMono<CGamePlay>.Instance.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
-                            cameraManager.Convert3Dto2D(pMessageProcessComment.pUnit.pMove.vPosition, out CDefine.v3Temp);
+                            cameraManager.Convert3Dto2D(pMessageProcessComment.pUnit.pMove.vPosition, ref CDefine.v3Temp);
                         }
 
                         // Places the bubble up and to the right of the unit's screen point. For
@@ -648,7 +648,7 @@ public class CEventControl : CControl
             // Needs a running CGamePlay with a unit that has pMove. The position is set at once
             // here; Update then eases it from this point.
             CCameraManager cameraManager = (CCameraManager)CSingletonMono<CGamePlay>.Instance.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
-            cameraManager.Convert3Dto2D(pMessageProcessComment.pUnit.pMove.vPosition, out CDefine.v3Temp);
+            cameraManager.Convert3Dto2D(pMessageProcessComment.pUnit.pMove.vPosition, ref CDefine.v3Temp);
             CDefine.v3Temp.x += 65.0f;
             CDefine.v3Temp.y -= 35.0f;
 

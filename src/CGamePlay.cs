@@ -17,6 +17,7 @@ public class CGamePlay : MonoBehaviour
 	{
 		fadeIn = 0,
 		fadeOut,
+		end,
 	}
 
 	e_BackColorMode m_eBackColorMode;

@@ -403,7 +403,7 @@ public class CGamePlayUI : CUI
 
 			// The game is frozen with timeScale 0 only on touch input. With a joypad, the game
 			// keeps running behind the popup.
-			if(JoypadManager.newInstance.GetUseInputJoypadMode() == false)
+			if(CSingletonMono<JoypadManager>.newInstance.GetUseInputJoypadMode() == false)
 			{
 				Time.timeScale = 0f;
 			}
@@ -464,7 +464,7 @@ public class CGamePlayUI : CUI
 				AdMobManager.newInstance.ShowBanner1();
 			}
 
-			if(JoypadManager.newInstance.GetUseInputJoypadMode() == false)
+			if(CSingletonMono<JoypadManager>.newInstance.GetUseInputJoypadMode() == false)
 			{
 				Time.timeScale = 0f;
 			}
@@ -769,9 +769,9 @@ public class CGamePlayUI : CUI
 		if(pMapControl.dicClearMapInfo.ContainsKey(CSingleton<CClient>.Instance.pGameMode.iSelectMap) == true)
 		{
 			CUserInfo.e_MapResult eResult										= pMapControl.dicClearMapInfo[CSingleton<CClient>.Instance.pGameMode.iSelectMap].eMapResult;
-			// A stage cleared with at least a gold result unlocks the auto-fire button. A
+			// A stage cleared with at least an S result unlocks the auto-fire button. A
 			// purchased auto-fire, force or skill, also turns it on.
-			if(CUserInfo.e_MapResult.gold <= eResult)
+			if(CUserInfo.e_MapResult.S <= eResult)
 			{
 				CSingleton<CClient>.Instance.pGameMode.bAutoFire					= true;
 			}

@@ -191,7 +191,7 @@ public class CItem : MonoBehaviour {
 		} //if
 
 		// Only the user's base collider counts. Missiles and other parts of a unit are ignored.
-		if(pCollisionProcess.COLLISION_PART != CUnit.e_CollisionPart.base_part) {
+		if(pCollisionProcess.COLLISION_PART != CCollisionProcess.e_CollisionPart.BODY) {
 			return;
 		} //if
 
@@ -204,7 +204,7 @@ public class CItem : MonoBehaviour {
 			return;
 		} //if
 
-		if(pUnit.eUnitType != CUnit.e_UnitType.User) {
+		if(pUnit.eUnitType != CUnit.e_UnitType.user) {
 			return;
 		}
 

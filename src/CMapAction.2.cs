@@ -3,118 +3,6 @@ using System.Collections.Generic;
 using LitJson;
 using System;
 
-/// <summary>
-/// Base for one scripted stage step. m_bProcess marks that the one-time start work has run and
-/// m_fActionTime holds the game time when it did; Clear resets these so the step can start over.
-/// </summary>
-public abstract class CMapAction
-{
-    public enum e_Action
-    {
-        none,
-        invokeMonster,
-        regenPoint,
-        setCount,
-        addCoin,
-        addUserUnit,
-        addCharacter,
-        removeCharacter,
-        removeTroop,
-        invokeWave,
-        mission,
-        stageClear,
-        idle,
-        message,
-        voice,
-        voiceComplete,
-        objectiveUp,
-        toggleOn,
-        toggleOff,
-        intervalOn,
-        intervalOff,
-        randomOn,
-        randomOff,
-        playAction,
-        win,
-        lose,
-        waveStop,
-        viewRegenEffect,
-        removeRegenEffect,
-        cameraMove,
-        cameraSetting,
-        skillMonster,
-        aiSetting,
-        pvpResult,
-        changeStats,
-        removeCard,
-        receiveCard,
-        frameSet,
-        nextRound,
-        focusOn,
-        focusKeep,
-        bgmOn,
-        bgmOff,
-        timeControl,
-        setSequence,
-        stageEnd,
-        infinityWaveInvoke,
-        msg_delay,
-        uimissionmessage,
-    };
-
-    protected bool m_bProcess = false;           // 실행여부
-    protected bool m_bComplete = false;          // 실행되었는지 여부
-    protected float m_fActionTime = 0.0f;        // 액션이 시작하는 시각
-    protected e_Action m_eAction = e_Action.none; // 동작을 설명하는 열거체
-    protected bool m_bKeepAction = false;
-
-    public abstract void Clear();                // 초기화
-    public abstract void Action(CGameMain pGameMain);
-
-    public bool bProcess
-    {
-        get
-        {
-            return m_bProcess;
-        }
-        set
-        {
-            m_bProcess = value;
-        }
-    }
-
-    public bool bKeepAction
-    {
-        get
-        {
-            return m_bKeepAction;
-        }
-        set
-        {
-            m_bKeepAction = value;
-        }
-    }
-
-    public bool bComplete
-    {
-        get
-        {
-            return m_bComplete;
-        }
-        set
-        {
-            m_bComplete = value;
-        }
-    }
-
-    public e_Action eAction
-    {
-        get
-        {
-            return m_eAction;
-        }
-    }
-}
 
 // 웨이브 정지
 public class CMapActWaveStop : CMapAction
@@ -207,7 +95,7 @@ public class CMapActSkillMonster : CMapAction
                 continue;
 
 
-            if (pCheckUnit.eUnitType == CUnit.E_TYPE.E_UNKNOWN)
+            if (pCheckUnit.eUnitType == CUnit.e_UnitType.Object)
             {
                 continue;
             }
@@ -342,7 +230,7 @@ public class CMapActChangeStats : CMapAction
                 continue;
 
 
-            if (pCheckUnit.eUnitType == CUnit.E_TYPE.E_UNKNOWN)
+            if (pCheckUnit.eUnitType == CUnit.e_UnitType.Object)
             {
                 continue;
             }

@@ -274,7 +274,7 @@ public class CMapActDestroyMonster : CMapAction {
 				continue;
 			} //if
 
-			if(pUnit.eUnitType == CUnit.e_UnitType.User) {
+			if(pUnit.eUnitType == CUnit.e_UnitType.user) {
 				continue;
 			} //if
 
@@ -433,7 +433,7 @@ public class CMapActWaveInvoke : CMapAction {
 									continue;
 								} //if
 
-								if(pUnit.eUnitType == CUnit.e_UnitType.User) {
+								if(pUnit.eUnitType == CUnit.e_UnitType.user) {
 									continue;
 								} //if
 

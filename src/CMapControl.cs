@@ -191,7 +191,7 @@ public class CMapControl : CControl
                         strKey = "statue"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.usStatue = UInt16.Parse(lstAttributes[strKey].Value);
                         strKey = "cash"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.usCash = UInt16.Parse(lstAttributes[strKey].Value);
 
-                        if (tInfo.eType == stMapInfo.e_Type.Scenario)
+                        if (tInfo.eType == stMapInfo.e_Type.normal)
                         {
                             //정렬을 위한 순번 계산.
                             tInfo.iCalcOrderZoneMapSubNo = tInfo.usZoneNo * 10000 + tInfo.usMapNo * 100 + tInfo.usSubNo;
@@ -331,7 +331,7 @@ public class CMapControl : CControl
 
         foreach (int iMapInfo in m_dicMapInfo.Keys)
         {
-            if (m_dicMapInfo[iMapInfo].eType == stMapInfo.e_Type.Scenario &&
+            if (m_dicMapInfo[iMapInfo].eType == stMapInfo.e_Type.normal &&
                 m_dicMapInfo[iMapInfo].usZoneNo == usZone &&
                 minMapSubNo > m_dicMapInfo[iMapInfo].iCalcOrderZoneMapSubNo)
             {
@@ -377,7 +377,7 @@ public class CMapControl : CControl
     public bool IsZoneLastStage(int iMap)
     {
         stMapInfo tNowStage = GetMapInfo(iMap);
-        if (tNowStage.eType != stMapInfo.e_Type.Scenario)
+        if (tNowStage.eType != stMapInfo.e_Type.normal)
         {
             return false;
         }
@@ -451,7 +451,7 @@ public class CMapControl : CControl
     {
         bool bClear = false;
         // Reads the cleared list of the currently logged-in character.
-        int iCharacter = CClient.Instance.pUser.pUserInfo.iCharacterIndex;
+        int iCharacter = CSingleton<CClient>.Instance.pUser.pUserInfo.iCharacterIndex;
         if (dicCharacterMap.ContainsKey(iCharacter))
         {
             for (int i = 0; i < dicCharacterMap[iCharacter].Count; i++)
@@ -632,7 +632,7 @@ public class CMapControl : CControl
         {
             stMapInfo info = GetMapInfo(iKey);
 
-            if (info.eType != stMapInfo.e_Type.Scenario) continue;
+            if (info.eType != stMapInfo.e_Type.normal) continue;
 
             // The threshold is recomputed from the ref values on every pass. It therefore tracks a
             // running maximum, and the values the caller passes in act as the starting floor.
@@ -660,7 +660,7 @@ public class CMapControl : CControl
 
     public int GetLastCalcOrderNum()
     {
-        int lastCharacter = CClient.Instance.pUser.pUserInfo.iCharacterIndex;
+        int lastCharacter = CSingleton<CClient>.Instance.pUser.pUserInfo.iCharacterIndex;
 
         ushort usZoneNo = 1, usMapNo = 1, usSubNo = 1;
         int iLastClearOrderNum = 0;
@@ -696,7 +696,7 @@ public class CMapControl : CControl
         int iLastClearMapInfoIndex = 1;
         bool bClear = false;
 
-        int lastCharacter = CClient.Instance.pUser.pUserInfo.iCharacterIndex;
+        int lastCharacter = CSingleton<CClient>.Instance.pUser.pUserInfo.iCharacterIndex;
 
         if (m_dicCharacterMap.ContainsKey(lastCharacter))
         {
@@ -758,7 +758,7 @@ public class CMapControl : CControl
 
 		sClearMapInfo = new stClearMapInfo ();
 		sClearMapInfo.iMapIndex  = iMapIndex;
-		sClearMapInfo.iCharacter = CClient.Instance.pUser.pUserInfo.iCharacterIndex;
+		sClearMapInfo.iCharacter = CSingleton<CClient>.Instance.pUser.pUserInfo.iCharacterIndex;
 		sClearMapInfo.iClearCount = 0;
 		sClearMapInfo.iMaxRound = 1;
 		sClearMapInfo.bMapClear = false;

@@ -133,7 +133,7 @@ public class CMessageProcess
             COptionControl pOption = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
             // Japanese breaks mid-word, so a hyphen is inserted unless the break falls after a
             // space or newline.
-            if(pOption.eLang==ENUM_LANGUAGE.LANG_JP)
+            if(pOption.eLang==COptionControl.E_LANG.LANG_JAP)
             {
                 // Reads the character before m_iTextCount, so this assumes at least one character
                 // has been typed.
@@ -436,7 +436,7 @@ public class CMessageProcess
     /// The sprite and its position are captured only on first call; the scale is captured each call
     /// as the base for later resizing.
     /// </summary>
-    public void SetBackSpriteAutoScaleHeight(bool bValue)
+    public void SetBackSpriteAutoScaleHeight(bool bValue = true)
     {
 		BACK_SPRITE_AUTO_SCALE_HEIGHT = bValue;
 		if ( null == m_uiSprite )

@@ -38,6 +38,7 @@ public class COptionControl : CControl
     {
         CONTROL_FIX = 0,    // 고정
         CONTROL_FREE,       // 자율
+        CONTROL_KEY,        // 키보드
     }
 
     public enum E_VIBRATE

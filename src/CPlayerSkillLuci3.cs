@@ -217,7 +217,7 @@ public class CPlayerSkillLuci3 : CPlayerSkill
 					m_pUnit.pMove.vPosition, goalPosition, true, 0f));
 
 				pTriggerManager.CreateTrigger (new CTriggerCreateMissile (Time.time + m_fJumpTime + m_fDuration, 0.0f,
-					m_pUnit.iIndex, goalPosition, sMissileInfo.iIndex, sMissileInfo.strLaunchSound, sSkillInfo.iIndex));
+					m_pUnit.iIndex, goalPosition, sMissileInfo.iIndex, sMissileInfo.strLaunchSound, sSkillInfo.iIndex, Time.time + m_fJumpTime + m_fDuration));
 				float fTerm = sSkillLevel.fAttackDistance;
 				if (sMissileInfo.fModelSize > 1.0f) {
 					fTerm = sSkillLevel.fAttackDistance * sMissileInfo.fModelSize;

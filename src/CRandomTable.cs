@@ -19,6 +19,16 @@ public class CRandomTable
 
     bool      m_bCompleteLoad = false;
 
+    // Selectors of the stage script's random draws, apart from the ones the code passes as numbers.
+    public static class eTableIndex
+    {
+        public const int other_time_lose_check = 61;
+        public const int other_time_lose_check_add_1 = 62;
+        public const int other_time_lose_check_add_2 = 70;
+        public const int other_time_lose_check_add_3 = 90;
+        public const int other_time_lose_check_add_4 = 110;
+    }
+
     public CRandomTable()
     {
     }
@@ -114,6 +124,12 @@ public class CRandomTable
         iRandom = ((iRandom) % (iMax - iMin));
 
         return (iRandom + iMin);
+    }
+
+    // A percentage roll in [0, 100).
+    public int GetRandom(int iSelect)
+    {
+        return GetRandom(iSelect, 0, 100);
     }
 
     public int GetRandomNoneRepeat(int iMin, int iMax)

@@ -254,7 +254,7 @@ public class CResultUI : CUI {
             foreach(int iMapKey in pMapControl.dicClearMapInfo.Keys) 
             {
                 stMapInfo stMap = pMapControl.GetMapInfo(iMapKey);
-                if (stMap.eType != stMapInfo.e_Type.stage)
+                if (stMap.eType != stMapInfo.e_Type.normal)
                     continue;
                 if(stMap.iCalcOrderZoneMapSubNo > stCurrentSelectMap.iCalcOrderZoneMapSubNo) {
                     iMaxRound = pMapControl.dicClearMapInfo[iMapKey].iMaxRound;
@@ -719,7 +719,7 @@ public class CResultUI : CUI {
             
             CMapControl pMapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
             stMapInfo stCurrentSelectMap = pMapControl.GetMapInfo(CSingleton<CClient>.Instance.pGameMode.iSelectMap);
-            if (stCurrentSelectMap.eType == stMapInfo.e_Type.stage && CSingleton<CClient>.Instance.pGameMode.bWin) {
+            if (stCurrentSelectMap.eType == stMapInfo.e_Type.normal && CSingleton<CClient>.Instance.pGameMode.bWin) {
                 int iMapIndex = pMapControl.GetNextStageIndex(CSingleton<CClient>.Instance.pGameMode.iSelectMap);
                 stMapInfo stMap = pMapControl.GetMapInfo(iMapIndex);
                 // Next is offered only when the following stage is in the same zone.

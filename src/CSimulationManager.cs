@@ -143,7 +143,7 @@ public class CSimulationManager : CManager {
 				if(CSingleton<CClient>.Instance.pGameMode.bWin == true) 
 				{
 					if(pUnitManager.GetUserUnit ().pUnitInfo.bDied == false) {
-						pUnitManager.GetUserUnit ().SetAnimState (CUnit.eUnitAnimState.win, false);
+						pUnitManager.GetUserUnit ().SetAnimState (CAnimatorController.e_State.Win, false);
 					}
 
 					pSoundControl.Play("fx_ui_success");
@@ -151,7 +151,7 @@ public class CSimulationManager : CManager {
 				if(CSingleton<CClient>.Instance.pGameMode.bLose == true) 
 				{
 					if(pUnitManager.GetUserUnit ().pUnitInfo.bDied == false) {
-						pUnitManager.GetUserUnit ().SetAnimState (CUnit.eUnitAnimState.loose, false);
+						pUnitManager.GetUserUnit ().SetAnimState (CAnimatorController.e_State.Lose, false);
 
 						pSoundControl.Play("fx_ui_fail");
 					}

@@ -529,7 +529,7 @@ public class CSoundControl : CControl
         {
             if (pUI.strThisScene == CDefine.strScenePatch)
             {
-                if (CSingleton<CState>.Instance.m_ePatchState > CState.EPatchState.INIT)
+                if (CSingleton<CState>.Instance.m_ePatchState > CState.E_PATCH_STATE.kakaoLogo)
                 {
                     this.UpdateTitleBGM();
                 }

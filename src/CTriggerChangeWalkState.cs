@@ -1,12 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Sets a monster's walk state once at start. Soldiers and units without monster info are skipped,
+/// Sets a monster's walk state once at start. Users and units without monster info are skipped,
 /// and nothing is undone at the end.
 /// </summary>
 public class CTriggerChangeWalkState : CTrigger
 {
-    private CMonsterInfo.e_WalkState m_eWalkState = CMonsterInfo.e_WalkState.start;
+    private CMonsterInfo.e_WalkState m_eWalkState = CMonsterInfo.e_WalkState.walk;
 
     public CTriggerChangeWalkState(float fStartTime, float fDurationTime, int iIndex, CMonsterInfo.e_WalkState eWalkState) : base(fStartTime, fDurationTime, iIndex)
     {
@@ -23,7 +23,7 @@ public class CTriggerChangeWalkState : CTrigger
             return;
         }
 
-        if (pUnit.eUnitType == CUnit.e_UnitType.soldier)
+        if (pUnit.eUnitType == CUnit.e_UnitType.user)
         {
             return;
         }

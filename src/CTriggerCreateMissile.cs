@@ -28,7 +28,7 @@ public class CTriggerCreateMissile : CTrigger
 
 	private bool m_bPVPSynk;
 
-	public CTriggerCreateMissile(float fStartTime, float fDurationTime, int iIndex, Vector3 v3Target, int iMissileIndex, string strLaunchSound, int iSkillIndex, float _fStartTime, string strStartPosition = "", Vector3 v3RelativePosition = default(Vector3), Vector3 v3AbsolutePosition = default(Vector3), CUnit.e_UnitType eTargetUnitType = CUnit.e_UnitType.USER, Vector3 v3Interval = default(Vector3), bool bPVPSynk = false) : base(fStartTime, fDurationTime, iIndex)
+	public CTriggerCreateMissile(float fStartTime, float fDurationTime, int iIndex, Vector3 v3Target, int iMissileIndex, string strLaunchSound, int iSkillIndex, float _fStartTime, string strStartPosition = "", Vector3 v3RelativePosition = default(Vector3), Vector3 v3AbsolutePosition = default(Vector3), CUnit.e_UnitType eTargetUnitType = CUnit.e_UnitType.user, Vector3 v3Interval = default(Vector3), bool bPVPSynk = false) : base(fStartTime, fDurationTime, iIndex)
 	{
 		this.m_v3Target = v3Target;
 		this.m_iMissileIndex = iMissileIndex;

@@ -45,7 +45,7 @@ public class CTriggerCreateMonsterSkill : CTrigger
             return;
 
         // Players never receive monster skills from this trigger.
-        if (unit.eUnitType != CUnit.e_UnitType.player)
+        if (unit.eUnitType != CUnit.e_UnitType.user)
         {
             CAIManager tAIManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
 

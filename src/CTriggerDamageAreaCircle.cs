@@ -58,7 +58,7 @@ public class CTriggerDamageAreaCircle : CTrigger
         CUnit.e_UnitType eUnitType = unit.eUnitType;
 
         // A player caster needs a valid skill entry; other casters skip this check.
-        if (eUnitType == CUnit.e_UnitType.player)
+        if (eUnitType == CUnit.e_UnitType.user)
         {
             stSkillInfo skill = tSkillControl.GetSkillInfo(m_iSkillindex);
             if (skill.iIndex == 0)
@@ -122,7 +122,7 @@ public class CTriggerDamageAreaCircle : CTrigger
 
                     int iMissileIndex = 0;
 
-                    if (eUnitType == CUnit.e_UnitType.player)
+                    if (eUnitType == CUnit.e_UnitType.user)
                     {
                         stSkillInfo skillOffset = tSkillControl.GetSkillInfo(m_iSkillindex);
                         iMissileIndex = skillOffset.iMissileIndex;

@@ -26,11 +26,11 @@ public class CTriggerDieKnockback : CTrigger
 			return;
 		}
 		// Monsters that cannot move, are knockback immune or teleport are not pushed.
-		if (unit.eUnitType != CUnit.e_UnitType.USER && unit.pMonsterInfo.fSpeedMS == 0f)
+		if (unit.eUnitType != CUnit.e_UnitType.user && unit.pMonsterInfo.fSpeedMS == 0f)
 		{
 			return;
 		}
-		if (unit.eUnitType != CUnit.e_UnitType.USER && (unit.pMonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.knuckbackImmune) != null || unit.pMonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.teleport) != null))
+		if (unit.eUnitType != CUnit.e_UnitType.user && (unit.pMonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.knuckbackImmune) != null || unit.pMonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.teleport) != null))
 		{
 			return;
 		}

@@ -110,7 +110,7 @@ public class CTriggerDotDamage : CTrigger
             m_fDamageTime = 0.0f;
 
             // Periodic numbers are shown only when the attacker is not a soldier.
-            if (pAttackUnit.eUnitType != CUnit.e_UnitType.soldier)
+            if (pAttackUnit.eUnitType != CUnit.e_UnitType.user)
             {
                 displayDotDamage(pDamageUnit.pVisual.pTransform.position);
             }

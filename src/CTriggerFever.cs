@@ -28,7 +28,7 @@ public class CTriggerFever : CTrigger
         if (unit == null)
             return;
 
-        if (unit.eUnitType != CUnit.e_UnitType.player)
+        if (unit.eUnitType != CUnit.e_UnitType.user)
             return;
 
         // Saved so Update can recolour by visual index without looking the unit up each time.

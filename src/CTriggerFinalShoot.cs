@@ -25,7 +25,7 @@ public class CTriggerFinalShoot : CTrigger
 			cTriggerManager.CreateTrigger(new CTriggerUnitSlow(Time.time, this.m_fDurationTime, cUnitManager.lstUnit[i].iIndex, 0.2f));
 			// User units stay unbeatable until one second past the end; an existing later value is
 			// never shortened.
-			if (cUnitManager.lstUnit[i].eUnitType == CUnit.e_UnitType.USER && cUnitManager.lstUnit[i].pUnitInfo.fUnBeatableFinalShot < this.fEndTime + 1f)
+			if (cUnitManager.lstUnit[i].eUnitType == CUnit.e_UnitType.user && cUnitManager.lstUnit[i].pUnitInfo.fUnBeatableFinalShot < this.fEndTime + 1f)
 			{
 				cUnitManager.lstUnit[i].pUnitInfo.fUnBeatableFinalShot = this.fEndTime + 1f;
 			}

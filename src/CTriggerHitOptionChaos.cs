@@ -30,9 +30,9 @@ public class CTriggerHitOptionChaos : CTrigger
         // when the stun ends.
         CMonsterInfo.e_WalkState eWalkState = CMonsterInfo.e_WalkState.walk;
 
-        if(unit.eUnitType == CUnit.e_UnitType.player)
+        if(unit.eUnitType == CUnit.e_UnitType.user)
         {
-            unit.SetAnimState(CAnimatorController.e_State.Stun);
+            unit.SetAnimState(CAnimatorController.e_State.Hit);
             unit.SetMoveSpeed(0f);
         }
         else
@@ -97,7 +97,7 @@ public class CTriggerHitOptionChaos : CTrigger
         if (unit == null)
             return;
 
-        if(unit.eUnitType == CUnit.e_UnitType.player)
+        if(unit.eUnitType == CUnit.e_UnitType.user)
         {
             unit.SetAnimState(CAnimatorController.e_State.Idle);
             unit.SetMoveSpeed(0f);
@@ -120,7 +120,7 @@ public class CTriggerHitOptionChaos : CTrigger
 
         bool bWalk = true;
 
-        if(unit.eUnitType == CUnit.e_UnitType.player)
+        if(unit.eUnitType == CUnit.e_UnitType.user)
         {
             unit.SetAnimState(CAnimatorController.e_State.Idle);
             unit.SetMoveSpeed(1f);

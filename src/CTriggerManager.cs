@@ -104,11 +104,12 @@ public class CTriggerManager : CManager
     /// <summary>
     /// @brief: 트리거 만들기.
     /// </summary>
-    public void CreateTrigger(CTrigger pTrigger)
+    public CTrigger CreateTrigger(CTrigger pTrigger)
     {
         // The trigger receives this manager's manager list so that it can reach other managers.
         pTrigger.lstManager = this.lstManager;
         m_lstTrigger.Add(pTrigger);   
+        return pTrigger;
     }
 
     /// <summary>

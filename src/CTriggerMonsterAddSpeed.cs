@@ -17,7 +17,7 @@ public class CTriggerMonsterAddSpeed : CTrigger
 
         CUnit unit = tUnitManager.GetUnit (iIndex);				 
 
-        if (unit != null && unit.eUnitType != CUnit.e_UnitType.player)
+        if (unit != null && unit.eUnitType != CUnit.e_UnitType.user)
         {
             // fPercent is a multiplier: 1.5 adds half the base walk and run speed, and 1 adds
             // nothing.
@@ -38,7 +38,7 @@ public class CTriggerMonsterAddSpeed : CTrigger
 
         CUnit unit = tUnitManager.GetUnit (iIndex);
 
-        if (unit != null && unit.eUnitType != CUnit.e_UnitType.player)
+        if (unit != null && unit.eUnitType != CUnit.e_UnitType.user)
         {
             // The added speeds are cleared instead of subtracted, so overlapping speed triggers do
             // not stack cleanly.

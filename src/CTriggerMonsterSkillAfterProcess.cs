@@ -22,7 +22,7 @@ public class CTriggerMonsterSkillAfterProcess : CTrigger
 			return;
 		}
 		// Only monsters carry these skills; users are skipped.
-		if (unit.eUnitType == CUnit.e_UnitType.USER)
+		if (unit.eUnitType == CUnit.e_UnitType.user)
 		{
 			return;
 		}

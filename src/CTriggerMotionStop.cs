@@ -30,7 +30,7 @@ public class CTriggerMotionStop : CTrigger
 
         pUnit.pUnitInfo.bMotionStop = true;
 
-        if (pUnit.eUnitType != CUnit.e_UnitType.soldier)
+        if (pUnit.eUnitType != CUnit.e_UnitType.user)
         {
             // This is expected to fill lstMonsterSkillBackup, which OnDestroy reads and then
             // empties.
@@ -56,7 +56,7 @@ public class CTriggerMotionStop : CTrigger
 
         pUnit.pUnitInfo.bMotionStop = false;
 
-        if (pUnit.eUnitType != CUnit.e_UnitType.soldier)
+        if (pUnit.eUnitType != CUnit.e_UnitType.user)
         {
             CAIManager aiManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
             for (int i = 0; i < pUnit.pMonsterInfo.lstMonsterSkillBackup.Count; ++i)

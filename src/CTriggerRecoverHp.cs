@@ -38,7 +38,7 @@ public class CTriggerRecoverHp : CTrigger
 
         // The blood overlay is only refreshed if the soldier started at or below 30% HP, so the
         // heal can clear it once HP rises above that line.
-        if (eUnitType == CUnit.e_UnitType.soldier == true)
+        if (eUnitType == CUnit.e_UnitType.user == true)
         {
             bUpdateFxBlood = unit.pPlayerInfo.fHP / unit.pUnitInfo.fMaxHP * 100.0f <= 30.0f;
         }
@@ -54,7 +54,7 @@ public class CTriggerRecoverHp : CTrigger
         // is granted here so the total reaches iRecoveryHp. Overshoot is not taken back.
         if (iRecoveryHp > fTempHp)
         {
-            if (eUnitType == CUnit.e_UnitType.soldier == true)
+            if (eUnitType == CUnit.e_UnitType.user == true)
             {
                 UpdateUserHp(iRecoveryHp - fTempHp);
             }
@@ -76,7 +76,7 @@ public class CTriggerRecoverHp : CTrigger
         }
         fWaitTime = 0.0f;
 
-        if (eUnitType == CUnit.e_UnitType.soldier == true)
+        if (eUnitType == CUnit.e_UnitType.user == true)
         {
             UpdateUserHp(fTimeHp);
         }
@@ -101,7 +101,7 @@ public class CTriggerRecoverHp : CTrigger
             return;
         }
 
-        if (unit.eUnitType != CUnit.e_UnitType.soldier)
+        if (unit.eUnitType != CUnit.e_UnitType.user)
         {
             return;
         }

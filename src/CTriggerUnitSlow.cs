@@ -33,7 +33,7 @@ public class CTriggerUnitSlow : CTrigger
 		}
 		// On end, the normal motion speed is restored through the setter that matches the unit
 		// type.
-		if (unit.eUnitType == CUnit.e_UnitType.USER)
+		if (unit.eUnitType == CUnit.e_UnitType.user)
 		{
 			unit.SetUserCurrentMotionSpeed(CAnimatorController.e_State.None);
 		}

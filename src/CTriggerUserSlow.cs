@@ -23,7 +23,7 @@ public class CTriggerUserSlow : CTrigger
             return;
         }
 
-        if (unit.eUnitType != CUnit.e_UnitType.soldier)
+        if (unit.eUnitType != CUnit.e_UnitType.user)
         {
             return;
         }
@@ -44,7 +44,7 @@ public class CTriggerUserSlow : CTrigger
             return;
         }
 
-        if (unit.eUnitType != CUnit.e_UnitType.soldier)
+        if (unit.eUnitType != CUnit.e_UnitType.user)
         {
             return;
         }
@@ -65,7 +65,7 @@ public class CTriggerUserSlow : CTrigger
             return;
         }
 
-        if (unit.eUnitType != CUnit.e_UnitType.soldier)
+        if (unit.eUnitType != CUnit.e_UnitType.user)
         {
             return;
         }

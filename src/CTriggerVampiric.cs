@@ -81,7 +81,7 @@ public class CTriggerVampiric : CTrigger
                 m_pVisual.pTransform.localPosition = v3Pos;
 
 
-                if (unit.eUnitType == CUnit.e_UnitType.soldier)
+                if (unit.eUnitType == CUnit.e_UnitType.user)
                 {
                     CTriggerManager triggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
                     // Soldiers heal through a 0.5 s CTriggerRecoverHp so the HP bar and blood

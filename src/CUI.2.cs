@@ -270,7 +270,7 @@ public partial class CUI : MonoBehaviour {
 	}
 
 	//ChildUI Add To ParentsUI [strParent, strIndex]
-	public bool AddDynamicUI(Component pComponent, string strParent, string strIndex) {
+	public bool AddDynamicUI(Component pComponent, string strParent, string strIndex = "") {
 		
 		if (m_dicUI == null) {
 			return false;

@@ -251,7 +251,7 @@ public partial class CUI : MonoBehaviour {
 		return m_pUIDraggablePanel.lastPos;
 	}
 	
-	public IEnumerator UIDraggablePanelRestrictWithinBoundsForce(string strUIName, float fDelay)
+	public IEnumerator UIDraggablePanelRestrictWithinBoundsForce(string strUIName, float fDelay = 0f)
 	{
 		yield return new WaitForSeconds(fDelay);
 
@@ -824,7 +824,7 @@ public partial class CUI : MonoBehaviour {
 		{
 			PopupError(10000157);
 		}
-		else if(CSingleton<Table.CTableForbiddenNames>.Instance.CheckForibbdenNames(strNick, out strFindName) == true)
+		else if(CSingleton<Table.CTableForbiddenNames>.Instance.CheckForibbdenNames(strNick, out strFindName) != 0)
 		{
 			PopupError(10000158);
 		}

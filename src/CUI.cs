@@ -77,16 +77,6 @@ public partial class CUI : MonoBehaviour
     private Dictionary<string, float> m_dicAllActiveUI = new Dictionary<string, float>();
     private string m_strInputScene = string.Empty;
 
-    private enum e_GoogleLogin
-    {
-        e_Success = 0,
-        e_ServerError = 1,
-        e_BillingUnavaliable = 2,
-        e_UserCanceled = 3,
-        e_ItemAlreadyOwned = 4,
-        e_Com = 5
-    };
-
     private e_GoogleLogin m_eGoogleLogin;
 
     // 텍스쳐는 모든 UI가 종료될 때 지워준다.

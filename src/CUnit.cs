@@ -3,6 +3,12 @@ using System.Collections.Generic;
 
 public class CUnit
 {
+    // Level keys of stCharacterInfo.dicStatus.
+    public static class e_Tier
+    {
+        public const byte mob = 1;
+    }
+
     public enum e_UnitType
     {
         user,
@@ -487,7 +493,12 @@ public class CUnit
         m_pAnimatorController.SetAnimState(iState, bSkillMotion);
     }
 
-    public void SetAnimSubState(float fState)
+    public void SetAnimState(CAnimatorController.e_State eState, bool bSkillMotion = false)
+    {
+        SetAnimState((int)eState, bSkillMotion);
+    }
+
+    public void SetAnimSubState(float fState = 0.0f)
     {
         if (m_pAnimatorController == null)
             return;
@@ -944,7 +955,7 @@ public class CUnit
                 {
                     // The dash target is stored by unit index for the dash motion to read.
                     pPlayerInfo.iDashTargetIndex = pUnit.iIndex;
-                    SetAnimState((int)CAnimatorController.e_State.Dash);
+                    SetAnimState((int)CAnimatorController.e_State.DashStart);
                     return true;
                 }
             }

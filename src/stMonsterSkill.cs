@@ -106,6 +106,7 @@ public struct stMonsterSkill
         restraint,
         knockBack,
         restraint_violet,
+        end,
     }
     public e_Option eOption;
     public float fOptionTime;

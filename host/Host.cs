@@ -1,0 +1,113 @@
+// The start: does the Unity player's part. Packs the tables, sets the paths, loads the first scene, runs frames
+// and reads script commands (see Run) from --script FILE or standard input.
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+public static class Host
+{
+	// host [--scene NAME] [--data DIR] [--script FILE]; exits 0 at quit or the end of the input.
+	public static int Main(string[] args)
+	{
+		string strScene = "Patch", strScript = null;
+		string strData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-host");
+		for (int i = 0; i + 1 < args.Length; i += 2)
+		{
+			if (args[i] == "--scene")
+				strScene = args[i + 1];
+			else if (args[i] == "--data")
+				strData = Path.GetFullPath(args[i + 1]);
+			else if (args[i] == "--script")
+				strScript = args[i + 1];
+			else
+			{
+				Console.WriteLine("usage: host [--scene NAME] [--data DIR] [--script FILE]");
+				return 2;
+			}
+		}
+		EngineLoop.Init(null, Path.Combine(strData, "StreamingAssets"), strData);
+		Tables.Pack(Path.Combine(EngineLoop.AssetsPath, "Tables"), Application.streamingAssetsPath);
+		EngineLoop.LoadScene(strScene);
+		using (TextReader input = strScript != null ? File.OpenText(strScript) : Console.In)
+			Run(input);
+		return 0;
+	}
+
+	// One command a line: frames N | wait SECONDS | click NAME | press NAME | release NAME | key CODE |
+	// axis NAME VALUE | labels [TEXT] | scene | coupon [CODE] | quit.  '#' starts a comment.
+	public static void Run(TextReader input)
+	{
+		string strLine;
+		while (!EngineLoop.QuitRequested && (strLine = input.ReadLine()) != null)
+		{
+			strLine = strLine.Trim();
+			if (strLine.Length == 0 || strLine[0] == '#')
+				continue;
+			int iSpace = strLine.IndexOf(' ');
+			string strCmd = iSpace < 0 ? strLine : strLine.Substring(0, iSpace);
+			string strArg = iSpace < 0 ? "" : strLine.Substring(iSpace + 1).Trim();
+			switch (strCmd)
+			{
+			case "frames":
+				Frames(int.Parse(strArg, CultureInfo.InvariantCulture));
+				break;
+			case "wait":
+				Frames((int)Math.Ceiling(float.Parse(strArg, CultureInfo.InvariantCulture) / EngineLoop.FIXED_STEP - 1e-4));
+				break;
+			case "click":
+				Send(strArg, "OnClick", null);
+				break;
+			case "press":
+				Send(strArg, "OnPress", true);
+				break;
+			case "release":
+				Send(strArg, "OnPress", false);
+				break;
+			case "key":
+				EngineLoop.PressKey(strArg);
+				break;
+			case "axis":
+				int iLast = strArg.LastIndexOf(' ');
+				EngineLoop.SetAxis(strArg.Substring(0, iLast).Trim(), float.Parse(strArg.Substring(iLast + 1), CultureInfo.InvariantCulture));
+				break;
+			case "labels":
+				foreach (UILabel label in (UILabel[])UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
+				{
+					string strText = label.text ?? "";
+					if (strText.Contains(strArg) || label.name.Contains(strArg))
+						Console.WriteLine(label.name + "=" + strText.Replace("\n", "\\n"));
+				}
+				break;
+			case "scene":
+				Console.WriteLine("scene=" + EngineLoop.SceneName);
+				break;
+			case "coupon":
+				// The player's entry in the Igaworks coupon dialog.
+				IgaworksUnityPluginAOS.Coupon.EnterCoupon(strArg);
+				break;
+			case "quit":
+				return;
+			default:
+				Console.WriteLine("host: unknown command " + strCmd);
+				break;
+			}
+		}
+	}
+
+	static void Frames(int iCount)
+	{
+		for (int i = 0; i < iCount && !EngineLoop.QuitRequested; ++i)
+			EngineLoop.Frame();
+	}
+
+	// The NGUI click/press: the message goes to the live active object of that name (or path).
+	static void Send(string strName, string strMethod, object pValue)
+	{
+		GameObject go = GameObject.Find(strName);
+		if (go == null)
+			Console.WriteLine("host: no active object " + strName);
+		else
+			go.SendMessage(strMethod, pValue);
+	}
+}

@@ -1,0 +1,2 @@
+// Named by CMapControl's using; nothing from it is used.
+namespace LibUI { internal class NamespaceMarker { } }

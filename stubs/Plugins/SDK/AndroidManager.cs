@@ -1,0 +1,186 @@
+// Stands in for AndroidManager, the game's Android Java bridge: each request is answered from this machine through the callback the game registered.
+using System;
+using System.Collections;
+using System.Globalization;
+using UnityEngine;
+
+public class AndroidManager : PluginSingleton<AndroidManager>
+{
+	// Timer lengths of the device's reward timers (the game's CDefine RECEIVE_ITEM_COUNT and AD*_POSSIBLE_ON_COUNT).
+	private const float GOLD_TIMER = 10800f;
+	private const float AD_TIMER = 420f;
+	private const float AD2_TIMER = 420f;
+	private const float AD3_TIMER = 43200f;
+
+	// Test-only settings: the app list answer of requestCheckApp ("package|name|language", empty when none
+	// is suspicious) and the rate of the device clock against the wall clock (1 = no drift).
+	public static string strSuspiciousAppForTest = string.Empty;
+	public static double dClockRateForTest = 1.0;
+
+	public AndroidJavaObject activity;
+	public Action<string> onCheckAppEvent;
+	public Action<string> onCheckLVLEvent;
+	public Action<string> onCheckLicenseNaverEvent;
+	public Action<string> onCheckNetworkStateFileEvent;
+	public Action<string> onCheckNetworkStateMainEvent;
+	public Action<string> onCheckNetworkStatePatchEvent;
+	public Action<string> onCheckPermissionMovieEvent;
+	public Action<string> onCheckRuntimeModeEvent;
+	public Action<string> onCheckSignEvent;
+	public Action<string> onCheckTimeEvent;
+	public Action<string> onCheckVersionEvent;
+	public Action<string> onDefaultLanguageEvent;
+	public Action<string> onLaunchForPackageEvent;
+	public Action<string> onRequestScreenShotEvent;
+	public Action<string> onTelephoneStateEvent;
+
+	// Game time at which each timer ends; a timer never started has ended.
+	private float m_fGoldEnd;
+	private float m_fAdEnd;
+	private float m_fAd2End;
+	private float m_fAd3End;
+
+	private DateTime m_dtClockStart = DateTime.Now;
+	private DateTime m_dtClockLast = DateTime.Now;
+	private double m_dDeviceSeconds;
+	private long m_lClockReports;
+
+	private void Awake()
+	{
+		KeepAcrossScenes();
+	}
+
+	// One time report a second of the device clock: "yyMMddHHmmss|gold|ad|ad2|ad3", the timers in seconds left.
+	private void Update()
+	{
+		DateTime dtNow = DateTime.Now;
+		m_dDeviceSeconds += (dtNow - m_dtClockLast).TotalSeconds * dClockRateForTest;
+		m_dtClockLast = dtNow;
+		while (m_lClockReports < (long)m_dDeviceSeconds)
+		{
+			m_lClockReports++;
+			if (onCheckTimeEvent == null)
+			{
+				continue;
+			}
+			string strTime = m_dtClockStart.AddSeconds(m_lClockReports).ToString("yyMMddHHmmss", CultureInfo.InvariantCulture);
+			onCheckTimeEvent(string.Format("{0}|{1}|{2}|{3}|{4}", strTime, Left(m_fGoldEnd), Left(m_fAdEnd), Left(m_fAd2End), Left(m_fAd3End)));
+		}
+	}
+
+	private int Left(float fEnd)
+	{
+		return Math.Max(0, (int)Math.Ceiling(fEnd - Time.time));
+	}
+
+	private void Answer(Func<Action<string>> pEvent, string strValue)
+	{
+		StartCoroutine(AnswerNextFrame(pEvent, strValue));
+	}
+
+	private IEnumerator AnswerNextFrame(Func<Action<string>> pEvent, string strValue)
+	{
+		yield return null;
+		Action<string> pCallback = pEvent();
+		if (pCallback != null)
+		{
+			pCallback(strValue);
+		}
+	}
+
+	public void requestDefaultLanguage()
+	{
+		Answer(() => onDefaultLanguageEvent, CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
+	}
+
+	public void requestCheckNetworkState(string strFrom)
+	{
+		switch (strFrom)
+		{
+			case "Patch": Answer(() => onCheckNetworkStatePatchEvent, "TYPE_WIFI"); break;
+			case "Main": Answer(() => onCheckNetworkStateMainEvent, "TYPE_WIFI"); break;
+			case "File": Answer(() => onCheckNetworkStateFileEvent, "TYPE_WIFI"); break;
+		}
+	}
+
+	// "package|version name|version code|patch address": the game's own package name and ResourceSwitcher's
+	// version values; no patch server.
+	public void requestCheckVersion()
+	{
+		Answer(() => onCheckVersionEvent, "com.calmetro.demonghunter|1.0|0|");
+	}
+
+	// An unsigned build has no signature, so the game's own check refuses it.
+	public void requestCheckSign()
+	{
+		Answer(() => onCheckSignEvent, string.Empty);
+	}
+
+	public void requestCheckApp()
+	{
+		Answer(() => onCheckAppEvent, strSuspiciousAppForTest);
+	}
+
+	// "API level|OS version": not an Android device, so API level 0.
+	public void requestCheckRuntimeMode()
+	{
+		Version pVersion = Environment.OSVersion.Version;
+		Answer(() => onCheckRuntimeModeEvent, string.Format("0|{0}.{1}.{2}", pVersion.Major, pVersion.Minor, Math.Max(0, pVersion.Build)));
+	}
+
+	public void requestCheckPermissionMovie()
+	{
+		Answer(() => onCheckPermissionMovieEvent, "YES");
+	}
+
+	// No other package is installed here.
+	public void requestLaunchForPackage(string strPackage, string strMode)
+	{
+		Answer(() => onLaunchForPackageEvent, string.Format("{0}|{1}|invalid", strPackage, strMode));
+	}
+
+	public void requestLaunchForPackageAdd(string strPackage, string strMode)
+	{
+		Answer(() => onLaunchForPackageEvent, string.Format("{0}|{1}|invalid", strPackage, strMode));
+	}
+
+	public void requestScreenShot(string strTitle, string strSubject, string strText, string strImagePath, string strPackage)
+	{
+		Answer(() => onRequestScreenShotEvent, "Fail|" + strPackage);
+	}
+
+	public void requestShare(string strTitle, string strSubject, string strText, string strImagePath, string strChooserTitle)
+	{
+		Debug.Log("AndroidManager: share " + strImagePath);
+	}
+
+	// The alarm goes with the gold timer, which it starts again.
+	public void requestAlarm(string strActivity, string strTitle, string strMessage, bool bOn)
+	{
+		m_fGoldEnd = Time.time + GOLD_TIMER;
+	}
+
+	public void requestAd()
+	{
+		m_fAdEnd = Time.time + AD_TIMER;
+	}
+
+	public void requestAd2()
+	{
+		m_fAd2End = Time.time + AD2_TIMER;
+	}
+
+	public void requestAd3()
+	{
+		m_fAd3End = Time.time + AD3_TIMER;
+	}
+
+	public void requestSetFX(string strOn)
+	{
+	}
+
+	public void requestVibrate(long lTime)
+	{
+		Debug.Log("AndroidManager: vibrate " + lTime);
+	}
+}

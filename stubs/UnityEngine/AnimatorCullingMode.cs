@@ -1,0 +1,7 @@
+// Stands in for the Unity engine's AnimatorCullingMode.
+namespace UnityEngine
+{
+	public enum AnimatorCullingMode
+	{
+	}
+}

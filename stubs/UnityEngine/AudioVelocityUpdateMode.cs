@@ -1,0 +1,7 @@
+// Stands in for the Unity engine's AudioVelocityUpdateMode.
+namespace UnityEngine
+{
+	public enum AudioVelocityUpdateMode
+	{
+	}
+}

@@ -1,0 +1,195 @@
+// Stands in for UnityEngine.Physics: trigger overlaps each fixed step (OnTriggerEnter/OnTriggerExit) and Raycast,
+// on the colliders' simple shapes.
+using System;
+using System.Collections.Generic;
+using NV3 = System.Numerics.Vector3;
+
+namespace UnityEngine
+{
+	public class Physics
+	{
+		static HashSet<(Collider, Collider)> s_setTouching = new HashSet<(Collider, Collider)>();
+
+		internal static void Reset() { s_setTouching.Clear(); }
+
+		static List<Collider> Live()
+		{
+			List<Collider> lst = new List<Collider>();
+			foreach (GameObject go in EngineLoop.s_lstLive)
+				if (!go.m_bDestroyed && go.activeInHierarchy)
+					foreach (Component c in go.m_lstComponents)
+						if (c is Collider && !c.m_bDestroyed && ((Collider)c).enabled)
+							lst.Add((Collider)c);
+			return lst;
+		}
+
+		static Rigidbody Body(Collider c)
+		{
+			for (Transform t = c.transform; (object)t != null; t = t.m_pParent)
+			{
+				Rigidbody r = t.m_pGameObject.GetComponent<Rigidbody>();
+				if ((object)r != null)
+					return r;
+			}
+			return null;
+		}
+
+		// Any two colliders of different objects and bodies, one of them a trigger, touch when their shapes overlap.
+		internal static void Step()
+		{
+			List<Collider> lst = Live();
+			HashSet<(Collider, Collider)> setNow = new HashSet<(Collider, Collider)>();
+			for (int i = 0; i < lst.Count; ++i)
+				for (int j = i + 1; j < lst.Count; ++j)
+				{
+					Collider a = lst[i], b = lst[j];
+					if ((a.isTrigger || b.isTrigger) && (object)a.m_pGameObject != b.m_pGameObject && (Body(a) == null || Body(a) != Body(b)) && Overlap(a, b))
+						setNow.Add(a.m_iId < b.m_iId ? (a, b) : (b, a));
+				}
+			foreach ((Collider, Collider) p in setNow)
+				if (!s_setTouching.Contains(p))
+					Tell("OnTriggerEnter", p.Item1, p.Item2);
+			foreach ((Collider, Collider) p in s_setTouching)
+				if (!setNow.Contains(p) && p.Item1 && p.Item2 && p.Item1.enabled && p.Item2.enabled)
+					Tell("OnTriggerExit", p.Item1, p.Item2);
+			s_setTouching = setNow;
+		}
+
+		static void Tell(string strMethod, Collider a, Collider b)
+		{
+			if (a)
+				a.m_pGameObject.Deliver(strMethod, b);
+			if (b)
+				b.m_pGameObject.Deliver(strMethod, a);
+		}
+
+		static bool Overlap(Collider a, Collider b)
+		{
+			NV3 a0, a1, b0, b1;
+			float ra, rb;
+			bool bBoxA = a.Shape(out a0, out a1, out ra), bBoxB = b.Shape(out b0, out b1, out rb);
+			if (bBoxA && bBoxB)
+				return a0.X <= b1.X && b0.X <= a1.X && a0.Y <= b1.Y && b0.Y <= a1.Y && a0.Z <= b1.Z && b0.Z <= a1.Z;
+			if (bBoxA || bBoxB)
+			{
+				NV3 vMin = bBoxA ? a0 : b0, vMax = bBoxA ? a1 : b1, p = bBoxA ? b0 : a0, q = bBoxA ? b1 : a1;
+				float r = bBoxA ? rb : ra;
+				NV3 v = ClosestOnSegment(p, q, (vMin + vMax) * 0.5f);
+				for (int i = 0; i < 4; ++i)
+					v = ClosestOnSegment(p, q, NV3.Clamp(v, vMin, vMax));
+				return NV3.Distance(v, NV3.Clamp(v, vMin, vMax)) <= r;
+			}
+			NV3 c1, c2;
+			SegmentSegment(a0, a1, b0, b1, out c1, out c2);
+			return NV3.Distance(c1, c2) <= ra + rb;
+		}
+
+		static NV3 ClosestOnSegment(NV3 a, NV3 b, NV3 p)
+		{
+			NV3 d = b - a;
+			float fLen = d.LengthSquared();
+			return fLen <= 1e-12f ? a : a + d * Math.Clamp(NV3.Dot(p - a, d) / fLen, 0f, 1f);
+		}
+
+		// The closest points of segments p1-q1 and p2-q2.
+		static void SegmentSegment(NV3 p1, NV3 q1, NV3 p2, NV3 q2, out NV3 c1, out NV3 c2)
+		{
+			NV3 d1 = q1 - p1, d2 = q2 - p2, r = p1 - p2;
+			float a = NV3.Dot(d1, d1), e = NV3.Dot(d2, d2), f = NV3.Dot(d2, r), s, t;
+			if (a <= 1e-12f && e <= 1e-12f)
+				s = t = 0f;
+			else if (a <= 1e-12f)
+			{
+				s = 0f;
+				t = Math.Clamp(f / e, 0f, 1f);
+			}
+			else
+			{
+				float c = NV3.Dot(d1, r);
+				if (e <= 1e-12f)
+				{
+					t = 0f;
+					s = Math.Clamp(-c / a, 0f, 1f);
+				}
+				else
+				{
+					float b = NV3.Dot(d1, d2), fDenom = a * e - b * b;
+					s = fDenom > 1e-12f ? Math.Clamp((b * f - c * e) / fDenom, 0f, 1f) : 0f;
+					t = (b * s + f) / e;
+					if (t < 0f)
+					{
+						t = 0f;
+						s = Math.Clamp(-c / a, 0f, 1f);
+					}
+					else if (t > 1f)
+					{
+						t = 1f;
+						s = Math.Clamp((b - c) / a, 0f, 1f);
+					}
+				}
+			}
+			c1 = p1 + d1 * s;
+			c2 = p2 + d2 * t;
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity); }
+
+		// The nearest collider the ray meets within maxDistance (the "Ignore Raycast" layer 2 is skipped).
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+		{
+			hitInfo = new RaycastHit();
+			NV3 o = Transform.N(ray.origin), d = NV3.Normalize(Transform.N(ray.direction));
+			float fMax = Math.Min(maxDistance, 1e6f), fBest = float.MaxValue;
+			foreach (Collider c in Live())
+			{
+				if (c.m_pGameObject.layer == 2)
+					continue;
+				NV3 a, b;
+				float r, fHit;
+				if (c.Shape(out a, out b, out r) ? !RayBox(o, d, a, b, out fHit) : !RaySegment(o, d, fMax, a, b, r, out fHit))
+					continue;
+				if (fHit <= fMax && fHit < fBest)
+				{
+					fBest = fHit;
+					hitInfo.m_pCollider = c;
+					hitInfo.point = Transform.U(o + d * fHit);
+					hitInfo.distance = fHit;
+				}
+			}
+			return (object)hitInfo.m_pCollider != null;
+		}
+
+		static bool RayBox(NV3 o, NV3 d, NV3 vMin, NV3 vMax, out float fHit)
+		{
+			float tMin = 0f, tMax = float.MaxValue;
+			for (int i = 0; i < 3; ++i)
+			{
+				float fO = i == 0 ? o.X : i == 1 ? o.Y : o.Z, fD = i == 0 ? d.X : i == 1 ? d.Y : d.Z;
+				float fLo = i == 0 ? vMin.X : i == 1 ? vMin.Y : vMin.Z, fHi = i == 0 ? vMax.X : i == 1 ? vMax.Y : vMax.Z;
+				if (Math.Abs(fD) < 1e-9f)
+				{
+					if (fO < fLo || fO > fHi)
+					{
+						fHit = 0f;
+						return false;
+					}
+					continue;
+				}
+				float t1 = (fLo - fO) / fD, t2 = (fHi - fO) / fD;
+				tMin = Math.Max(tMin, Math.Min(t1, t2));
+				tMax = Math.Min(tMax, Math.Max(t1, t2));
+			}
+			fHit = tMin;
+			return tMin <= tMax;
+		}
+
+		static bool RaySegment(NV3 o, NV3 d, float fMax, NV3 a, NV3 b, float r, out float fHit)
+		{
+			NV3 c1, c2;
+			SegmentSegment(o, o + d * fMax, a, b, out c1, out c2);
+			float fDist = NV3.Distance(c1, c2);
+			fHit = Math.Max(0f, NV3.Distance(o, c1) - (float)Math.Sqrt(Math.Max(0f, r * r - fDist * fDist)));
+			return fDist <= r;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for UnityEngine.SocialPlatforms.IUserProfile: a player's profile (the base of ILocalUser).
+namespace UnityEngine.SocialPlatforms
+{
+	public interface IUserProfile
+	{
+	}
+}

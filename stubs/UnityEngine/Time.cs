@@ -1,0 +1,32 @@
+// Stands in for UnityEngine.Time: game time advancing a fixed 1/30 s a frame, scaled by timeScale.
+namespace UnityEngine
+{
+	public sealed class Time
+	{
+		internal static double s_dTime;
+		static float s_fTimeScale = 1f;
+
+		public static float deltaTime { get; private set; }
+
+		public static float unscaledDeltaTime { get { return EngineLoop.FIXED_STEP; } }
+
+		public static float fixedTime { get { return (float)s_dTime; } }
+
+		public static float time { get { return (float)s_dTime; } }
+
+		public static float timeScale { get { return s_fTimeScale; } set { s_fTimeScale = value < 0f ? 0f : value; } }
+
+		internal static void Advance()
+		{
+			deltaTime = EngineLoop.FIXED_STEP * s_fTimeScale;
+			s_dTime += deltaTime;
+		}
+
+		internal static void Reset()
+		{
+			s_dTime = 0;
+			s_fTimeScale = 1f;
+			deltaTime = 0f;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for the Unity engine's TrailRenderer.
+namespace UnityEngine
+{
+	public class TrailRenderer : Renderer
+	{
+	}
+}

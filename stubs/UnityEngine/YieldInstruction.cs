@@ -1,0 +1,7 @@
+// Stands in for UnityEngine.YieldInstruction: the base of what a coroutine may yield to wait.
+namespace UnityEngine
+{
+	public class YieldInstruction
+	{
+	}
+}
