@@ -39,7 +39,10 @@ public static class Tables
 		{
 			string strName = Path.GetFileNameWithoutExtension(strXml);
 			(string strTarget, string strPrefix) reader;
-			if (!s_dicReaders.TryGetValue(strName, out reader))
+			// CMapManager: each stage's map file "Map/<name>", with the stage table's key.
+			if (Path.GetFileName(Path.GetDirectoryName(strXml)) == "Map" && !s_dicReaders.ContainsKey(strName))
+				reader = ("Map/" + strName + ".lkt", "TABLE_PASSWORD_PLACEHOLDER");
+			else if (!s_dicReaders.TryGetValue(strName, out reader))
 			{
 				Console.WriteLine("host: no reader known for " + Path.GetRelativePath(strTablesDir, strXml) + "; not packed");
 				continue;

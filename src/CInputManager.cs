@@ -263,7 +263,7 @@ public class CInputManager : CManager
 				}
 
 				// 화살스킬 차지중일 때
-				CPlayerSkill	pSkill	=	pUnitManager.GetUserUnit().pPlayerInfo.GetHavePlayerSkill( (byte)105 );
+				CPlayerSkill	pSkill	=	pUnitManager.GetUserUnit().pPlayerInfo.GetHavePlayerSkill( 105 );
 				// Skill 105 is cast to the arrow type, so this cast throws if that id holds some
 				// other skill class.
 				if( pSkill != null )

@@ -72,6 +72,7 @@ public class CPatchUI : CUI
         AndroidManager.Instance.onCheckSignEvent = onCheckSign;
         AndroidManager.Instance.onCheckLVLEvent = onCheckLVL;
         AndroidManager.Instance.onCheckLicenseNaverEvent = onCheckLicenseNaver;
+        BillingManager.Instance.onInitializeEvent = (bool bReady) => CSingleton<CState>.Instance.SetReceiveDeviceCheck(CState.e_deviceCheck.initPaymentSystem, bReady, this);
     }
 
 

@@ -232,7 +232,9 @@ public partial class CUI : MonoBehaviour
 
         CSingleton<CGlobalUI>.Instance.m_strThisScene = m_strThisScene;
 
-        CSingletonMono<TapjoyManager>.newInstance.SetUI(this);    
+        CSingletonMono<TapjoyManager>.newInstance.SetUI(this);
+        if (BillingManager.Instance != null)
+            BillingManager.Instance.onPaymentCompletedEvent = onPaymentCompleted;    
         CSingletonMono<JoypadManager>.newInstance.SetUI(this);
 
         Dictionary<string, float> allSaveDepth = new Dictionary<string, float>();

@@ -23,14 +23,16 @@ namespace UnityEngine
 		static AsyncOperation s_pPendingOp;
 		static string s_strAssets;
 
-		// Where Assets/ is (Scenes/, Resources/); by default found upward from the current directory.
+		// Where Assets/ is (Scenes/, Resources/, Tables/); by default found upward from the current directory
+		// (or else from the program's folder).
 		public static string AssetsPath
 		{
 			get
 			{
-				for (string s = Directory.GetCurrentDirectory(); s_strAssets == null && s != null; s = Path.GetDirectoryName(s))
-					if (Directory.Exists(Path.Combine(s, "Assets")))
-						s_strAssets = Path.Combine(s, "Assets");
+				foreach (string strStart in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+					for (string s = strStart; s_strAssets == null && s != null; s = Path.GetDirectoryName(s))
+						if (Directory.Exists(Path.Combine(s, "Assets")))
+							s_strAssets = Path.Combine(s, "Assets");
 				return s_strAssets ?? "Assets";
 			}
 			set { s_strAssets = value; }
@@ -43,7 +45,7 @@ namespace UnityEngine
 
 		public static int FrameCount { get { return s_iFrame; } }
 
-		// Clears the engine (every object, coroutine, timer) and sets the paths; null keeps the default.
+		// Clears the engine (every object, coroutine, timer, loaded prefab) and sets the paths; null keeps the default.
 		public static void Init(string assetsDir, string streamingAssets, string persistentData)
 		{
 			foreach (GameObject go in s_lstLive.ToArray())
@@ -59,6 +61,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			Physics.Reset();
+			Resources.s_dicLoaded.Clear();
 			if (assetsDir != null)
 				AssetsPath = assetsDir;
 			Application.s_strDataPath = AssetsPath;

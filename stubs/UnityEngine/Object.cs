@@ -47,15 +47,12 @@ namespace UnityEngine
 				EngineLoop.QueueDestroy(obj, t);
 		}
 
+		// Kept through scene loads; as Unity, this only saves a top-level object (a child goes with its root).
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = Owner(target);
-			if (IsNull(go))
-				return;
-			Transform t = go.m_pTransform;
-			while ((object)t.m_pParent != null)
-				t = t.m_pParent;
-			t.m_pGameObject.m_bDontDestroy = true;
+			if (!IsNull(go))
+				go.m_bDontDestroy = true;
 		}
 
 		public static Object FindObjectOfType(Type type)

@@ -34,17 +34,32 @@ namespace UnityEngine
 			return null;
 		}
 
+		struct Shape
+		{
+			public Collider c;
+			public Rigidbody body;
+			public bool bBox;
+			public NV3 a, b;
+			public float r;
+		}
+
 		// Any two colliders of different objects and bodies, one of them a trigger, touch when their shapes overlap.
 		internal static void Step()
 		{
-			List<Collider> lst = Live();
+			List<Shape> lst = new List<Shape>();
+			foreach (Collider c in Live())
+			{
+				Shape p = new Shape { c = c, body = Body(c) };
+				p.bBox = c.Shape(out p.a, out p.b, out p.r);
+				lst.Add(p);
+			}
 			HashSet<(Collider, Collider)> setNow = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < lst.Count; ++i)
 				for (int j = i + 1; j < lst.Count; ++j)
 				{
-					Collider a = lst[i], b = lst[j];
-					if ((a.isTrigger || b.isTrigger) && (object)a.m_pGameObject != b.m_pGameObject && (Body(a) == null || Body(a) != Body(b)) && Overlap(a, b))
-						setNow.Add(a.m_iId < b.m_iId ? (a, b) : (b, a));
+					Shape a = lst[i], b = lst[j];
+					if ((a.c.isTrigger || b.c.isTrigger) && (object)a.c.m_pGameObject != b.c.m_pGameObject && (a.body == null || a.body != b.body) && Overlap(a, b))
+						setNow.Add(a.c.m_iId < b.c.m_iId ? (a.c, b.c) : (b.c, a.c));
 				}
 			foreach ((Collider, Collider) p in setNow)
 				if (!s_setTouching.Contains(p))
@@ -63,25 +78,21 @@ namespace UnityEngine
 				b.m_pGameObject.Deliver(strMethod, a);
 		}
 
-		static bool Overlap(Collider a, Collider b)
+		static bool Overlap(Shape a, Shape b)
 		{
-			NV3 a0, a1, b0, b1;
-			float ra, rb;
-			bool bBoxA = a.Shape(out a0, out a1, out ra), bBoxB = b.Shape(out b0, out b1, out rb);
-			if (bBoxA && bBoxB)
-				return a0.X <= b1.X && b0.X <= a1.X && a0.Y <= b1.Y && b0.Y <= a1.Y && a0.Z <= b1.Z && b0.Z <= a1.Z;
-			if (bBoxA || bBoxB)
+			if (a.bBox && b.bBox)
+				return a.a.X <= b.b.X && b.a.X <= a.b.X && a.a.Y <= b.b.Y && b.a.Y <= a.b.Y && a.a.Z <= b.b.Z && b.a.Z <= a.b.Z;
+			if (a.bBox || b.bBox)
 			{
-				NV3 vMin = bBoxA ? a0 : b0, vMax = bBoxA ? a1 : b1, p = bBoxA ? b0 : a0, q = bBoxA ? b1 : a1;
-				float r = bBoxA ? rb : ra;
-				NV3 v = ClosestOnSegment(p, q, (vMin + vMax) * 0.5f);
+				Shape box = a.bBox ? a : b, seg = a.bBox ? b : a;
+				NV3 v = ClosestOnSegment(seg.a, seg.b, (box.a + box.b) * 0.5f);
 				for (int i = 0; i < 4; ++i)
-					v = ClosestOnSegment(p, q, NV3.Clamp(v, vMin, vMax));
-				return NV3.Distance(v, NV3.Clamp(v, vMin, vMax)) <= r;
+					v = ClosestOnSegment(seg.a, seg.b, NV3.Clamp(v, box.a, box.b));
+				return NV3.Distance(v, NV3.Clamp(v, box.a, box.b)) <= seg.r;
 			}
 			NV3 c1, c2;
-			SegmentSegment(a0, a1, b0, b1, out c1, out c2);
-			return NV3.Distance(c1, c2) <= ra + rb;
+			SegmentSegment(a.a, a.b, b.a, b.b, out c1, out c2);
+			return NV3.Distance(c1, c2) <= a.r + b.r;
 		}
 
 		static NV3 ClosestOnSegment(NV3 a, NV3 b, NV3 p)

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public sealed class Resources
 	{
-		static readonly Dictionary<string, Object> s_dicLoaded = new Dictionary<string, Object>();
+		internal static readonly Dictionary<string, Object> s_dicLoaded = new Dictionary<string, Object>();
 
 		// Without a type: the layout's object where one exists, otherwise a blank texture.
 		public static Object Load(string path) { return Load(path, null); }
