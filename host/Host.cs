@@ -29,8 +29,11 @@ public static class Host
 		EngineLoop.Init(null, Path.Combine(strData, "StreamingAssets"), strData);
 		Tables.Pack(Path.Combine(EngineLoop.AssetsPath, "Tables"), Application.streamingAssetsPath);
 		EngineLoop.LoadScene(strScene);
-		using (TextReader input = strScript != null ? File.OpenText(strScript) : Console.In)
-			Run(input);
+		if (strScript == null)
+			Run(Console.In);
+		else
+			using (TextReader input = File.OpenText(strScript))
+				Run(input);
 		return 0;
 	}
 

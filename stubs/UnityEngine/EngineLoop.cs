@@ -107,6 +107,11 @@ namespace UnityEngine
 			}
 			RunStarts();
 			Broadcast("Update");
+			foreach (GameObject go in s_lstLive.ToArray())
+				if (!go.m_bDestroyed && go.activeInHierarchy)
+					foreach (Component c in go.m_lstComponents.ToArray())
+						if (c is NavMeshAgent && c.m_bOnEnabled && !c.m_bDestroyed)
+							((NavMeshAgent)c).Update();
 			RunCoroutines();
 			RunStarts();
 			Broadcast("LateUpdate");
@@ -270,7 +275,7 @@ namespace UnityEngine
 		static List<MonoBehaviour> Running()
 		{
 			List<MonoBehaviour> lst = new List<MonoBehaviour>();
-			foreach (GameObject go in s_lstLive.ToArray())
+			foreach (GameObject go in s_lstLive)
 				if (!go.m_bDestroyed && go.activeInHierarchy)
 					foreach (Component c in go.m_lstComponents)
 						if (c is MonoBehaviour && c.m_bOnEnabled && !c.m_bDestroyed)

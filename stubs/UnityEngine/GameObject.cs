@@ -184,6 +184,9 @@ namespace UnityEngine
 					continue;
 				System.Reflection.MethodInfo m1 = EngineLoop.FindMethod(mb.GetType(), strMethod, 1);
 				System.Reflection.MethodInfo m0 = EngineLoop.FindMethod(mb.GetType(), strMethod, 0);
+				// As Unity: the value goes to a one-argument overload only where it fits, else to the one without.
+				if (m1 != null && pValue != null && !m1.GetParameters()[0].ParameterType.IsInstanceOfType(pValue) && m0 != null)
+					m1 = null;
 				if (m1 != null && (pValue != null || m0 == null))
 				{
 					Type tArg = m1.GetParameters()[0].ParameterType;

@@ -4,13 +4,16 @@
 // nesting by indentation (spaces or tabs), '#' starts a comment line:
 //   + NAME            an object, active ("- NAME": inactive), child of the object line above it with less indentation
 //   : TYPE            a component of that object: a type name (or full name) from any loaded assembly (Game, Plugins...)
-//   MEMBER = VALUE    a field or property (private too) of the component above; placed before any component, of the
-//                     object itself (layer) or else its Transform (localPosition, localRotation, localScale)
+//   MEMBER = VALUE    a field or property (private too) of the component line above it with less indentation; at the
+//                     level of the components, of the object itself (layer) or else its Transform (localPosition,
+//                     localRotation, localScale). Values are set after the whole tree is built, before any Awake.
 // VALUES: 12  -1.5  true  "text with \"escapes\"\n" (or bare text)  EnumName (A|B for flags)
 //   1 2 3 (Vector3; Vector2 "x y"; Color "r g b [a]"; Rect "x y w h"; Quaternion as Euler angles "x y z")
 //   [a, b, c] (an array or List of such values)   null
 //   @Root/Child/Sub   that object of this layout (first name = a top-level object), or its component of the member's type
 //   $Prefabs/Thing    Resources.Load of that path, of the member's type
+// A prefab file without objects makes Resources.Load answer null (an asset the game probes for and lacks); any
+// other path it asks for without a file gets a blank placeholder of the asked type (missing art).
 // Example:
 //   + UI Root
 //     : UIRoot
@@ -122,13 +125,23 @@ namespace UnityEngine
 			Type t = m is FieldInfo ? ((FieldInfo)m).FieldType : m is PropertyInfo ? ((PropertyInfo)m).PropertyType : null;
 			object pValue;
 			if (t == null)
+			{
 				Warn(strFile, iLine, "no member " + strMember + " in " + pTarget.GetType().Name);
-			else if (!Parse(strValue, t, lstRoots, out pValue))
-				Warn(strFile, iLine, "bad value for " + strMember + ": " + strValue);
-			else if (m is FieldInfo)
-				((FieldInfo)m).SetValue(pTarget, pValue);
-			else
-				((PropertyInfo)m).SetValue(pTarget, pValue);
+				return;
+			}
+			try
+			{
+				if (!Parse(strValue, t, lstRoots, out pValue))
+					Warn(strFile, iLine, "bad value for " + strMember + ": " + strValue);
+				else if (m is FieldInfo)
+					((FieldInfo)m).SetValue(pTarget, pValue);
+				else
+					((PropertyInfo)m).SetValue(pTarget, pValue);
+			}
+			catch (Exception e)
+			{
+				Warn(strFile, iLine, strMember + " = " + strValue + ": " + (e.InnerException ?? e).Message);
+			}
 		}
 
 		static MemberInfo FindMember(Type t, string strName)
@@ -255,7 +268,7 @@ namespace UnityEngine
 			return lst;
 		}
 
-		// A component type by name from the loaded assemblies that use the engine (Game and Plugins are loaded first).
+		// A component type by name from the assemblies that use the engine in its load context (Game and Plugins loaded first).
 		internal static Type FindType(string strName)
 		{
 			Type t;
@@ -271,7 +284,7 @@ namespace UnityEngine
 				{
 				}
 			}
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			foreach (Assembly a in System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(Object).Assembly).Assemblies)
 			{
 				if (a != typeof(Object).Assembly && !a.GetReferencedAssemblies().Any(n => n.Name == "UnityEngine"))
 					continue;

@@ -28,7 +28,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			return Begin((IEnumerator)m.Invoke(this, arrArgs), methodName);
+			return Begin(EngineLoop.Invoke(this, m, arrArgs) as IEnumerator, methodName);
 		}
 
 		Coroutine Begin(IEnumerator routine, string strName)

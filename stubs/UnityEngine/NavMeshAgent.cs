@@ -53,7 +53,7 @@ namespace UnityEngine
 			m_bStopped = false;
 		}
 
-		private void Update()
+		internal void Update()
 		{
 			float fStep = 0f;
 			Vector3 v3Dir = Vector3.zero;

@@ -1,4 +1,5 @@
-// Stands in for UnityEngine.Resources: prefabs from Assets/Resources/<path>.layout, blank placeholders for missing art.
+// Stands in for UnityEngine.Resources: prefabs from Assets/Resources/<path>.layout, blank placeholders for missing art
+// (a layout with no object: no asset, null).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,9 +25,11 @@ namespace UnityEngine
 			bool bObject = t == null || t == typeof(Object) || t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
 			if (bObject && File.Exists(strFile))
 			{
+				// A layout without objects stands for an asset the game probes for and lacks: null, as Unity.
 				List<GameObject> lst = LayoutReader.Read(strFile);
-				if (lst.Count > 0)
-					o = t != null && typeof(Component).IsAssignableFrom(t) ? (Object)lst[0].GetComponent(t) : lst[0];
+				if (lst.Count == 0)
+					return null;
+				o = t != null && typeof(Component).IsAssignableFrom(t) ? (Object)lst[0].GetComponent(t) : lst[0];
 			}
 			if (Object.IsNull(o))
 				o = Placeholder(Path.GetFileName(path), t);

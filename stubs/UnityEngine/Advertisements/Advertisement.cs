@@ -1,5 +1,5 @@
 // Stands in for the Unity engine's Advertisements.Advertisement (Unity Ads): a video is always
-// ready; it plays 15 s and reports finished.
+// ready; it plays (see AdvertisementVideo) and reports finished.
 namespace UnityEngine.Advertisements
 {
 	public static class Advertisement

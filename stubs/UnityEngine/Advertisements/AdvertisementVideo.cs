@@ -1,14 +1,13 @@
-// Stands in for the video the Unity Ads SDK plays: 15 s of game time and of wall-clock time (as on
-// a device, where the game runs on behind it and the game's own checks read the clock), then the
-// result Finished; then the player object goes.
-using System;
+// Stands in for the video the Unity Ads SDK plays. On a device the video covers the app, which
+// stays paused meanwhile: 15 s of wall-clock time pass and no frame runs. So here the frame after
+// Show blocks for 15 s, then the result is Finished and the player object goes.
 using System.Collections;
 
 namespace UnityEngine.Advertisements
 {
 	internal class AdvertisementVideo : MonoBehaviour
 	{
-		private const float LENGTH = 15f;
+		private const int LENGTH_MS = 15000;
 
 		internal void Play(ShowOptions options)
 		{
@@ -17,12 +16,8 @@ namespace UnityEngine.Advertisements
 
 		private IEnumerator Run(ShowOptions options)
 		{
-			DateTime dtEnd = DateTime.Now.AddSeconds(LENGTH);
-			yield return new WaitForSeconds(LENGTH);
-			while (DateTime.Now < dtEnd)
-			{
-				yield return null;
-			}
+			yield return null;
+			System.Threading.Thread.Sleep(LENGTH_MS);
 			options.resultCallback?.Invoke(ShowResult.Finished);
 			Destroy(gameObject);
 		}
