@@ -38,7 +38,8 @@ public static class Host
 	}
 
 	// One command a line: frames N | wait SECONDS | click NAME | press NAME | release NAME | key CODE |
-	// axis NAME VALUE | labels [TEXT] | scene | coupon [CODE] | quit.  '#' starts a comment.
+	// axis NAME VALUE | labels [TEXT] | scene | type NAME TEXT | coupon [CODE] |
+	// install PACKAGE | quit.  '#' starts a comment.
 	public static void Run(TextReader input)
 	{
 		string strLine;
@@ -85,9 +86,26 @@ public static class Host
 			case "scene":
 				Console.WriteLine("scene=" + EngineLoop.SceneName);
 				break;
+			case "type":
+				// The player's typing into the NGUI input whose label is NAME: type NAME TEXT.
+				int iName = (strArg + " ").IndexOf(' ');
+				GameObject goLabel = GameObject.Find(strArg.Substring(0, iName));
+				if (goLabel == null || goLabel.GetComponent<UILabel>() == null)
+					Console.WriteLine("host: no active label " + strArg.Substring(0, iName));
+				else
+					goLabel.GetComponent<UILabel>().text = strArg.Substring(Math.Min(iName + 1, strArg.Length));
+				break;
 			case "coupon":
 				// The player's entry in the Igaworks coupon dialog.
 				IgaworksUnityPluginAOS.Coupon.EnterCoupon(strArg);
+				break;
+			case "install":
+				// The player leaves the game for the store, installs that app and comes back.
+				foreach (GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+					go.SendMessage("OnApplicationPause", true, SendMessageOptions.DontRequireReceiver);
+				AndroidManager.lstInstalledPackage.Add(strArg);
+				foreach (GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+					go.SendMessage("OnApplicationPause", false, SendMessageOptions.DontRequireReceiver);
 				break;
 			case "quit":
 				return;
@@ -105,11 +123,14 @@ public static class Host
 	}
 
 	// The NGUI click/press: the message goes to the live active object of that name (or path).
+	// A disabled UIButton gets nothing, as NGUI turns its collider off.
 	static void Send(string strName, string strMethod, object pValue)
 	{
 		GameObject go = GameObject.Find(strName);
 		if (go == null)
 			Console.WriteLine("host: no active object " + strName);
+		else if (go.GetComponent<UIButton>() != null && go.GetComponent<UIButton>().isEnabled == false)
+			Console.WriteLine("host: " + strName + " is disabled");
 		else
 			go.SendMessage(strMethod, pValue);
 	}

@@ -1049,6 +1049,7 @@ public class CCharacterUI : CUI {
 
 				case stCardInfo.e_GetType.gold:
 					ActiveUI("Btt_gold", true);
+					EditButtonLinkFunction("Btt_gold", "EH_btn_buyGold", UIButtonMessage.Trigger.OnClick);
 					
 					CShopControl i_GoldCharacter = (CShopControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
 					stShopPrice sGoldCharacter = i_GoldCharacter.GetShopEtc(sCharacterInfo.iShopIndex);

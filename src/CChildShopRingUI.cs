@@ -519,7 +519,7 @@ public class CChildShopRingUI : CChildUI
 				break;	
 		}
 		
-		m_CUI.BuySuccess(sShopPrice);		
+		m_CUI.BuySuccess(sShopPrice, false);
 		CSingleton<CGlobalUI>.Instance.SetMainUI(m_CUI);		
 		// The save runs after the balance and purchase are applied, so the saved file holds the
 		// result of the purchase.

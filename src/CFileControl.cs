@@ -151,6 +151,8 @@ public class CFileControl
 	private int							m_iCloudSelectSlot;
 	private e_PreShowDataUI				m_ePreShowDataUI;
 	private List<cCloudData>			m_lstCloudData = new List<cCloudData>();
+	private bool						m_bLoadAccount;						// 계정을 읽었는가 (패치 씬을 거치지 않은 시작은 아직)
+	private bool						m_bLoadFile;						// 이 클라이언트에서 유저 파일을 읽었는가
 
 	static CFileControl()
 	{
@@ -167,6 +169,15 @@ public class CFileControl
 	#region 계정
 	public void LoadAccount()
 	{
+		m_bLoadAccount = true;
+		// 게스트 로그아웃 (CChildOptionUI.onLogoutGuest: 유저 리셋, bExistSaveData=false) 뒤 패치 씬부터 재시작:
+		// CClient 는 LoadFile 을 다시 하지 않으므로 리셋된 유저를 여기서 새 유저로 만들어 저장한다
+		if (m_bLoadFile == true && bExistSaveData == false)
+		{
+			CreateNewUser(CSingleton<CClient>.Instance.pUser.pUserInfo);
+			SaveFile();
+		}
+
 		cAccountData pData = ReadFile<cAccountData>(ACCOUNT_FILE);
 		// 파일이 없으면 기본값
 		if (pData == null)
@@ -259,6 +270,11 @@ public class CFileControl
 			return;
 		}
 
+		// 패치 씬을 거치지 않은 시작 (타이틀, 메인부터) 은 계정을 아직 읽지 않았다
+		if (m_bLoadAccount == false)
+			LoadAccount();
+		m_bLoadFile = true;
+
 		cSaveData pData = ReadFile<cSaveData>(SAVE_FILE);
 		if (pData == null)
 		{
@@ -308,6 +324,9 @@ public class CFileControl
 		// 최초 생성 기본 값
 		pUserInfo.btLevel = 1;
 		pUserInfo.iRoundNow = 1;
+		// 리셋된 (AdminReset) 유저의 빈 이름은 CClient.CreateMyUser 와 같이
+		if (pUserInfo.strName == string.Empty)
+			pUserInfo.strName = "이름 없음";
 
 		// 조건 없는 기본 캐릭터 지급, 처음 것을 선택
 		CCharacterControl pCharacterControl = (CCharacterControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CHARACTER_CONTROL);

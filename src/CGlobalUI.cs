@@ -562,7 +562,7 @@ public class CGlobalUI
 
 		// The animator is marked loaded only for a reused model. A freshly instantiated one is
 		// left for later loading.
-		if (bFind)
+		if (bFind && bForce == false)
 			unitPlayer.bAnimatorLoaded = true;
 
 		return unitPlayer;

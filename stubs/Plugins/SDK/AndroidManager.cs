@@ -1,6 +1,7 @@
 // Stands in for AndroidManager, the game's Android Java bridge: each request is answered from this machine through the callback the game registered.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 
@@ -16,6 +17,9 @@ public class AndroidManager : PluginSingleton<AndroidManager>
 	// is suspicious) and the rate of the device clock against the wall clock (1 = no drift).
 	public static string strSuspiciousAppForTest = string.Empty;
 	public static double dClockRateForTest = 1.0;
+
+	// Other apps installed on this device: none at first; the host's `install` command adds one.
+	public static List<string> lstInstalledPackage = new List<string>();
 
 	public AndroidJavaObject activity;
 	public Action<string> onCheckAppEvent;
@@ -34,11 +38,11 @@ public class AndroidManager : PluginSingleton<AndroidManager>
 	public Action<string> onRequestScreenShotEvent;
 	public Action<string> onTelephoneStateEvent;
 
-	// Game time at which each timer ends; a timer never started has ended.
-	private float m_fGoldEnd;
-	private float m_fAdEnd;
-	private float m_fAd2End;
-	private float m_fAd3End;
+	// Device-clock second (wall clock, as on a device) at which each timer ends; a timer never started has ended.
+	private double m_dGoldEnd;
+	private double m_dAdEnd;
+	private double m_dAd2End;
+	private double m_dAd3End;
 
 	private DateTime m_dtClockStart = DateTime.Now;
 	private DateTime m_dtClockLast = DateTime.Now;
@@ -64,13 +68,13 @@ public class AndroidManager : PluginSingleton<AndroidManager>
 				continue;
 			}
 			string strTime = m_dtClockStart.AddSeconds(m_lClockReports).ToString("yyMMddHHmmss", CultureInfo.InvariantCulture);
-			onCheckTimeEvent(string.Format("{0}|{1}|{2}|{3}|{4}", strTime, Left(m_fGoldEnd), Left(m_fAdEnd), Left(m_fAd2End), Left(m_fAd3End)));
+			onCheckTimeEvent(string.Format("{0}|{1}|{2}|{3}|{4}", strTime, Left(m_dGoldEnd), Left(m_dAdEnd), Left(m_dAd2End), Left(m_dAd3End)));
 		}
 	}
 
-	private int Left(float fEnd)
+	private int Left(double dEnd)
 	{
-		return Math.Max(0, (int)Math.Ceiling(fEnd - Time.time));
+		return Math.Max(0, (int)Math.Ceiling(dEnd - m_lClockReports));
 	}
 
 	private void Answer(Func<Action<string>> pEvent, string strValue)
@@ -133,15 +137,15 @@ public class AndroidManager : PluginSingleton<AndroidManager>
 		Answer(() => onCheckPermissionMovieEvent, "YES");
 	}
 
-	// No other package is installed here.
+	// "package|mode|valid" when that package is installed, "invalid" otherwise.
 	public void requestLaunchForPackage(string strPackage, string strMode)
 	{
-		Answer(() => onLaunchForPackageEvent, string.Format("{0}|{1}|invalid", strPackage, strMode));
+		Answer(() => onLaunchForPackageEvent, string.Format("{0}|{1}|{2}", strPackage, strMode, lstInstalledPackage.Contains(strPackage) ? "valid" : "invalid"));
 	}
 
 	public void requestLaunchForPackageAdd(string strPackage, string strMode)
 	{
-		Answer(() => onLaunchForPackageEvent, string.Format("{0}|{1}|invalid", strPackage, strMode));
+		requestLaunchForPackage(strPackage, strMode);
 	}
 
 	public void requestScreenShot(string strTitle, string strSubject, string strText, string strImagePath, string strPackage)
@@ -157,22 +161,22 @@ public class AndroidManager : PluginSingleton<AndroidManager>
 	// The alarm goes with the gold timer, which it starts again.
 	public void requestAlarm(string strActivity, string strTitle, string strMessage, bool bOn)
 	{
-		m_fGoldEnd = Time.time + GOLD_TIMER;
+		m_dGoldEnd = m_dDeviceSeconds + GOLD_TIMER;
 	}
 
 	public void requestAd()
 	{
-		m_fAdEnd = Time.time + AD_TIMER;
+		m_dAdEnd = m_dDeviceSeconds + AD_TIMER;
 	}
 
 	public void requestAd2()
 	{
-		m_fAd2End = Time.time + AD2_TIMER;
+		m_dAd2End = m_dDeviceSeconds + AD2_TIMER;
 	}
 
 	public void requestAd3()
 	{
-		m_fAd3End = Time.time + AD3_TIMER;
+		m_dAd3End = m_dDeviceSeconds + AD3_TIMER;
 	}
 
 	public void requestSetFX(string strOn)

@@ -1,4 +1,4 @@
-// Stands in for the Vungle video ads plug-in: an ad is always cached, and a video plays 15 s of game time, then reports viewed and ended.
+// Stands in for the Vungle video ads plug-in: an ad is always cached, and a video plays 15 s of game time, its frames paced to the wall clock as on a device, then reports viewed and ended.
 using System.Collections;
 using UnityEngine;
 
@@ -29,9 +29,15 @@ public class Vungle
 	private static IEnumerator PlayVideo()
 	{
 		yield return null;
+		float fStart = Time.time;
+		System.DateTime dtStart = System.DateTime.Now;
 		Debug.Log("Vungle: video started");
 		if (onAdStartedEvent != null) onAdStartedEvent();
-		yield return new WaitForSeconds(VIDEO_SECONDS);
+		while (Time.time - fStart < VIDEO_SECONDS)
+		{
+			yield return null;
+			System.Threading.Thread.Sleep(System.TimeSpan.FromSeconds(System.Math.Max(0, Time.time - fStart - (System.DateTime.Now - dtStart).TotalSeconds)));
+		}
 		Debug.Log("Vungle: video finished");
 		if (onAdViewedEvent != null) onAdViewedEvent(VIDEO_SECONDS, VIDEO_SECONDS);
 		if (onAdEndedEvent != null) onAdEndedEvent();

@@ -1,13 +1,14 @@
-// Stands in for the video the Unity Ads SDK plays. On a device the video covers the app, which
-// stays paused meanwhile: 15 s of wall-clock time pass and no frame runs. So here the frame after
-// Show blocks for 15 s, then the result is Finished and the player object goes.
+// Stands in for the video the Unity Ads SDK plays: 15 s of game time, its frames paced to the wall clock
+// as on a device (no report before 15 wall-clock seconds since it started); then the result is Finished
+// and the player object goes.
+using System;
 using System.Collections;
 
 namespace UnityEngine.Advertisements
 {
 	internal class AdvertisementVideo : MonoBehaviour
 	{
-		private const int LENGTH_MS = 15000;
+		private const float LENGTH = 15f;
 
 		internal void Play(ShowOptions options)
 		{
@@ -16,8 +17,13 @@ namespace UnityEngine.Advertisements
 
 		private IEnumerator Run(ShowOptions options)
 		{
-			yield return null;
-			System.Threading.Thread.Sleep(LENGTH_MS);
+			float fStart = Time.time;
+			DateTime dtStart = DateTime.Now;
+			while (Time.time - fStart < LENGTH)
+			{
+				yield return null;
+				System.Threading.Thread.Sleep(TimeSpan.FromSeconds(Math.Max(0, Time.time - fStart - (DateTime.Now - dtStart).TotalSeconds)));
+			}
 			options.resultCallback?.Invoke(ShowResult.Finished);
 			Destroy(gameObject);
 		}
