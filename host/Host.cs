@@ -28,7 +28,19 @@ public static class Host
 		}
 		EngineLoop.Init(null, Path.Combine(strData, "StreamingAssets"), strData);
 		Tables.Pack(Path.Combine(EngineLoop.AssetsPath, "Tables"), Application.streamingAssetsPath);
-		EngineLoop.LoadScene(strScene);
+		// A later scene is entered behind the start-up, as a player reaches it: Title loads the tables
+		// and the save first.
+		if (strScene != "Patch" && strScene != "Title" && EngineLoop.LoadScene("Title"))
+		{
+			for (int i = 0; i < 3000 && !CSingleton<CClient>.Instance.IsFileLoadComplete(); ++i)
+				EngineLoop.Frame();
+			CUI pTitle = (CUI)UnityEngine.Object.FindObjectOfType(typeof(CUI));
+			pTitle.StartCoroutine(pTitle.LoadScene(strScene));
+			for (int i = 0; i < 300 && EngineLoop.SceneName == "Title"; ++i)
+				EngineLoop.Frame();
+		}
+		else
+			EngineLoop.LoadScene(strScene);
 		if (strScript == null)
 			Run(Console.In);
 		else
