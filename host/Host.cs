@@ -50,8 +50,8 @@ public static class Host
 	}
 
 	// One command a line: frames N | wait SECONDS | click NAME | press NAME | release NAME | key CODE |
-	// axis NAME VALUE | labels [TEXT] | scene | type NAME TEXT | coupon [CODE] |
-	// install PACKAGE | quit.  '#' starts a comment.
+	// axis NAME VALUE | joystick [NAME] | labels [TEXT] | scene | type NAME TEXT | coupon [CODE] |
+	// install PACKAGE | away | quit.  '#' starts a comment.
 	public static void Run(TextReader input)
 	{
 		string strLine;
@@ -87,6 +87,10 @@ public static class Host
 				int iLast = strArg.LastIndexOf(' ');
 				EngineLoop.SetAxis(strArg.Substring(0, iLast).Trim(), float.Parse(strArg.Substring(iLast + 1), CultureInfo.InvariantCulture));
 				break;
+			case "joystick":
+				// The player plugs in a gamepad of that name (no name: unplugs it).
+				EngineLoop.SetJoystickNames(strArg);
+				break;
 			case "labels":
 				foreach (UILabel label in (UILabel[])UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
 				{
@@ -118,6 +122,12 @@ public static class Host
 				AndroidManager.lstInstalledPackage.Add(strArg);
 				foreach (GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
 					go.SendMessage("OnApplicationPause", false, SendMessageOptions.DontRequireReceiver);
+				break;
+			case "away":
+				// The player leaves the game for another app (the store a link opened) and comes back.
+				foreach (bool bPause in new[] { true, false })
+					foreach (GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+						go.SendMessage("OnApplicationPause", bPause, SendMessageOptions.DontRequireReceiver);
 				break;
 			case "quit":
 				return;

@@ -376,7 +376,12 @@ public class CMapManager : CManager
 			}
 
 			// A win or lose ends the script, so a later condition cannot decide the other way.
-			if ( CSingleton<CState>.Instance.NextEventState != CState.E_EVENT_STATES.ESTATE_PLAYING ) break;
+			if ( CSingleton<CState>.Instance.NextEventState != CState.E_EVENT_STATES.ESTATE_PLAYING )
+			{
+				// 결과 화면의 등급은 판이 끝난 순간의 HP로 매긴다 (CResultUI: fLogHpNow / fLogHpMax)
+				CSingleton<CClient>.Instance.pUser.pUserInfo.pMainCharacter.SetHpLog();
+				break;
+			}
 		}
 	}
 

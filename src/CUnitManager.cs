@@ -177,6 +177,8 @@ public class CUnitManager : CManager
 		{
 			pUnit.GetAnimatorMonster().pNavMeshAgent = pUnit.pNavMeshAgent;
 			pUnit.pAnimatorController.SetUnit( pUnit );
+			// 재사용된 모델은 죽을 때 꺼진 NavMeshAgent를 다시 켠다
+			pUnit.NavMeshAgentEnable( true );
 		}
 		pMonsterInfo.bCreatePosition = true;
 		pMonsterInfo.v3CreatePosition = v3Position;
@@ -195,6 +197,16 @@ public class CUnitManager : CManager
 		if ( sMonsterSkillSet.iCreateUseSkill != 0 )
 		{
 			pAIManager.CreateMonsterSkill( pUnit, sMonsterSkillSet.iCreateUseSkill, true, true, true, false );
+		}
+
+		// 보스가 나오면 그 맵의 보스 등장 연출 (boss_apper의 index는 맵 index)
+		CCameraManager pCameraManager = (CCameraManager)Manager( EManagerID.MI_CAMERA_MANAGER );
+		if ( m_bPreLoadDamageProcess == false && sCardInfo.eGrade == stCardInfo.e_Grade.boss && pCameraManager.GetBossAppear( pMapManager.sMapInfo.iIndex ).iIndex != 0
+			&& CSingleton<CState>.Instance.EventState == CState.E_EVENT_STATES.ESTATE_PLAYING )
+		{
+			pCameraManager.SelectBossApeear( pMapManager.sMapInfo.iIndex );
+			CSingleton<CState>.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_BOSS_APPEAR );
+			CSingleton<CState>.Instance.AddEventStateChangeTime( 0f, true );
 		}
 
 		if ( lstRegen != null && lstRegen.Count > 0 && string.IsNullOrEmpty( lstRegen[0].strRegenEffect ) == false )

@@ -1,8 +1,15 @@
-// Stands in for the Unity engine's Animator: keeps its parameters and the state it plays.
-// The controller asset is missing, so its state machine is reduced to one rule: setting an
-// integer parameter to n enters the state tagged "n.<name>" (the game's tag convention), whose
-// tag is found among the strings given to StringToHash. A state's name hash is its tag hash.
-// normalizedTime advances 1 per second of game time times speed (every clip lasts 1 s).
+// Stands in for the Unity engine's Animator: keeps its parameters and plays the state the code asks for.
+// The controller asset is missing, so its state machine is reduced to the plain rules of the game's controllers:
+// - setting an integer parameter to n enters the state tagged "n.<name>" (the game's tag convention), whose tag is
+//   found among the strings given to StringToHash; a value with no state of its own (120) leaves the current state
+//   playing; the default state Idle (0) lets a one-shot clip finish first. A state's name hash is its tag hash.
+// - every clip lasts 1 s: normalizedTime advances 1 per second of game time times speed. Looping states (Idle, Walk,
+//   Run, Swim, Fly, Select, the *Idle and *Mid holds, Die's last pose) play on; a one-shot state whose clip has ended
+//   goes on to its follow-up (AttackReady to AttackIdle, *Start to *Mid) or back to the looping state asked for or
+//   last played.
+// - Idle goes to Run while the float fMoveSpeed is above 0, and Run back to Idle when it is 0 unless Run is asked for.
+// - with applyRootMotion, the Run clip carries the object forward RUN_METRES a second times speed times fMoveSpeed.
+// - re-enabling the object starts it again from its defaults (Unity rebinds an Animator on enable).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,6 +17,7 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		private const float CLIP_LENGTH = 1f;
+		private const float RUN_METRES = 4f;
 
 		private static readonly Dictionary<int, string> s_dicHashedNames = new Dictionary<int, string>();
 
@@ -17,6 +25,7 @@ namespace UnityEngine
 		private readonly Dictionary<string, int> m_dicInteger = new Dictionary<string, int>();
 		private int m_iStateValue;
 		private int m_iStateHash;
+		private int m_iLoopHash;
 		private float m_fNormalizedTime;
 		private float m_fMarkTime;
 		private float m_fSpeed = 1f;
@@ -62,36 +71,31 @@ namespace UnityEngine
 		public void SetInteger(string name, int value)
 		{
 			m_dicInteger[name] = value;
-			if (value != m_iStateValue)
+			if (value == m_iStateValue)
 			{
-				m_iStateValue = value;
-				Play(0, 0, 0f);
+				return;
 			}
+			m_iStateValue = value;
+			int iHash = Tagged(value + ".");
+			if (iHash == 0 || (value == 0 && !Loops(Current()) && NormalizedTime() < 1f))
+			{
+				return;
+			}
+			Play(iHash, 0, 0f);
 		}
 
 		public void Play(int stateNameHash, int layer, float normalizedTime)
 		{
 			m_iStateHash = stateNameHash;
+			if (Loops(stateNameHash))
+			{
+				m_iLoopHash = stateNameHash;
+			}
 			m_fNormalizedTime = normalizedTime;
 			m_fMarkTime = Time.time;
 		}
 
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-		{
-			if (m_iStateHash == 0)
-			{
-				string strPrefix = m_iStateValue + ".";
-				foreach (KeyValuePair<int, string> pair in s_dicHashedNames)
-				{
-					if (pair.Value.StartsWith(strPrefix, System.StringComparison.Ordinal))
-					{
-						m_iStateHash = pair.Key;
-						break;
-					}
-				}
-			}
-			return new AnimatorStateInfo(m_iStateHash, CLIP_LENGTH, NormalizedTime());
-		}
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(Current(), CLIP_LENGTH, NormalizedTime());
 
 		// No transition is ever under way.
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default(AnimatorStateInfo);
@@ -101,6 +105,71 @@ namespace UnityEngine
 		public void SetLookAtPosition(Vector3 lookAtPosition) { }
 		public void SetLookAtWeight(float weight) { }
 		public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight, float clampWeight) { }
+
+		// The state machine's step of a frame, after the scripts' Update: clip ends, Idle/Run, root motion.
+		internal void Update()
+		{
+			int iHash = Current();
+			string strName = Name(iHash);
+			if (!Loops(iHash) && NormalizedTime() >= 1f)
+			{
+				int iNext = strName == "AttackReady" ? Tagged(".AttackIdle") : strName.EndsWith("Start") ? Tagged("." + strName.Substring(0, strName.Length - 5) + "Mid")
+					: strName.EndsWith("_start") ? Tagged("." + strName.Substring(0, strName.Length - 6) + "_mid") : 0;
+				int iAsked = Tagged(m_iStateValue + ".");
+				Play(iNext != 0 ? iNext : Loops(iAsked) ? iAsked : m_iLoopHash != 0 ? m_iLoopHash : Tagged("0."), 0, 0f);
+			}
+			else if (strName == "Idle" && GetFloat("fMoveSpeed") > 0f && Tagged(".Run") != 0)
+			{
+				Play(Tagged(".Run"), 0, 0f);
+			}
+			else if (strName == "Run" && GetFloat("fMoveSpeed") <= 0f && Name(Tagged(m_iStateValue + ".")) != "Run")
+			{
+				Play(Tagged("0."), 0, 0f);
+			}
+			if (applyRootMotion && Name(Current()) == "Run")
+			{
+				transform.position += transform.forward * (RUN_METRES * m_fSpeed * GetFloat("fMoveSpeed") * Time.deltaTime);
+			}
+		}
+
+		internal void Rebind()
+		{
+			m_dicFloat.Clear();
+			m_dicInteger.Clear();
+			m_iStateValue = m_iStateHash = m_iLoopHash = 0;
+		}
+
+		private int Current()
+		{
+			if (m_iStateHash == 0)
+			{
+				Play(Tagged("0."), 0, 0f);
+			}
+			return m_iStateHash;
+		}
+
+		// The hash of the state tag "n.<name>" that starts (n.) or ends (.name) so; 0 when none.
+		private static int Tagged(string strPart)
+		{
+			bool bStart = char.IsDigit(strPart[0]);
+			foreach (KeyValuePair<int, string> pair in s_dicHashedNames)
+			{
+				if (bStart ? pair.Value.StartsWith(strPart, System.StringComparison.Ordinal) : pair.Value.EndsWith(strPart, System.StringComparison.Ordinal) && char.IsDigit(pair.Value[0]))
+				{
+					return pair.Key;
+				}
+			}
+			return 0;
+		}
+
+		private static string Name(int iHash) => s_dicHashedNames.TryGetValue(iHash, out string s) ? s.Substring(s.IndexOf('.') + 1) : "";
+
+		private static bool Loops(int iHash)
+		{
+			string strName = Name(iHash);
+			return strName == "Walk" || strName == "Run" || strName == "Swim" || strName == "Fly" || strName == "Select" || strName == "Die"
+				|| strName.EndsWith("Idle") || strName.EndsWith("Mid") || strName.EndsWith("_mid");
+		}
 
 		private float NormalizedTime() => m_fNormalizedTime + (Time.time - m_fMarkTime) * m_fSpeed / CLIP_LENGTH;
 	}

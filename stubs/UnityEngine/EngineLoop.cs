@@ -100,7 +100,7 @@ namespace UnityEngine
 			Time.Advance();
 			Input.BeginFrame();
 			RunStarts();
-			if (Time.timeScale > 0f)
+			if (Time.deltaTime > 0f)
 			{
 				Broadcast("FixedUpdate");
 				Physics.Step();
@@ -112,6 +112,8 @@ namespace UnityEngine
 					foreach (Component c in go.m_lstComponents.ToArray())
 						if (c is NavMeshAgent && c.m_bOnEnabled && !c.m_bDestroyed)
 							((NavMeshAgent)c).Update();
+						else if (c is Animator && c.m_bOnEnabled && !c.m_bDestroyed)
+							((Animator)c).Update();
 			RunCoroutines();
 			RunStarts();
 			Broadcast("LateUpdate");
@@ -261,6 +263,7 @@ namespace UnityEngine
 			if (bWant && !c.m_bOnEnabled)
 			{
 				c.m_bOnEnabled = true;
+				(c as Animator)?.Rebind();
 				Call(c, "OnEnable");
 			}
 			else if (!bWant && c.m_bOnEnabled)

@@ -5,6 +5,8 @@ namespace UnityEngine
 	{
 		internal static double s_dTime;
 		static float s_fTimeScale = 1f;
+		// Above 0 while the app is paused behind a full-screen video: frames go on, the game's time stands still.
+		internal static int s_iHeld;
 
 		public static float deltaTime { get; private set; }
 
@@ -18,7 +20,7 @@ namespace UnityEngine
 
 		internal static void Advance()
 		{
-			deltaTime = EngineLoop.FIXED_STEP * s_fTimeScale;
+			deltaTime = s_iHeld > 0 ? 0f : EngineLoop.FIXED_STEP * s_fTimeScale;
 			s_dTime += deltaTime;
 		}
 
@@ -26,6 +28,7 @@ namespace UnityEngine
 		{
 			s_dTime = 0;
 			s_fTimeScale = 1f;
+			s_iHeld = 0;
 			deltaTime = 0f;
 		}
 	}

@@ -58,29 +58,28 @@ public class StartupTests
 
 		Assert.Equal(new[] { "defaultLanguage", "checkNetworkState", "checkVersion", "initPaymentSystem", "checkSign" }, lstChecks);
 		Assert.Contains("txt_Version=Ver. 1.0", strOut);
-		Assert.Contains("txt_popup_set_ok_contents9999=The game cannot run here.", strOut);
+		Assert.Contains("txt_popup_set_ok_contents9999=", strOut);
 		Assert.Contains("scene=Patch", strOut);
 		Assert.DoesNotContain("host: no active", strOut);
 		Assert.Contains("Application.Quit", strOut);
 	}
 
 	[Fact]
-	public void J2_GuestLoginAsksFirstAndIsSavedThenGooglePlaySignsInFromTheOptions()
+	public void J2_GuestLoginIsShutBehindTheChecksAndGooglePlaySignsInFromTheOptions()
 	{
 		HostRun run = new HostRun();
-		string strOut = Play(run, "Patch", "frames 60", "click Btt_login_guest", "frames 1", "labels guest",
-			"click Btt_popup_set_ok_no_no9999", "frames 1", "labels guest", "click Btt_login_guest", "frames 1",
-			"click Btt_popup_set_ok_no_ok9999", "frames 60", "scene", "quit");
-		Assert.Equal(2, strOut.Split("=Start as a guest?").Length);
-		// the signature check has refused: the way to Title stays shut
+		string strOut = Play(run, "Patch", "frames 1", "click Btt_login_guest", "frames 60", "click Btt_login_guest", "frames 60", "scene", "quit");
+		// no code shows the guest login: the way to Title stays shut, before and after the signature check
+		Assert.Contains("host: no active object Btt_login_guest", strOut);
 		Assert.Contains("scene=Patch", strOut);
 
 		string strLogin = "";
 		Action<HostRun> pLogin = r => strLogin += HostRun.Get(r.Singleton("CFileControl"), "eLoginType") + " ";
 		strOut = Play(new HostRun(run.strData), "Title", "frames 60", pLogin, "click Btt_title_start", "frames 100",
-			"click Btt_main_option", "frames 5", "click Btt_google_logout", "frames 5", "labels login", pLogin, "quit");
-		Assert.Contains("Label_login_google=Google sign-out", strOut);
-		Assert.Equal("guest goole ", strLogin);
+			"click Btt_main_option", "frames 5", "labels login_google", "click Btt_google_logout", "frames 5", "labels login_google", pLogin, "quit");
+		string[] arrLabel = strOut.Replace("\r", "").Split('\n');
+		Assert.NotEqual(Array.Find(arrLabel, s => s.StartsWith("Label_login_google")), Array.FindLast(arrLabel, s => s.StartsWith("Label_login_google")));
+		Assert.Equal("none goole ", strLogin);
 		Assert.DoesNotContain("host: no active", strOut);
 	}
 

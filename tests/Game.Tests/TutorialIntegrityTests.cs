@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Threading;
 using Xunit;
 
@@ -17,23 +16,39 @@ public class TutorialIntegrityTests
 	// The tutorial closes only after its page has shown for over a second of the wall clock (CClock).
 	static readonly Action<HostRun> s_pReadTime = r => Thread.Sleep(2100);
 
+	// The stage the player picked (the test's own call stands for the stage button).
+	static Action<HostRun> Select(int iMap) => r =>
+	{
+		object pGameMode = HostRun.Get(r.Singleton("CClient"), "pGameMode");
+		pGameMode.GetType().GetField("iSelectMap").SetValue(pGameMode, iMap);
+	};
+
 	[Fact]
-	public void J22_TheLobbyTutorialStepsShowGoOnByATouchAndAreNotShownAgain()
+	public void J22_TheTutorialPagesOfTheLobbyAndTheFirstStageGoOnByATouchAndAreNotShownAgain()
 	{
 		HostRun run = new HostRun();
-		string strSaved = "";
-		Action<HostRun> pSaved = r => strSaved += string.Join(",", (System.Collections.Generic.List<int>)HostRun.Get(r.Singleton("CClient"), "pUser.pUserInfo.lstTutorial")) + ";";
-		// a touch at once is too early and keeps the page
-		string strOut = Play(run, "Title", "frames 60", "click Btt_title_start", "frames 100", pSaved, "labels txt_tutorial",
-			"click Btt_tutorial", "frames 2", "labels txt_tutorial", s_pReadTime, "click Btt_tutorial", "frames 2", "labels txt_tutorial",
-			pSaved, s_pReadTime, "click Btt_tutorial", "frames 2", "labels txt_tutorial", "quit");
+		string strSteps = "";
+		Action<HostRun> pStep = r => strSteps += HostRun.Get(r.Type("UnityEngine.Time"), "timeScale") + ":"
+			+ string.Join(",", (System.Collections.Generic.List<int>)HostRun.Get(r.Singleton("CClient"), "pUser.pUserInfo.lstTutorial")) + ";";
+		// the lobby: a touch at once is too early and keeps the page
+		string strOut = Play(run, "Main", "frames 100", "labels txt_tutorial", "click Btt_tutorial", "frames 2", "labels txt_tutorial",
+			s_pReadTime, "click Btt_tutorial", "frames 2", "labels txt_tutorial", pStep, s_pReadTime, "click Btt_tutorial", "frames 2",
+			"labels txt_tutorial", "quit");
 		string strMain = "txt_tutorial=This is the lobby: your hunter, gold and ruby. Touch to go on.\n";
-		Assert.Contains(strMain + strMain + "txt_tutorial=Press Start to go to your first stage.\n", strOut.Replace("\r", ""));
-		Assert.Single(strOut.Split("Press Start").Skip(1));
-		Assert.Equal(";1,2;", strSaved);
+		Assert.EndsWith(strMain + strMain + "txt_tutorial=Press Start to go to your first stage.\n", strOut.Replace("\r", ""));
 
-		strOut = Play(new HostRun(run.strData), "Title", "frames 60", "click Btt_title_start", "frames 100", "scene", "labels txt_tutorial", "quit");
-		Assert.EndsWith("scene=Main", strOut.Trim());
+		// the first stage: each page stops the battle until it is touched
+		strOut = Play(new HostRun(run.strData), "Loading", Select(10010), "frames 150", "labels txt_tutorial", pStep, s_pReadTime,
+			"click Btt_tutorial", "frames 1", pStep, "frames 300", "labels txt_tutorial", s_pReadTime, "click Btt_tutorial", "frames 300",
+			"labels txt_tutorial", s_pReadTime, "click Btt_tutorial", "frames 1", pStep, "quit");
+		Assert.Contains("txt_tutorial=Move with the left stick.\ntxt_tutorial=Your skill is charged: press the skill button.\n"
+			+ "txt_tutorial=You were hit: evade with the evade button.\n", strOut.Replace("\r", ""));
+		Assert.Equal("1:1,2;0:1,2;1:1,2,4;1:1,2,4,5,6;", strSteps);
+
+		// the next start shows none of them again
+		strOut = Play(new HostRun(run.strData), "Main", "frames 100", "labels txt_tutorial", "quit")
+			+ Play(new HostRun(run.strData), "Loading", Select(10010), "frames 300", "labels txt_tutorial", "quit");
+		Assert.DoesNotContain("txt_tutorial", strOut);
 	}
 
 	static Action<HostRun> Device(string strField, object pValue) =>
@@ -49,7 +64,7 @@ public class TutorialIntegrityTests
 		HostRun run = new HostRun();
 		string strState = "";
 		Action<HostRun> pState = r => strState += Frozen(r) + ";";
-		string strOut = Play(run, "Title", "frames 60", "click Btt_title_start", "frames 360", s_pReadTime, "frames 5", pState,
+		string strOut = Play(run, "Title", "frames 60", "click Btt_title_start", "frames 360", (Action<HostRun>)(r => Thread.Sleep(2100)), "frames 5", pState,
 			Device("dClockRateForTest", 20.0), (Action<HostRun>)(r => Thread.Sleep(1000)), "frames 5", pState, "labels popup",
 			"click Btt_main_character", "frames 30", "scene", "quit");
 		Assert.Equal("False 1;True 0;", strState);
@@ -59,9 +74,16 @@ public class TutorialIntegrityTests
 		run = new HostRun();
 		strState = "";
 		strOut = Play(run, "Title", "frames 60", Device("strSuspiciousAppForTest", "com.example.cheat|Cheat|ko"),
-			"click Btt_title_start", "frames 30", "scene", pState, "labels popup", "click Btt_main_play", "frames 30", "scene", "quit");
+			"click Btt_title_start", "frames 30", "scene", pState, "labels popup", "click Btt_main_character", "frames 30", "scene", "quit");
 		Assert.Equal("True 0;", strState);
 		Assert.Contains("txt_popup_set_ok_contents9999=게임을 실행할 수 없습니다. 게임을 종료합니다.", strOut);
 		Assert.EndsWith("scene=Main", strOut.Trim());
+
+		// in a stage too
+		strState = "";
+		strOut = Play(new HostRun(), "Loading", Device("strSuspiciousAppForTest", "com.example.cheat|Cheat|ko"), Select(10101),
+			"frames 60", "scene", pState, "labels popup", "quit");
+		Assert.Equal("True 0;", strState);
+		Assert.Contains("scene=GamePlay\ntxt_popup_set_ok_contents9999=게임을 실행할 수 없습니다. 게임을 종료합니다.", strOut.Replace("\r", ""));
 	}
 }
