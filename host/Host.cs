@@ -49,7 +49,7 @@ public static class Host
 		return 0;
 	}
 
-	// One command a line: frames N | wait SECONDS | click NAME | press NAME | release NAME | key CODE |
+	// One command a line: frames N | wait SECONDS | sleep SECONDS | click NAME | press NAME | release NAME | key CODE |
 	// axis NAME VALUE | joystick [NAME] | labels [TEXT] | scene | type NAME TEXT | coupon [CODE] |
 	// install PACKAGE | away | quit.  '#' starts a comment.
 	public static void Run(TextReader input)
@@ -70,6 +70,11 @@ public static class Host
 				break;
 			case "wait":
 				Frames((int)Math.Ceiling(float.Parse(strArg, CultureInfo.InvariantCulture) / EngineLoop.FIXED_STEP - 1e-4));
+				break;
+			case "sleep":
+				// The player's own time, in wall-clock seconds with no frame run (reading a tutorial page,
+				// which closes only once it has been up over a second of the wall clock).
+				System.Threading.Thread.Sleep((int)(float.Parse(strArg, CultureInfo.InvariantCulture) * 1000));
 				break;
 			case "click":
 				Send(strArg, "OnClick", null);

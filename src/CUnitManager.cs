@@ -119,6 +119,7 @@ public class CUnitManager : CManager
 		if ( lUserSeq == CSingleton<CClient>.Instance.pUser.lUserSeq )
 		{
 			m_pUserUnit = pUnit;
+			pUIManager.UpdateHPBarLabel( pUnit );
 		}
 	}
 
@@ -663,7 +664,8 @@ public class CUnitManager : CManager
 				stSkillInfo sSkillInfo = pSkillControl.GetSkillInfo( iSkillIndex );
 				if ( sSkillInfo.iIndex != 0 )
 				{
-					float fSkillRate = ( sSkillInfo.fAttack != 0f ) ? sSkillInfo.fAttack : 1f;
+					// 스킬 공격력은 % (150 = 1.5배), 0은 100%
+					float fSkillRate = ( sSkillInfo.fAttack != 0f ) ? sSkillInfo.fAttack * 0.01f : 1f;
 					CPlayerSkill pPlayerSkill = pAttackUnit.pPlayerInfo.GetHavePlayerSkill( iSkillIndex );
 					if ( pPlayerSkill != null )
 					{

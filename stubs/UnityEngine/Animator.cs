@@ -1,7 +1,8 @@
 // Stands in for the Unity engine's Animator: keeps its parameters and plays the state the code asks for.
 // The controller asset is missing, so its state machine is reduced to the plain rules of the game's controllers:
 // - setting an integer parameter to n enters the state tagged "n.<name>" (the game's tag convention), whose tag is
-//   found among the strings given to StringToHash; a value with no state of its own (120) leaves the current state
+//   found among the strings given to StringToHash, at the animator's step after the scripts' Update (as in Unity, the
+//   state the scripts read changes a frame later); a value with no state of its own (120) leaves the current state
 //   playing; the default state Idle (0) lets a one-shot clip finish first. A state's name hash is its tag hash.
 // - every clip lasts 1 s: normalizedTime advances 1 per second of game time times speed. Looping states (Idle, Walk,
 //   Run, Swim, Fly, Select, the *Idle and *Mid holds, Die's last pose) play on; a one-shot state whose clip has ended
@@ -24,6 +25,7 @@ namespace UnityEngine
 		private readonly Dictionary<string, float> m_dicFloat = new Dictionary<string, float>();
 		private readonly Dictionary<string, int> m_dicInteger = new Dictionary<string, int>();
 		private int m_iStateValue;
+		private bool m_bAsked;
 		private int m_iStateHash;
 		private int m_iLoopHash;
 		private float m_fNormalizedTime;
@@ -76,12 +78,7 @@ namespace UnityEngine
 				return;
 			}
 			m_iStateValue = value;
-			int iHash = Tagged(value + ".");
-			if (iHash == 0 || (value == 0 && !Loops(Current()) && NormalizedTime() < 1f))
-			{
-				return;
-			}
-			Play(iHash, 0, 0f);
+			m_bAsked = true;
 		}
 
 		public void Play(int stateNameHash, int layer, float normalizedTime)
@@ -111,18 +108,23 @@ namespace UnityEngine
 		{
 			int iHash = Current();
 			string strName = Name(iHash);
-			if (!Loops(iHash) && NormalizedTime() >= 1f)
+			int iAskedHash = Tagged(m_iStateValue + ".");
+			if (m_bAsked && iAskedHash != 0 && (m_iStateValue != 0 || Loops(iHash) || NormalizedTime() >= 1f))
+			{
+				m_bAsked = false;
+				Play(iAskedHash, 0, 0f);
+			}
+			else if (!Loops(iHash) && NormalizedTime() >= 1f)
 			{
 				int iNext = strName == "AttackReady" ? Tagged(".AttackIdle") : strName.EndsWith("Start") ? Tagged("." + strName.Substring(0, strName.Length - 5) + "Mid")
 					: strName.EndsWith("_start") ? Tagged("." + strName.Substring(0, strName.Length - 6) + "_mid") : 0;
-				int iAsked = Tagged(m_iStateValue + ".");
-				Play(iNext != 0 ? iNext : Loops(iAsked) ? iAsked : m_iLoopHash != 0 ? m_iLoopHash : Tagged("0."), 0, 0f);
+				Play(iNext != 0 ? iNext : Loops(iAskedHash) ? iAskedHash : m_iLoopHash != 0 ? m_iLoopHash : Tagged("0."), 0, 0f);
 			}
 			else if (strName == "Idle" && GetFloat("fMoveSpeed") > 0f && Tagged(".Run") != 0)
 			{
 				Play(Tagged(".Run"), 0, 0f);
 			}
-			else if (strName == "Run" && GetFloat("fMoveSpeed") <= 0f && Name(Tagged(m_iStateValue + ".")) != "Run")
+			else if (strName == "Run" && GetFloat("fMoveSpeed") <= 0f && Name(iAskedHash) != "Run")
 			{
 				Play(Tagged("0."), 0, 0f);
 			}
@@ -137,6 +139,7 @@ namespace UnityEngine
 			m_dicFloat.Clear();
 			m_dicInteger.Clear();
 			m_iStateValue = m_iStateHash = m_iLoopHash = 0;
+			m_bAsked = false;
 		}
 
 		private int Current()
