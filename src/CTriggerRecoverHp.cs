@@ -101,7 +101,7 @@ public class CTriggerRecoverHp : CTrigger
             return;
         }
 
-        if (unit.eUnitType != CUnit.e_UnitType.user)
+        if (unit.eUnitType != CUnit.e_UnitType.user || unit.pPlayerInfo.bDied == true)
         {
             return;
         }

@@ -86,8 +86,13 @@ public class ResultTests
 			// the stage button of 10101 (the test's own call) for a player with 2 rubies
 			(Action<HostRun>)(r => { TutorialsDone(r); Set(GameMode(r), "iSelectMap", 10101); Set(UserInfo(r), "iCash", 2); }),
 			// standing still, the user dies to the monsters: the continue pop-up
-			Until(r => State(r) == "ESTATE_CONTINUE"), "labels txt_ruby_pay_num",
-			"click Btt_popup_set_continue_reload", "frames 1",
+			Until(r => State(r) == "ESTATE_CONTINUE"),
+			// a heal still running (a heart, a blood orb) does not raise the dead user's HP
+			(Action<HostRun>)(r => HostRun.Call(HostRun.Call(HostRun.Get(r.Type("CSingletonMono`1").MakeGenericType(r.Type("CGamePlay")), "Instance"), "Manager",
+				Enum.Parse(r.Type("CManager+EManagerID"), "MI_TRIGGER_MANAGER")), "CreateTrigger",
+				Activator.CreateInstance(r.Type("CTriggerRecoverHp"), Now(r), 1f, (int)HostRun.Get(UserUnit(r), "iIndex"), 30))), "frames 40",
+			(Action<HostRun>)(r => Assert.Equal(0f, HostRun.Get(UserUnit(r), "pPlayerInfo.fHP"))),
+			"labels txt_ruby_pay_num", "click Btt_popup_set_continue_reload", "frames 1",
 			(Action<HostRun>)(r =>
 			{
 				Assert.Equal(1, HostRun.Get(UserInfo(r), "iCash"));
