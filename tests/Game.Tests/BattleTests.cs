@@ -262,7 +262,7 @@ public class BattleTests
 					+ " shown " + Live(q, "btt_potion"))(r);
 			}
 		};
-		var lstSteps = new List<object> { "frames 100", Cleared(10010, 10101, 10102, 10103), pSkin, "click Btt_select_mission", "frames 5",
+		var lstSteps = new List<object> { "frames 100", Cleared(10010, 10101, 10102, 10103, 10110), pSkin, "click Btt_select_mission", "frames 5",
 			"click Btt_mission1_171", "frames 150", "click Btt_chat", "frames 2", Log(r => pTime(r) + " " + Live(r, "popup_stop_Panel(Clone)stop")),
 			"frames 30", Log(r => pTime(r)), "click Btt_stop_closestop", "frames 30", Log(r => pTime(r) + " " + Live(r, "popup_stop_Panel(Clone)stop")),
 			"click btt_auto_fire0_set", Log(pAutoFire), "click btt_auto_fire0_set", Log(pAutoFire) };
