@@ -554,26 +554,6 @@ public class CPatchUI : CUI
         StartCoroutine(LoadScene(CDefine.strSceneTitle, 0.0f));
     }
 
-    private void OpenQuitPopup()
-    {
-        IgaworksUnityPluginAOS.Common.endSession();
-
-        ActiveUI("popup_quit_Panel", true, true);
-
-        EditButtonLinkScript("Btt_quit_ok", this, UIButtonMessage.Trigger.OnClick, 0);
-        EditButtonLinkFunction("Btt_quit_ok", "EH_btn_Quit_OK", UIButtonMessage.Trigger.OnClick, 0);
-
-        EditButtonLinkScript("Btt_quit_cancel", this, UIButtonMessage.Trigger.OnClick, 0);
-        EditButtonLinkFunction("Btt_quit_cancel", "CloseQuitPopup", UIButtonMessage.Trigger.OnClick, 0);
-    }
-
-    private void CloseQuitPopup()
-    {
-        IgaworksUnityPluginAOS.Common.startSession();
-
-        ActiveUI("popup_quit_Panel", false, true);
-    }
-
     private void OpenTermPopup()
     {
         ActiveUI("popup_term_Panel", true, true);

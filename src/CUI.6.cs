@@ -578,4 +578,25 @@ public partial class CUI : MonoBehaviour
 	}
 
 	#endregion
+
+	// The quit pop-up of the Patch and Title screens.
+	protected void OpenQuitPopup()
+	{
+		IgaworksUnityPluginAOS.Common.endSession();
+
+		ActiveUI("popup_quit_Panel", true, true);
+
+		EditButtonLinkScript("Btt_quit_ok", this, UIButtonMessage.Trigger.OnClick, 0);
+		EditButtonLinkFunction("Btt_quit_ok", "EH_btn_Quit_OK", UIButtonMessage.Trigger.OnClick, 0);
+
+		EditButtonLinkScript("Btt_quit_cancel", this, UIButtonMessage.Trigger.OnClick, 0);
+		EditButtonLinkFunction("Btt_quit_cancel", "CloseQuitPopup", UIButtonMessage.Trigger.OnClick, 0);
+	}
+
+	protected void CloseQuitPopup()
+	{
+		IgaworksUnityPluginAOS.Common.startSession();
+
+		ActiveUI("popup_quit_Panel", false, true);
+	}
 }
