@@ -12,15 +12,6 @@ public class LobbyTests
 	static object Control(HostRun run, string strId) =>
 		HostRun.Call(run.Singleton("CClient"), "Control", Enum.Parse(run.Type("CControl+EControlID"), strId));
 
-	static void Set(object pTarget, string strMember, object pValue)
-	{
-		PropertyInfo p = pTarget.GetType().GetProperty(strMember);
-		if (p != null)
-			p.SetValue(pTarget, pValue);
-		else
-			pTarget.GetType().GetField(strMember).SetValue(pTarget, pValue);
-	}
-
 	static Action<HostRun> Save => run => HostRun.Call(run.Singleton("CFileControl"), "SaveFile", false, false);
 
 	// The live active object of that name, or null.
@@ -33,15 +24,6 @@ public class LobbyTests
 
 	static object Option(HostRun run, string strMember) => HostRun.Get(Control(run, "CI_OPTION_CONTROL"), strMember).ToString();
 
-	// What the run printed after the lobby was up (the "scene" line), where no exception may be.
-	static string AfterStart(string strOut)
-	{
-		string strPart = strOut.Substring(strOut.IndexOf("scene=Main"));
-		Assert.DoesNotContain("Exception:", strPart);
-		Assert.DoesNotContain("host: no active", strPart);
-		return strPart.Replace("\r", "");
-	}
-
 	[Fact]
 	public void J4_LobbyShowsTheSavedPlayerBuildsTheCharacterAndOpensTheMenus()
 	{
@@ -49,10 +31,10 @@ public class LobbyTests
 		run.Start("Main", "frames 30", (Action<HostRun>)(r =>
 		{
 			object pUser = User(r);
-			Set(pUser, "iGold", 12345);
-			Set(pUser, "iCash", 67);
-			Set(pUser, "strName", "헌터킴");
-			Set(HostRun.Get(pUser, "pMainCharacter"), "iExperience", 150);
+			HostRun.Set(pUser, "iGold", 12345);
+			HostRun.Set(pUser, "iCash", 67);
+			HostRun.Set(pUser, "strName", "헌터킴");
+			HostRun.Set(HostRun.Get(pUser, "pMainCharacter"), "iExperience", 150);
 		}), Save, "quit");
 
 		HostRun again = new HostRun(run.strData);
@@ -64,7 +46,7 @@ public class LobbyTests
 				strOpened += Find(r, strPanel + "(Clone)") != null ? strPanel + " " : "";
 			strOpened += "| ";
 		};
-		string strOut = AfterStart(again.Start("Main", "frames 30", "scene", "labels",
+		string strOut = HostRun.AfterStart(again.Start("Main", "frames 30", "scene", "labels",
 			(Action<HostRun>)(r =>
 			{
 				object go = Find(r, HostRun.Get(HostRun.Get(r.Singleton("CClient"), "pUser"), "lUserSeq") + "c0");
@@ -134,14 +116,14 @@ public class LobbyTests
 			// the language already set changes nothing; English re-texts the labels
 			"click Btt_langage", "frames 2", "click Btt_langage_kor_lang", "frames 2", "labels caption",
 			"click Btt_langage", "frames 2", "click Btt_langage_USA_lang", "frames 2", "labels caption", "quit" });
-		string strOut = AfterStart(run.Start("Main", lstSteps.ToArray()));
+		string strOut = HostRun.AfterStart(run.Start("Main", lstSteps.ToArray()));
 		Assert.Equal("1 1 1 2 2 2", strBefore);
 		Assert.Equal("2 2 2 3 1 1", strMarks);
 		Assert.Equal("SOUND_OFF FX_OFF ALARM_OFF GRAPHIC_LOW CONTROL_FIX VIBRATE_ON LANG_KOR", strAfter);
 		Assert.Contains("txt_caption_HP=체력\ntxt_caption_Att=공격력\ntxt_caption_Def=방어력\ntxt_caption_HP=HP\ntxt_caption_Att=Attack\ntxt_caption_Def=Defence", strOut);
 
 		HostRun again = new HostRun(run.strData);
-		string strOut2 = AfterStart(again.Start("Main", "frames 30", "scene", "labels caption", "click Btt_main_option", "frames 10",
+		string strOut2 = HostRun.AfterStart(again.Start("Main", "frames 30", "scene", "labels caption", "click Btt_main_option", "frames 10",
 			(Action<HostRun>)(r => { strMarks = Marks(r); strAfter = Options(r); }), "quit"));
 		Assert.Equal("2 2 2 3 1 1", strMarks);
 		Assert.Equal("SOUND_OFF FX_OFF ALARM_OFF GRAPHIC_LOW CONTROL_FIX VIBRATE_ON LANG_ENG", strAfter);
@@ -152,10 +134,10 @@ public class LobbyTests
 	static void Clear(HostRun run, int iMap, string strGrade)
 	{
 		object pClear = Activator.CreateInstance(run.Type("stClearMapInfo"));
-		Set(pClear, "iMapIndex", iMap);
-		Set(pClear, "bMapClear", true);
-		Set(pClear, "iClearCount", 1);
-		Set(pClear, "eMapResult", Enum.Parse(run.Type("CUserInfo+e_MapResult"), strGrade));
+		HostRun.Set(pClear, "iMapIndex", iMap);
+		HostRun.Set(pClear, "bMapClear", true);
+		HostRun.Set(pClear, "iClearCount", 1);
+		HostRun.Set(pClear, "eMapResult", Enum.Parse(run.Type("CUserInfo+e_MapResult"), strGrade));
 		HostRun.Call(Control(run, "CI_START_INIT"), "SetClearMap", pClear);
 	}
 
@@ -179,13 +161,13 @@ public class LobbyTests
 			Clear(r, 10102, "S");
 			Clear(r, 10103, "B");
 			Clear(r, 20102, "SS");
-			Set(HostRun.Get(User(r), "pMainCharacter"), "bOnAlarmMissionMark", true);
+			HostRun.Set(HostRun.Get(User(r), "pMainCharacter"), "bOnAlarmMissionMark", true);
 		}), Save, "quit");
 
 		HostRun again = new HostRun(run.strData);
 		bool bAlarm = false;
 		string strNormal = null, strHard = null, strHardAgain = null;
-		string strOut = AfterStart(again.Start("Main", "frames 30", "scene",
+		string strOut = HostRun.AfterStart(again.Start("Main", "frames 30", "scene",
 			(Action<HostRun>)(r => bAlarm = Find(r, "new_mark_mission") != null),
 			"click Btt_main_mission_mark", "frames 5", "labels item_",
 			(Action<HostRun>)(r => strNormal = Slot(r, 1) + "|" + Slot(r, 2)),
@@ -217,7 +199,7 @@ public class LobbyTests
 			object go = Find(r, "event_txt0");
 			lstSaid.Add(go == null ? "-" : (string)HostRun.Get(Component(r, go, "UILabel"), "text"));
 		};
-		AfterStart(run.Start("Main", "frames 20", "scene", Said, "wait 5", Said,
+		HostRun.AfterStart(run.Start("Main", "frames 20", "scene", Said, "wait 5", Said,
 			// every 20 s a rotation line; a pop-up opened over it takes the bubble away
 			"wait 16", Said, "click Btt_main_option", "frames 2", Said, "click Btt_close",
 			// no touch for 3, 5 and 10 minutes
@@ -236,7 +218,7 @@ public class LobbyTests
 			lstSeen.Add(pMarker == null ? "-" : (string)HostRun.Get(pMarker, "transform.parent.name"));
 		};
 		Action<HostRun> Open = r => lstSeen.Add(Find(r, "demong_option_set(Clone)") != null ? "option" : Find(r, "popup_set_go_title(Clone)") != null ? "go title" : "lobby");
-		string strOut = AfterStart(run.Start("Main", "frames 30", "scene", Seen,
+		string strOut = HostRun.AfterStart(run.Start("Main", "frames 30", "scene", Seen,
 			"joystick Gamepad", "frames 10", Seen,
 			"axis Y axis -1", "frames 1", "axis Y axis 0", "frames 1", Seen,
 			"axis Y axis 1", "frames 1", "axis Y axis 0", "frames 1", Seen,

@@ -14,15 +14,6 @@ public class ResultTests
 	static float Now(HostRun r) { return (float)HostRun.Get(r.Type("UnityEngine.Time"), "time"); }
 	static float TimeScale(HostRun r) { return (float)HostRun.Get(r.Type("UnityEngine.Time"), "timeScale"); }
 
-	static void Set(object p, string strMember, object pValue)
-	{
-		var pProperty = p.GetType().GetProperty(strMember);
-		if (pProperty != null)
-			pProperty.SetValue(p, pValue);
-		else
-			p.GetType().GetField(strMember).SetValue(p, pValue);
-	}
-
 	static object UserUnit(HostRun r)
 	{
 		object pPlay = HostRun.Get(r.Type("CSingletonMono`1").MakeGenericType(r.Type("CGamePlay")), "Instance");
@@ -49,15 +40,15 @@ public class ResultTests
 		return r =>
 		{
 			TutorialsDone(r);
-			Set(r.Singleton("CGlobalUI"), "bShowAttentionPanelToday", true);
-			Set(GameMode(r), "iSelectMap", iMap);
-			Set(GameMode(r), "bWin", true);
-			Set(GameMode(r), "fStartTime", Now(r) - fSeconds);
-			Set(Player(r), "iRewardExp", iExp);
-			Set(Player(r), "iRewardGold", iGold);
+			HostRun.Set(r.Singleton("CGlobalUI"), "bShowAttentionPanelToday", true);
+			HostRun.Set(GameMode(r), "iSelectMap", iMap);
+			HostRun.Set(GameMode(r), "bWin", true);
+			HostRun.Set(GameMode(r), "fStartTime", Now(r) - fSeconds);
+			HostRun.Set(Player(r), "iRewardExp", iExp);
+			HostRun.Set(Player(r), "iRewardGold", iGold);
 			object pCharacter = HostRun.Get(UserInfo(r), "pMainCharacter");
-			Set(pCharacter, "fLogHpNow", fHp);
-			Set(pCharacter, "fLogHpMax", 300f);
+			HostRun.Set(pCharacter, "fLogHpNow", fHp);
+			HostRun.Set(pCharacter, "fLogHpMax", 300f);
 		};
 	}
 
@@ -72,19 +63,12 @@ public class ResultTests
 		};
 	}
 
-	static string Play(HostRun run, string strScene, params object[] arrSteps)
-	{
-		string strOut = run.Start(strScene, arrSteps).Replace("\r", "");
-		Assert.DoesNotContain("Exception:", strOut);
-		return strOut;
-	}
-
 	[Fact]
 	public void J24_DeathOffersAContinueForARubyOrAnAdAndGiveUpReturnsToMainWithTheHuntReset()
 	{
-		string strOut = Play(new HostRun(), "Loading",
+		string strOut = new HostRun().Play("Loading",
 			// the stage button of 10101 (the test's own call) for a player with 2 rubies
-			(Action<HostRun>)(r => { TutorialsDone(r); Set(GameMode(r), "iSelectMap", 10101); Set(UserInfo(r), "iCash", 2); }),
+			(Action<HostRun>)(r => { TutorialsDone(r); HostRun.Set(GameMode(r), "iSelectMap", 10101); HostRun.Set(UserInfo(r), "iCash", 2); }),
 			// standing still, the user dies to the monsters: the continue pop-up
 			Until(r => State(r) == "ESTATE_CONTINUE"),
 			// a heal still running (a heart, a blood orb) does not raise the dead user's HP
@@ -135,7 +119,7 @@ public class ResultTests
 	{
 		HostRun run = new HostRun();
 		// 10102 won in 100 s with 280 of 300 HP left, a hunt of 150 exp and 50 gold
-		string strOut = Play(run, "result", Won(10102, 100f, 150, 50, 280f), "frames 1", "key A", "frames 1",
+		string strOut = run.Play("result", Won(10102, 100f, 150, 50, 280f), "frames 1", "key A", "frames 1",
 			(Action<HostRun>)(r => Assert.Equal(5f, TimeScale(r))),
 			Until(r => HostRun.Call(r.Type("UnityEngine.GameObject"), "Find", "txt_get_relic") != null, 10), "labels relic",
 			Until(r => TimeScale(r) == 1f, 10), "labels txt_",
@@ -159,7 +143,7 @@ public class ResultTests
 		Assert.Contains("txt_exp_num=25%\n", strOut);
 		Assert.Contains("txt_get_relic=피의 반지 ★★★\n", strOut);
 		// saved: the next start reads the clear and the gold back
-		Play(new HostRun(run.strData), "Main", (Action<HostRun>)(r =>
+		new HostRun(run.strData).Play("Main", (Action<HostRun>)(r =>
 		{
 			Assert.Equal(50, HostRun.Get(UserInfo(r), "iGold"));
 			Assert.Equal(100000L, HostRun.Get(ClearInfo(r, 10102), "lClearTime"));
@@ -172,7 +156,7 @@ public class ResultTests
 		HostRun run = new HostRun();
 		int iStart = 0;
 		Func<HostRun, int> pFrame = r => (int)HostRun.Get(r.Type("UnityEngine.EngineLoop"), "s_iFrame");
-		string strOut = Play(run, "result", Won(10117, 200f, 50, 30, 100f), "frames 1", "labels First_clear",
+		string strOut = run.Play("result", Won(10117, 200f, 50, 30, 100f), "frames 1", "labels First_clear",
 			Until(r => Scene(r) == "Ending", 30), "frames 1", "labels txt_ending", (Action<HostRun>)(r => iStart = pFrame(r)),
 			"frames 30", "key A", "frames 1", (Action<HostRun>)(r => Assert.Equal(4f, TimeScale(r))),
 			Until(r => Scene(r) == "Title", 30),
@@ -182,7 +166,7 @@ public class ResultTests
 		Assert.Contains("txt_ending=노멀 난이도를 모두 클리어했습니다!\n", strOut);
 
 		// cleared before: the result offers the ending; skip leaves it
-		Play(new HostRun(run.strData), "result", Won(10117, 200f, 50, 30, 100f), "frames 1",
+		new HostRun(run.strData).Play("result", Won(10117, 200f, 50, 30, 100f), "frames 1",
 			(Action<HostRun>)(r => Assert.Equal(10, HostRun.Get(UserInfo(r), "iCash"))),
 			"wait 8", "click Btt_view_ending", Until(r => Scene(r) == "Ending", 5), "frames 2", "click Btt_skip",
 			Until(r => Scene(r) == "Title", 3));
@@ -195,14 +179,14 @@ public class ResultTests
 		// the player has cleared stage 10110 before (the test's own call): the result screen offers the review
 		Action<HostRun> pCleared = r => HostRun.Call(HostRun.Call(r.Singleton("CClient"), "Control", Enum.Parse(r.Type("CControl+EControlID"), "CI_START_INIT")),
 			"SetClearCharacterMap", HostRun.Get(UserInfo(r), "iCharacterIndex"), 10110);
-		string strOut = Play(run, "result", pCleared, "wait 5", "click Btt_review", "frames 1", "away", "frames 1",
+		string strOut = run.Play("result", pCleared, "wait 5", "click Btt_review", "frames 1", "away", "frames 1",
 			(Action<HostRun>)(r => Assert.True((bool)HostRun.Get(UserInfo(r), "bFlagReview"))),
 			"click Btt_review", "away", "click Btt_reward_back_home", Until(r => Scene(r) == "Main", 5));
 		Assert.Contains("Application.OpenURL market://details?id=com.example.game\n", strOut);
 		Assert.Contains("host: no active object Btt_review\n", strOut);
 
 		// saved: the next result screen offers no review
-		strOut = Play(new HostRun(run.strData), "result", pCleared, "wait 5", "click Btt_review", "click Btt_reward_back_home", "frames 1");
+		strOut = new HostRun(run.strData).Play("result", pCleared, "wait 5", "click Btt_review", "click Btt_reward_back_home", "frames 1");
 		Assert.EndsWith("host: no active object Btt_review\n", strOut);
 	}
 }

@@ -9,25 +9,16 @@ public class ShopTests
 	static object User(HostRun run) => HostRun.Get(run.Singleton("CClient"), "pUser.pUserInfo");
 
 	static Action<HostRun> Give(string strMember, int iValue) =>
-		run => { object pUser = User(run); pUser.GetType().GetProperty(strMember).SetValue(pUser, iValue); };
+		run => HostRun.Set(User(run), strMember, iValue);
 
 	static Action<HostRun> Paid(string strPaymentSeq, string strSku) =>
 		run => HostRun.Call(HostRun.Get(run.Type("BillingManager"), "Instance"), "CompletePurchaseForTest", strPaymentSeq, strSku);
-
-	// What the run printed after the lobby was up (the "scene" line), where no exception may be.
-	static string AfterStart(string strOut)
-	{
-		string strPart = strOut.Substring(strOut.IndexOf("scene=Main"));
-		Assert.DoesNotContain("Exception:", strPart);
-		Assert.DoesNotContain("host: no active", strPart);
-		return strPart;
-	}
 
 	[Fact]
 	public void J7_CharacterScreenBrowsesBuysAndSelects()
 	{
 		HostRun run = new HostRun();
-		string strOut = AfterStart(run.Start("Main", "frames 100", "scene", "click Btt_main_character", "frames 30", "labels txt_character",
+		string strOut = HostRun.AfterStart(run.Start("Main", "frames 100", "scene", "click Btt_main_character", "frames 30", "labels txt_character",
 			"click Btt_prev", "frames 30", "labels label_message",
 			"click Btt_next", "frames 30", "click Btt_next", "frames 30", "labels label_nogold", "click Btt_gold",
 			Give("iGold", 3000), "click Btt_skin1", "frames 2", "click Btt_gold", "frames 2", "labels txt_popup_set_ok_no_contents",
@@ -55,7 +46,7 @@ public class ShopTests
 	public void J8_UpgradeTakesTheEquipGoldAndRaisesTheLevel()
 	{
 		HostRun run = new HostRun();
-		string strOut = AfterStart(run.Start("Main", "frames 100", "scene", "click Btt_main_shop", "frames 10",
+		string strOut = HostRun.AfterStart(run.Start("Main", "frames 100", "scene", "click Btt_main_shop", "frames 10",
 			"labels 101", "click Btt_shop_gacha101", "frames 2", "click Btt_need_gold_cancel1", "frames 2",
 			Give("iGold", 1000), "click Btt_shop_gacha101", "frames 2", "labels popup_txt_cost_num",
 			"click Btt_shop_buy_item_upgrade", "frames 2", "labels", "quit"));
@@ -77,7 +68,7 @@ public class ShopTests
 		HostRun run = new HostRun();
 		string strSave = Path.Combine(run.strData, "demong_save.lkt");
 		byte[] arrBefore = null;
-		string strOut = AfterStart(run.Start("Main", "frames 100", "scene", "click Btt_main_shop_gold", "frames 10",
+		string strOut = HostRun.AfterStart(run.Start("Main", "frames 100", "scene", "click Btt_main_shop_gold", "frames 10",
 			(Action<HostRun>)(r => arrBefore = File.ReadAllBytes(strSave)),
 			"click Btt_shop_cash301", "frames 30", "labels count", "quit"));
 		Assert.Contains("BillingManager: purchase gold_01 cancelled", strOut);
@@ -89,7 +80,7 @@ public class ShopTests
 	public void J10_EtcItemsTakeRubiesAndSetTheirFlags()
 	{
 		HostRun run = new HostRun();
-		string strOut = AfterStart(run.Start("Main", "frames 100", "scene", "click Btt_main_shop_ring", "frames 10",
+		string strOut = HostRun.AfterStart(run.Start("Main", "frames 100", "scene", "click Btt_main_shop_ring", "frames 10",
 			"click Btt_buy_ruby502", "frames 2", "click Btt_need_cash_cancel1", "frames 2",
 			Give("iCash", 110),
 			"click Btt_buy_ruby502", "frames 2", "click Btt_buy_item_Q_ok_upgrade", "frames 2", "click Btt_popup_set_ok9999", "frames 2",
@@ -110,7 +101,7 @@ public class ShopTests
 	public void J11_PaidPurchaseGrantsOncePerPaymentId()
 	{
 		HostRun run = new HostRun();
-		string strOut = AfterStart(run.Start("Main", "frames 100", "scene", "click Btt_main_shop_gold", "frames 10",
+		string strOut = HostRun.AfterStart(run.Start("Main", "frames 100", "scene", "click Btt_main_shop_gold", "frames 10",
 			Paid("GPA.0001", "gold_01"), "frames 2", "labels txt_popup_set_ok_contents", "labels gold_count",
 			"click Btt_popup_set_ok9999", "frames 2",
 			Paid("GPA.0001", "gold_01"), "frames 2", "labels txt_popup_set_ok_contents", "labels gold_count", "quit"));
@@ -122,7 +113,7 @@ public class ShopTests
 	public void J12_NicknameIsCheckedSetAndSaved()
 	{
 		HostRun run = new HostRun();
-		string strOut = AfterStart(run.Start("Main", "frames 100", "scene", "click Btt_main_shop_ring", "frames 10",
+		string strOut = HostRun.AfterStart(run.Start("Main", "frames 100", "scene", "click Btt_main_shop_ring", "frames 10",
 			"click Btt_buy_cash601", "frames 2", "click Btt_need_gold_cancel1", "frames 2",
 			Give("iGold", 1000), "click Btt_buy_cash601", "frames 2", "click Btt_buy_item_Q_ok_upgrade", "frames 2",
 			"labels gold_count", "click Btt_popup_set_ok9999", "frames 2",

@@ -10,14 +10,6 @@ public class StartupTests
 		return HostRun.Call(r.Singleton("CClient"), "Control", Enum.Parse(r.Type("CControl+EControlID"), "CI_OPTION_CONTROL"));
 	}
 
-	// Runs the host; an exception in game code is a fault.
-	static string Play(HostRun run, string strScene, params object[] arrSteps)
-	{
-		string strOut = run.Start(strScene, arrSteps);
-		Assert.DoesNotContain("Exception:", strOut);
-		return strOut;
-	}
-
 	// The scenes the run's "scene" lines printed, in order.
 	static string Scenes(string strOut)
 	{
@@ -54,7 +46,7 @@ public class StartupTests
 			Assert.Equal(0f, (float)HostRun.Get(r.Type("UnityEngine.Time"), "timeScale"));
 		}));
 		lstSteps.AddRange(new object[] { "click Btt_popup_set_ok9999", "frames 1" });
-		string strOut = Play(run, "Patch", lstSteps.ToArray());
+		string strOut = run.Play("Patch", lstSteps.ToArray());
 
 		Assert.Equal(new[] { "defaultLanguage", "checkNetworkState", "checkVersion", "initPaymentSystem", "checkSign" }, lstChecks);
 		Assert.Contains("txt_Version=Ver. 1.0", strOut);
@@ -68,14 +60,14 @@ public class StartupTests
 	public void J2_GuestLoginIsShutBehindTheChecksAndGooglePlaySignsInFromTheOptions()
 	{
 		HostRun run = new HostRun();
-		string strOut = Play(run, "Patch", "frames 1", "click Btt_login_guest", "frames 60", "click Btt_login_guest", "frames 60", "scene", "quit");
+		string strOut = run.Play("Patch", "frames 1", "click Btt_login_guest", "frames 60", "click Btt_login_guest", "frames 60", "scene", "quit");
 		// no code shows the guest login: the way to Title stays shut, before and after the signature check
 		Assert.Contains("host: no active object Btt_login_guest", strOut);
 		Assert.Contains("scene=Patch", strOut);
 
 		string strLogin = "";
 		Action<HostRun> pLogin = r => strLogin += HostRun.Get(r.Singleton("CFileControl"), "eLoginType") + " ";
-		strOut = Play(new HostRun(run.strData), "Title", "frames 60", pLogin, "click Btt_title_start", "frames 100",
+		strOut = new HostRun(run.strData).Play("Title", "frames 60", pLogin, "click Btt_title_start", "frames 100",
 			"click Btt_main_option", "frames 5", "labels login_google", "click Btt_google_logout", "frames 5", "labels login_google", pLogin, "quit");
 		string[] arrLabel = strOut.Replace("\r", "").Split('\n');
 		Assert.NotEqual(Array.Find(arrLabel, s => s.StartsWith("Label_login_google")), Array.FindLast(arrLabel, s => s.StartsWith("Label_login_google")));
@@ -95,7 +87,7 @@ public class StartupTests
 			pUser.GetType().GetProperty("iGold").SetValue(pUser, 500);
 			HostRun.Call(r.Singleton("CFileControl"), "SaveFile", false, false);
 		};
-		string strOut = Play(run, "Title", "frames 60", "click Btt_title_start", "frames 100", pProgress,
+		string strOut = run.Play("Title", "frames 60", "click Btt_title_start", "frames 100", pProgress,
 			"click Btt_main_option", "frames 5", "click Btt_guest_logout", "frames 1", "click Btt_popup_set_ok_no_no9999",
 			"frames 1", "click Btt_guest_logout", "frames 1", "click Btt_popup_set_ok_no_ok9999", "frames 1",
 			"labels popup", "click Btt_popup_set_ok9999", "frames 2", "scene", "frames 60", "scene",
@@ -107,7 +99,7 @@ public class StartupTests
 		Assert.Contains("txt_player_HP_num=300", strAfter);
 		Assert.Contains("gold_count=0", strAfter);
 
-		strOut = Play(new HostRun(run.strData), "Title", "frames 60", "click Btt_title_start", "frames 100", "labels player", "labels _count", "quit");
+		strOut = new HostRun(run.strData).Play("Title", "frames 60", "click Btt_title_start", "frames 100", "labels player", "labels _count", "quit");
 		Assert.Contains("txt_player_name=이름 없음", strOut);
 		Assert.Contains("txt_player_HP_num=300", strOut);
 		Assert.Contains("gold_count=0", strOut);
@@ -117,11 +109,11 @@ public class StartupTests
 	public void J3_TitleGoesToMainOnAClickOnceLoadedAndItsQuitPopupQuits()
 	{
 		HostRun run = new HostRun();
-		string strOut = Play(run, "Title", "frames 1", "click Btt_title_start", "frames 5", "scene",
+		string strOut = run.Play("Title", "frames 1", "click Btt_title_start", "frames 5", "scene",
 			"frames 60", "key Escape", "frames 1", "click Btt_quit_cancel", "frames 1", "click Btt_title_start", "frames 5", "scene", "quit");
 		Assert.Equal("Title Main", Scenes(strOut));
 
-		strOut = Play(new HostRun(run.strData), "Title", "frames 60", "key Escape", "frames 1", "click Btt_quit_ok", "frames 1", "scene");
+		strOut = new HostRun(run.strData).Play("Title", "frames 60", "key Escape", "frames 1", "click Btt_quit_ok", "frames 1", "scene");
 		Assert.Contains("Application.Quit", strOut);
 		Assert.DoesNotContain("host: no active", strOut);
 	}
@@ -135,7 +127,7 @@ public class StartupTests
 			object pUser = HostRun.Get(r.Singleton("CClient"), "pUser.pUserInfo");
 			pUser.GetType().GetProperty("iGold").SetValue(pUser, 1000);
 		};
-		string strOut = Play(run, "Title", "frames 60", "click Btt_title_start", "frames 100", "labels player_name", "labels _count",
+		string strOut = run.Play("Title", "frames 60", "click Btt_title_start", "frames 100", "labels player_name", "labels _count",
 			"click Btt_main_option", "frames 5", "click BGM_Checkbox02", "frames 5", "click Btt_close", "frames 1",
 			pGold, "click Btt_main_shop", "frames 10", "click Btt_shop_gacha101", "frames 2", "click Btt_shop_buy_item_upgrade", "frames 2",
 			"labels gold_count", "quit");
@@ -143,7 +135,7 @@ public class StartupTests
 		Assert.Contains("gold_count=900", strOut);
 
 		string strSound = "";
-		strOut = Play(new HostRun(run.strData), "Title", "frames 60", "click Btt_title_start", "frames 100", "labels player_name", "labels _count",
+		strOut = new HostRun(run.strData).Play("Title", "frames 60", "click Btt_title_start", "frames 100", "labels player_name", "labels _count",
 			(Action<HostRun>)(r => strSound = HostRun.Get(Option(r), "eSound").ToString()), "quit");
 		Assert.Contains("txt_player_name=이름없음\ngold_count=900\nruby_count=0\n", strOut.Replace("\r", ""));
 		Assert.Equal("SOUND_OFF", strSound);

@@ -6,13 +6,6 @@ using Xunit;
 public class TutorialIntegrityTests
 {
 	// Runs the host; an exception in game code is a fault.
-	static string Play(HostRun run, string strScene, params object[] arrSteps)
-	{
-		string strOut = run.Start(strScene, arrSteps);
-		Assert.DoesNotContain("Exception:", strOut);
-		return strOut;
-	}
-
 	// The tutorial closes only after its page has shown for over a second of the wall clock (CClock).
 	static readonly Action<HostRun> s_pReadTime = r => Thread.Sleep(2100);
 
@@ -31,14 +24,14 @@ public class TutorialIntegrityTests
 		Action<HostRun> pStep = r => strSteps += HostRun.Get(r.Type("UnityEngine.Time"), "timeScale") + ":"
 			+ string.Join(",", (System.Collections.Generic.List<int>)HostRun.Get(r.Singleton("CClient"), "pUser.pUserInfo.lstTutorial")) + ";";
 		// the lobby: a touch at once is too early and keeps the page
-		string strOut = Play(run, "Main", "frames 100", "labels txt_tutorial", "click Btt_tutorial", "frames 2", "labels txt_tutorial",
+		string strOut = run.Play("Main", "frames 100", "labels txt_tutorial", "click Btt_tutorial", "frames 2", "labels txt_tutorial",
 			s_pReadTime, "click Btt_tutorial", "frames 2", "labels txt_tutorial", pStep, s_pReadTime, "click Btt_tutorial", "frames 2",
 			"labels txt_tutorial", "quit");
 		string strMain = "txt_tutorial=This is the lobby: your hunter, gold and ruby. Touch to go on.\n";
 		Assert.EndsWith(strMain + strMain + "txt_tutorial=Press Start to go to your first stage.\n", strOut.Replace("\r", ""));
 
 		// the first stage: each page stops the battle until it is touched
-		strOut = Play(new HostRun(run.strData), "Loading", Select(10010), "frames 150", "labels txt_tutorial", pStep, s_pReadTime,
+		strOut = new HostRun(run.strData).Play("Loading", Select(10010), "frames 150", "labels txt_tutorial", pStep, s_pReadTime,
 			"click Btt_tutorial", "frames 1", pStep, "frames 300", "labels txt_tutorial", s_pReadTime, "click Btt_tutorial", "frames 300",
 			"labels txt_tutorial", s_pReadTime, "click Btt_tutorial", "frames 1", pStep, "quit");
 		Assert.Contains("txt_tutorial=Move with the left stick.\ntxt_tutorial=Your skill is charged: press the skill button.\n"
@@ -46,8 +39,8 @@ public class TutorialIntegrityTests
 		Assert.Equal("1:1,2;0:1,2;1:1,2,4;1:1,2,4,5,6;", strSteps);
 
 		// the next start shows none of them again
-		strOut = Play(new HostRun(run.strData), "Main", "frames 100", "labels txt_tutorial", "quit")
-			+ Play(new HostRun(run.strData), "Loading", Select(10010), "frames 300", "labels txt_tutorial", "quit");
+		strOut = new HostRun(run.strData).Play("Main", "frames 100", "labels txt_tutorial", "quit")
+			+ new HostRun(run.strData).Play("Loading", Select(10010), "frames 300", "labels txt_tutorial", "quit");
 		Assert.DoesNotContain("txt_tutorial", strOut);
 	}
 
@@ -64,7 +57,7 @@ public class TutorialIntegrityTests
 		HostRun run = new HostRun();
 		string strState = "";
 		Action<HostRun> pState = r => strState += Frozen(r) + ";";
-		string strOut = Play(run, "Title", "frames 60", "click Btt_title_start", "frames 360", (Action<HostRun>)(r => Thread.Sleep(2100)), "frames 5", pState,
+		string strOut = run.Play("Title", "frames 60", "click Btt_title_start", "frames 360", (Action<HostRun>)(r => Thread.Sleep(2100)), "frames 5", pState,
 			Device("dClockRateForTest", 20.0), (Action<HostRun>)(r => Thread.Sleep(1000)), "frames 5", pState, "labels popup",
 			"click Btt_main_character", "frames 30", "scene", "quit");
 		Assert.Equal("False 1;True 0;", strState);
@@ -73,7 +66,7 @@ public class TutorialIntegrityTests
 
 		run = new HostRun();
 		strState = "";
-		strOut = Play(run, "Title", "frames 60", Device("strSuspiciousAppForTest", "com.example.cheat|Cheat|ko"),
+		strOut = run.Play("Title", "frames 60", Device("strSuspiciousAppForTest", "com.example.cheat|Cheat|ko"),
 			"click Btt_title_start", "frames 30", "scene", pState, "labels popup", "click Btt_main_character", "frames 30", "scene", "quit");
 		Assert.Equal("True 0;", strState);
 		Assert.Contains("txt_popup_set_ok_contents9999=게임을 실행할 수 없습니다. 게임을 종료합니다.", strOut);
@@ -81,7 +74,7 @@ public class TutorialIntegrityTests
 
 		// in a stage too
 		strState = "";
-		strOut = Play(new HostRun(), "Loading", Device("strSuspiciousAppForTest", "com.example.cheat|Cheat|ko"), Select(10101),
+		strOut = new HostRun().Play("Loading", Device("strSuspiciousAppForTest", "com.example.cheat|Cheat|ko"), Select(10101),
 			"frames 60", "scene", pState, "labels popup", "quit");
 		Assert.Equal("True 0;", strState);
 		Assert.Contains("scene=GamePlay\ntxt_popup_set_ok_contents9999=게임을 실행할 수 없습니다. 게임을 종료합니다.", strOut.Replace("\r", ""));
