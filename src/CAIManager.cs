@@ -192,6 +192,7 @@ public class CAIManager : CManager
 		}
 
 		pPlayerInfo.btUseSkillSlot = btSlot;
+		pPlayerInfo.bNoSkill = false;
 		pPlayerInfo.AddSkill( pPlayerSkill );
 		pPlayerSkill.Start();
 

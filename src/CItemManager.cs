@@ -38,12 +38,11 @@ public class CItemManager : CManager
 		// 주워졌거나 사라진 아이템은 목록에서 뺀다
 		m_lstItem.RemoveAll( delegate( CItem pItem ) { return pItem == null || pItem.bActive == false; } );
 
-		// 포션 버튼은 꺼진 채로 나온다. 플레이가 시작되면 가진 포션이 있을 때 켠다
+		// 포션 버튼은 꺼진 채로 나온다. 플레이가 시작되면 스킨일 때 켠다
 		if ( m_bPotionReady == false && CSingleton<CState>.Instance.EventState == CState.E_EVENT_STATES.ESTATE_PLAYING )
 		{
 			m_bPotionReady = true;
-			CUserInfo pUserInfo = CSingleton<CClient>.Instance.pUser.pUserInfo;
-			if ( 0 < pUserInfo.pMainCharacter.btSkin && pUserInfo.CheckPotion( pUserInfo.pMainCharacter.btSkin ) )
+			if ( 0 < CSingleton<CClient>.Instance.pUser.pUserInfo.pMainCharacter.btSkin )
 			{
 				CUIManager pUIManager = (CUIManager)Manager( EManagerID.MI_UI_MANAGER );
 				pUIManager.pGamePlayUI.SetUIButtonEnabled( "btt_potion", true, true );
@@ -79,7 +78,7 @@ public class CItemManager : CManager
 		CUnit pUserUnit = pUnitManager.GetUserUnit();
 		CUserInfo pUserInfo = CSingleton<CClient>.Instance.pUser.pUserInfo;
 		int iPotionIndex = pUserInfo.pMainCharacter.btSkin;
-		if ( pUserUnit == null || pUserInfo.CheckPotion( iPotionIndex ) == false )
+		if ( pUserUnit == null )
 		{
 			return;
 		}
@@ -90,7 +89,6 @@ public class CItemManager : CManager
 		{
 			return;
 		}
-		pUserInfo.UsePotion( iPotionIndex );
 		pUserUnit.pPlayerInfo.btUsePotionCount++;
 
 		CTriggerManager pTriggerManager = (CTriggerManager)Manager( EManagerID.MI_TRIGGER_MANAGER );

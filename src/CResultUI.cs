@@ -181,7 +181,7 @@ public class CResultUI : CUI {
         int iNextDiffExp = pUnitControl.LevelNeedExp(nNextLevel);
         float fNextPercent = CDefine.CalPercent(iNextDiffExp, iNextAddExp);
 
-        EditUILabelText("txt_exp_num", SbString(Mathf.Floor(fPrevPercent*1000)*0.1,"%"));
+        EditUILabelText("txt_exp_num", SbString(Mathf.Floor(fPrevPercent*1000)/10,"%"));
         EditUISpriteFillAmount("uisprite_exp_bar", fPrevPercent);
 
         // After a level-up the "next" bar shows full until the animation reaches the final level.
@@ -1120,7 +1120,7 @@ public class CResultUI : CUI {
             int iTemp = (int)((iNextAddExp - iPrevAddExp) * fPercent) + iPrevAddExp;
             float fResultPercent = CDefine.CalPercent(iPrevDiffExp, iTemp);
             
-            EditUILabelText("txt_exp_num", SbString(Mathf.Floor(fResultPercent*1000)*0.1,"%"));
+            EditUILabelText("txt_exp_num", SbString(Mathf.Floor(fResultPercent*1000)/10,"%"));
             EditUISpriteFillAmount("uisprite_exp_bar", fResultPercent);
             
             if(1f <= fPercent) {
@@ -1162,7 +1162,7 @@ public class CResultUI : CUI {
                 int iTemp = (int)(iNextAddExp * fPercent);
                 float fResultPercent = CDefine.CalPercent(iNextDiffExp, iTemp);
                 
-                EditUILabelText("txt_exp_num", SbString(Mathf.Floor(fResultPercent*1000)*0.1,"%"));
+                EditUILabelText("txt_exp_num", SbString(Mathf.Floor(fResultPercent*1000)/10,"%"));
                 EditUISpriteFillAmount("uisprite_exp_bar", fResultPercent);
                 EditUISpriteFillAmount("uisprite_next_exp_bar", fNextPercent);
             
@@ -1175,7 +1175,7 @@ public class CResultUI : CUI {
                 int iTemp = (int)((iPrevDiffExp - iPrevAddExp) * fPercent) + iPrevAddExp;
                 float fResultPercent = CDefine.CalPercent(iPrevDiffExp, iTemp);
                 
-                EditUILabelText("txt_exp_num", SbString(Mathf.Floor(fResultPercent*1000)*0.1,"%"));
+                EditUILabelText("txt_exp_num", SbString(Mathf.Floor(fResultPercent*1000)/10,"%"));
                 EditUISpriteFillAmount("uisprite_exp_bar", fResultPercent);
             } else {
                 float fPercent = CDefine.CalPercent(1, Time.time + fPrevPercent - m_fExpBarStartTime - fSecond);
@@ -1184,7 +1184,7 @@ public class CResultUI : CUI {
                 float fResultPercent = CDefine.CalPercent(iDiffExp, iTemp);
                 
 
-                EditUILabelText("txt_exp_num", SbString(Mathf.Floor(fResultPercent*1000)*0.1,"%"));
+                EditUILabelText("txt_exp_num", SbString(Mathf.Floor(fResultPercent*1000)/10,"%"));
                 EditUISpriteFillAmount("uisprite_exp_bar", fResultPercent);
             }
             

@@ -234,11 +234,10 @@ public class BattleTests
 		Func<HostRun, object> pAutoFire = r => HostRun.Get(r.Singleton("CInput"), "eAutoFire");
 		Action<HostRun> pSkin = r =>
 		{
-			// a returning player in a skin (skin 1) who has its potion
+			// a returning player in a skin (skin 1), whose potion comes with it
 			object pUserInfo = HostRun.Get(r.Singleton("CClient"), "pUser.pUserInfo");
 			object pCharacter = HostRun.Get(pUserInfo, "pMainCharacter");
 			pCharacter.GetType().GetField("btSkin").SetValue(pCharacter, (byte)1);
-			((Dictionary<int, int>)HostRun.Get(pUserInfo, "dicHavePotion"))[1] = 1;
 		};
 		Action<HostRun> pBattle = r =>
 		{
@@ -258,8 +257,7 @@ public class BattleTests
 			if (fHP < 250f && Live(r, "btt_potion"))
 			{
 				Cmd(r, "press btt_potion\nframes 1");
-				Log(q => "potion " + fHP + "->" + HostRun.Get(pUser, "pUnitInfo.fHP") + " left " + ((Dictionary<int, int>)HostRun.Get(q.Singleton("CClient"), "pUser.pUserInfo.dicHavePotion"))[1]
-					+ " shown " + Live(q, "btt_potion"))(r);
+				Log(q => "potion " + fHP + "->" + HostRun.Get(pUser, "pUnitInfo.fHP") + " shown " + Live(q, "btt_potion"))(r);
 			}
 		};
 		var lstSteps = new List<object> { "frames 100", Cleared(10010, 10101, 10102, 10103, 10110), pSkin, "click Btt_select_mission", "frames 5",
@@ -279,7 +277,7 @@ public class BattleTests
 		// the auto-fire button toggles auto fire and back to auto target
 		Assert.Equal("autoFire;autoTarget", arrLog[3] + ";" + arrLog[4]);
 		// the potion (30% of the HP back) once; it is then gone
-		Assert.Matches("^potion [0-9.]+->[0-9.]+ left 0 shown False$", arrLog[5]);
+		Assert.Matches("^potion [0-9.]+->[0-9.]+ shown False$", arrLog[5]);
 		Assert.Equal(Math.Min(float.Parse(arrLog[5].Split(' ')[1].Split("->")[0]) + 90f, 300f), float.Parse(arrLog[5].Split("->")[1].Split(' ')[0]), 0);
 		Assert.Equal(7, arrLog.Length);
 		// a monster with a missile shot it at the hero (the ogre's rock; the goblin archer's arrows when it came)

@@ -118,15 +118,15 @@ public class ResultTests
 	public void J25_AWinAddsTheHuntGradesAndRecordsTheClearGrantsARelicSavesAndNextOpensTheStageSelect()
 	{
 		HostRun run = new HostRun();
-		// 10102 won in 100 s with 280 of 300 HP left, a hunt of 150 exp and 50 gold
-		string strOut = run.Play("result", Won(10102, 100f, 150, 50, 280f), "frames 1", "key A", "frames 1",
+		// 10102 won in 100 s with 280 of 300 HP left, a hunt of 406 exp and 50 gold
+		string strOut = run.Play("result", Won(10102, 100f, 406, 50, 280f), "frames 1", "key A", "frames 1",
 			(Action<HostRun>)(r => Assert.Equal(5f, TimeScale(r))),
 			Until(r => HostRun.Call(r.Type("UnityEngine.GameObject"), "Find", "txt_get_relic") != null, 10), "labels relic",
 			Until(r => TimeScale(r) == 1f, 10), "labels txt_",
 			(Action<HostRun>)(r =>
 			{
 				Assert.Equal(50, HostRun.Get(UserInfo(r), "iGold"));
-				Assert.Equal(2, Convert.ToInt32(HostRun.Get(UserInfo(r), "pMainCharacter.btLevel")));
+				Assert.Equal(3, Convert.ToInt32(HostRun.Get(UserInfo(r), "pMainCharacter.btLevel")));
 				object pClear = ClearInfo(r, 10102);
 				Assert.Equal("SS", HostRun.Get(pClear, "eMapResult").ToString());
 				Assert.Equal(1, HostRun.Get(pClear, "iClearCount"));
@@ -138,9 +138,9 @@ public class ResultTests
 				"GetChildUI", Enum.Parse(r.Type("CChildUI+EChildID"), "selectMission")) != null, 30));
 
 		Assert.Contains("txt_result01=+ 50\n", strOut);
-		Assert.Contains("txt_result04=+ 150\n", strOut);
-		Assert.Contains("txt_result06=2\n", strOut);
-		Assert.Contains("txt_exp_num=25%\n", strOut);
+		Assert.Contains("txt_result04=+ 406\n", strOut);
+		Assert.Contains("txt_result06=3\n", strOut);
+		Assert.Contains("txt_exp_num=35.3%\n", strOut);
 		Assert.Contains("txt_get_relic=피의 반지 ★★★\n", strOut);
 		// saved: the next start reads the clear and the gold back
 		new HostRun(run.strData).Play("Main", (Action<HostRun>)(r =>
