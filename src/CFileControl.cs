@@ -140,8 +140,8 @@ public class CFileControl
 		public Dictionary<string, List<int>> dicCharacterMap;								// 캐릭터별 클리어 맵 (추가 순서)
 	}
 
-	const string	ACCOUNT_FILE		= "demong_account.lkt";
-	const string	SAVE_FILE			= "demong_save.lkt";
+	const string	ACCOUNT_FILE		= "account.lkt";
+	const string	SAVE_FILE			= "save.lkt";
 	const string	KEY_PREFIX			= "SAVE_KEY_PREFIX";
 	const int		CLOUD_SLOT_COUNT	= 1;
 
@@ -649,7 +649,7 @@ public class CFileControl
 
 	private string GetCloudName(int iSlot)
 	{
-		return "demong_save_slot" + iSlot;
+		return "save_slot" + iSlot;
 	}
 
 	private cSaveData ReadCloud(int iSlot)

@@ -18,7 +18,7 @@ public class CEncryptorTests
 		CEncryptor.EncryptFileToFile(src, dst, "calmetrolanguage_table");
 
 		Assert.Equal(xml, Encoding.UTF8.GetString(CEncryptor.DecryptFileToByte(dst, "calmetrolanguage_table")));
-		Assert.ThrowsAny<Exception>(() => CEncryptor.DecryptFileToByte(dst, "demongother_table"));
+		Assert.ThrowsAny<Exception>(() => CEncryptor.DecryptFileToByte(dst, "other_table"));
 		Directory.Delete(dir, true);
 	}
 }

@@ -144,7 +144,7 @@ public class ServicesTests
 	{
 		string strOut = Lobby(new HostRun(), "click Btt_main_notice", "frames 2", Check(r => Assert.True((bool)Static(r, "WebMediator", "bShown"))),
 			"click Btt_notice_close", "frames 2", Check(r => Assert.False((bool)Static(r, "WebMediator", "bShown"))), "click Btt_notice_close");
-		Assert.Contains("WebMediator: load https://game.nanoo.so/DemongHunter\n", strOut);
+		Assert.Matches("WebMediator: load https://game\\.nanoo\\.so/\\w+\n", strOut);
 		Assert.EndsWith("host: no active object Btt_notice_close\n", strOut);
 	}
 

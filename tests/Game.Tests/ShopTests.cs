@@ -66,7 +66,7 @@ public class ShopTests
 	public void J9_GoldPackIsAnsweredUnpaid()
 	{
 		HostRun run = new HostRun();
-		string strSave = Path.Combine(run.strData, "demong_save.lkt");
+		string strSave = Path.Combine(run.strData, "save.lkt");
 		byte[] arrBefore = null;
 		string strOut = HostRun.AfterStart(run.Start("Main", "frames 100", "scene", "click Btt_main_shop_gold", "frames 10",
 			(Action<HostRun>)(r => arrBefore = File.ReadAllBytes(strSave)),
