@@ -120,6 +120,12 @@ public static class Host
 				// The player's entry in the Igaworks coupon dialog.
 				IgaworksUnityPluginAOS.Coupon.EnterCoupon(strArg);
 				break;
+			case "offer":
+				// The player in the Adpopcorn offerwall: offer CAMPAIGN QUANTITY completes that offer and returns
+				// to the game; offer alone closes the offerwall.
+				int iQuantity = (strArg + " ").IndexOf(' ');
+				IgaworksUnityPluginAOS.Adpopcorn.CompleteOffer(strArg.Substring(0, iQuantity), strArg.Substring(Math.Min(iQuantity + 1, strArg.Length)).Trim());
+				break;
 			case "install":
 				// The player leaves the game for the store, installs that app and comes back.
 				foreach (GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))

@@ -1,4 +1,4 @@
-// Stands in for IgaworksUnityPluginAOS, the IGAWorks Android plug-in: analytics print one line, the offerwall has no offers, the coupon dialog waits for the host's entry.
+// Stands in for IgaworksUnityPluginAOS, the IGAWorks Android plug-in: analytics print one line, the offerwall and the coupon dialog wait for the host's entry, the plug-in's server keeps the pending offer rewards.
 using UnityEngine;
 
 public class IgaworksUnityPluginAOS
@@ -44,14 +44,24 @@ public class IgaworksUnityPluginAOS
 		{
 		}
 
-		// No reward is pending here.
+		// The server's rewards for completed offers, not yet given: campaign key, name, quantity, cv, reward key.
+		public static System.Collections.Generic.List<string[]> lstPending = new System.Collections.Generic.List<string[]>();
+
 		public static void getClientPendingRewardItems()
 		{
+			foreach (string[] arrReward in lstPending.ToArray())
+			{
+				if (OnGetRewardInfo != null)
+					OnGetRewardInfo(arrReward[0], arrReward[1], arrReward[2], arrReward[3], arrReward[4]);
+			}
 		}
 
+		// The server's answer comes on a later frame: success if that reward was pending; it is no longer.
 		public static void didGiveRewardItem(string cv, string rewardkey)
 		{
 			Debug.Log("IGAWorks: reward given " + rewardkey);
+			bool bPending = lstPending.RemoveAll(arrReward => arrReward[4] == rewardkey) > 0;
+			PluginRunner.Run(PluginRunner.NextFrame(() => { if (OnDidGiveRewardItemRequestResult != null) OnDidGiveRewardItemRequestResult(bPending, rewardkey); }));
 		}
 	}
 
@@ -88,10 +98,26 @@ public class IgaworksUnityPluginAOS
 		{
 		}
 
-		// The offerwall page has no offers here and is closed on the next frame.
+		public static bool bOfferwallOpen;
+
 		public static void openOfferwall()
 		{
+			bOfferwallOpen = true;
 			Debug.Log("Adpopcorn: open offerwall");
+		}
+
+		// The player in the open offerwall (the host's `offer`): completes that offer (a pending reward with a
+		// new reward key) and returns, or with no campaign just closes the page; the close is told on the next frame.
+		public static void CompleteOffer(string strCampaign, string strQuantity)
+		{
+			if (bOfferwallOpen == false)
+			{
+				Debug.Log("Adpopcorn: no offerwall open");
+				return;
+			}
+			bOfferwallOpen = false;
+			if (strCampaign.Length > 0)
+				Common.lstPending.Add(new[] { strCampaign, "Offer " + strCampaign, strQuantity, System.Guid.NewGuid().ToString("N"), System.Guid.NewGuid().ToString("N") });
 			PluginRunner.Run(PluginRunner.NextFrame(() => { if (OnClosedOfferwallPage != null) OnClosedOfferwallPage(); }));
 		}
 	}
