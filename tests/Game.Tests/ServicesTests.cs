@@ -96,14 +96,17 @@ public class ServicesTests
 	[Fact]
 	public void J16_OfferwallsOpenAndTheInstallRewardComesOncePerPackage()
 	{
-		string strOut = Lobby(new HostRun(), "click Btt_main_freegold", "frames 2", "click Btt_adpop", "frames 2",
-			"click Btt_Tapjoy", "frames 2", "labels ruby_count",
+		HostRun run = new HostRun();
+		string strOut = Lobby(run, "click Btt_main_freegold", "frames 2", "click Btt_adpop", "frames 2", "offer c1 500", "wait 1",
+			"click Btt_adpop", "frames 2", "offer", "wait 1", "click Btt_Tapjoy", "frames 2", "labels ruby_count",
 			"click Btt_ddungpang", "frames 2", "install com.ziopops.ddungpang", "frames 2", "labels ruby_count",
 			"install com.ziopops.ddungpang", "frames 2", "labels ruby_count");
 		Assert.Contains("Adpopcorn: open offerwall\n", strOut);
 		Assert.Contains("Tapjoy: show content\nruby_count=0\n", strOut);
 		Assert.Contains("Application.OpenURL https://play.google.com/store/apps/details?id=com.ziopops.ddungpang", strOut);
 		Assert.EndsWith("ruby_count=10\nIGAWorks: end session\nIGAWorks: start session\nruby_count=10\n", strOut);
+		// The completed offer's gold was given once and saved.
+		Assert.EndsWith("gold_count=500\n", Lobby(new HostRun(run.strData), "labels ld_count"));
 	}
 
 	[Fact]
