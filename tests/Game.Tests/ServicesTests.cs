@@ -153,13 +153,15 @@ public class ServicesTests
 	{
 		HostRun run = new HostRun();
 		string strOut = Lobby(run, "click Btt_main_screenshot", "frames 2", "click Btt_popup_ScreenShot_facebook", "frames 2",
-			"labels txt_popup_set_ok_contents", "click Btt_popup_set_ok9999", "frames 2", "click Btt_popup_ScreenShot_etc", "frames 2",
+			"labels txt_popup_set_ok_contents", "click Btt_popup_set_ok9999", "frames 2", "install com.facebook.katana",
+			"click Btt_popup_ScreenShot_facebook", "frames 2", "labels txt_popup_set_ok_contents", "click Btt_popup_ScreenShot_etc", "frames 2",
 			"click Btt_close_ScreenShot", "frames 2", Check(r => Assert.Equal(1f, (float)Static(r, "UnityEngine.Time", "timeScale"))),
 			"click Btt_close_ScreenShot");
 		string strPng = Assert.Single(Directory.GetFiles(run.strData, "*.png"));
 		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(strPng)[..4]);
 		Assert.Contains("txt_popup_set_ok_contents9999=페이스북 공유에 실패했습니다.\n", strOut);
-		Assert.Contains("AndroidManager: share " + strPng + "\n", strOut);
+		// installed, the app shares as the chooser does, with no failure pop-up
+		Assert.Contains("start session\nAndroidManager: share " + strPng + "\nAndroidManager: share " + strPng + "\n", strOut);
 		Assert.EndsWith("host: no active object Btt_close_ScreenShot\n", strOut);
 	}
 }

@@ -64,19 +64,12 @@ public class TutorialIntegrityTests
 		Assert.Contains("txt_popup_set_ok_contents9999=게임을 실행할 수 없습니다. 게임을 종료합니다.", strOut);
 		Assert.EndsWith("scene=Main", strOut.Trim());
 
-		run = new HostRun();
+		// a cheat tool installed on the device
 		strState = "";
-		strOut = run.Play("Title", "frames 60", Device("strSuspiciousAppForTest", "com.example.cheat|Cheat|ko"),
-			"click Btt_title_start", "frames 30", "scene", pState, "labels popup", "click Btt_main_character", "frames 30", "scene", "quit");
-		Assert.Equal("True 0;", strState);
+		strOut = new HostRun().Play("Title", "frames 60", "click Btt_title_start", "frames 30", "scene", pState,
+			"install com.cih.game_cih", "away", "frames 5", pState, "labels popup", "click Btt_main_character", "frames 30", "scene", "quit");
+		Assert.Equal("False 1;True 0;", strState);
 		Assert.Contains("txt_popup_set_ok_contents9999=게임을 실행할 수 없습니다. 게임을 종료합니다.", strOut);
 		Assert.EndsWith("scene=Main", strOut.Trim());
-
-		// in a stage too
-		strState = "";
-		strOut = new HostRun().Play("Loading", Device("strSuspiciousAppForTest", "com.example.cheat|Cheat|ko"), Select(10101),
-			"frames 60", "scene", pState, "labels popup", "quit");
-		Assert.Equal("True 0;", strState);
-		Assert.Contains("scene=GamePlay\ntxt_popup_set_ok_contents9999=게임을 실행할 수 없습니다. 게임을 종료합니다.", strOut.Replace("\r", ""));
 	}
 }

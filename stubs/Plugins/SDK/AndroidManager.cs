@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Net.NetworkInformation;
 using UnityEngine;
 
 public class AndroidManager : PluginSingleton<AndroidManager>
@@ -13,10 +14,17 @@ public class AndroidManager : PluginSingleton<AndroidManager>
 	private const float AD2_TIMER = 420f;
 	private const float AD3_TIMER = 43200f;
 
-	// Test-only settings: the app list answer of requestCheckApp ("package|name|language", empty when none
-	// is suspicious) and the rate of the device clock against the wall clock (1 = no drift).
-	public static string strSuspiciousAppForTest = string.Empty;
+	// Test-only setting: the rate of the device clock against the wall clock (1 = no drift).
 	public static double dClockRateForTest = 1.0;
+
+	// Cheat tools (memory editors and game hackers) the device's app check looks for: package and app name.
+	private static readonly Dictionary<string, string> dicCheatApp = new Dictionary<string, string>
+	{
+		{ "catch_.me_.if_.you_.can_", "GameGuardian" },
+		{ "com.cih.game_cih", "GameCIH" },
+		{ "org.sbtools.gamehack", "SB Game Hacker" },
+		{ "com.xmodgame", "Xmodgames" },
+	};
 
 	// Other apps installed on this device: none at first; the host's `install` command adds one.
 	public static List<string> lstInstalledPackage = new List<string>();
@@ -97,13 +105,24 @@ public class AndroidManager : PluginSingleton<AndroidManager>
 		Answer(() => onDefaultLanguageEvent, CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
 	}
 
+	// This machine's first network up (not loopback): TYPE_WIFI for a wireless one, TYPE_ETHERNET otherwise;
+	// TYPE_NONE when none is up.
 	public void requestCheckNetworkState(string strFrom)
 	{
+		string strType = "TYPE_NONE";
+		foreach (NetworkInterface pInterface in NetworkInterface.GetAllNetworkInterfaces())
+		{
+			if (pInterface.OperationalStatus == OperationalStatus.Up && pInterface.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+			{
+				strType = pInterface.NetworkInterfaceType == NetworkInterfaceType.Wireless80211 ? "TYPE_WIFI" : "TYPE_ETHERNET";
+				break;
+			}
+		}
 		switch (strFrom)
 		{
-			case "Patch": Answer(() => onCheckNetworkStatePatchEvent, "TYPE_WIFI"); break;
-			case "Main": Answer(() => onCheckNetworkStateMainEvent, "TYPE_WIFI"); break;
-			case "File": Answer(() => onCheckNetworkStateFileEvent, "TYPE_WIFI"); break;
+			case "Patch": Answer(() => onCheckNetworkStatePatchEvent, strType); break;
+			case "Main": Answer(() => onCheckNetworkStateMainEvent, strType); break;
+			case "File": Answer(() => onCheckNetworkStateFileEvent, strType); break;
 		}
 	}
 
@@ -120,9 +139,19 @@ public class AndroidManager : PluginSingleton<AndroidManager>
 		Answer(() => onCheckSignEvent, string.Empty);
 	}
 
+	// "package|app name|language" of the first installed cheat tool, empty when none is installed.
 	public void requestCheckApp()
 	{
-		Answer(() => onCheckAppEvent, strSuspiciousAppForTest);
+		string strApp = string.Empty;
+		foreach (string strPackage in lstInstalledPackage)
+		{
+			if (dicCheatApp.ContainsKey(strPackage))
+			{
+				strApp = string.Format("{0}|{1}|{2}", strPackage, dicCheatApp[strPackage], CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
+				break;
+			}
+		}
+		Answer(() => onCheckAppEvent, strApp);
 	}
 
 	// "API level|OS version": not an Android device, so API level 0.
@@ -148,9 +177,16 @@ public class AndroidManager : PluginSingleton<AndroidManager>
 		requestLaunchForPackage(strPackage, strMode);
 	}
 
+	// Shares to that app when it is installed ("Success|package"), "Fail|package" otherwise.
 	public void requestScreenShot(string strTitle, string strSubject, string strText, string strImagePath, string strPackage)
 	{
-		Answer(() => onRequestScreenShotEvent, "Fail|" + strPackage);
+		if (!lstInstalledPackage.Contains(strPackage))
+		{
+			Answer(() => onRequestScreenShotEvent, "Fail|" + strPackage);
+			return;
+		}
+		requestShare(strTitle, strSubject, strText, strImagePath, strPackage);
+		Answer(() => onRequestScreenShotEvent, "Success|" + strPackage);
 	}
 
 	public void requestShare(string strTitle, string strSubject, string strText, string strImagePath, string strChooserTitle)
