@@ -126,11 +126,11 @@ public class AndroidManager : PluginSingleton<AndroidManager>
 		}
 	}
 
-	// "package|version name|version code|patch address": the game's own package name and ResourceSwitcher's
-	// version values; no patch server.
+	// "package|version name|version code|patch address": a neutral package name (the game keeps it and reads
+	// it nowhere) and ResourceSwitcher's version values; no patch server.
 	public void requestCheckVersion()
 	{
-		Answer(() => onCheckVersionEvent, "com.calmetro.demonghunter|1.0|0|");
+		Answer(() => onCheckVersionEvent, "com.example.game|1.0|0|");
 	}
 
 	// An unsigned build has no signature, so the game's own check refuses it.
