@@ -57,9 +57,17 @@ public class ShopTests
 		Assert.Contains("gacha_Lv101=Lv.2", strOut);
 		Assert.Contains("cash101=200", strOut);
 		Assert.Contains("txt_Equipment_up=공격력 3", strOut);
-		string strAgain = new HostRun(run.strData).Start("Main", "frames 100", "click Btt_main_shop", "frames 10", "labels", "quit");
+		// Then from level 10, past the first ten rows of the cost table.
+		string strAgain = new HostRun(run.strData).Start("Main", "frames 100", "click Btt_main_shop", "frames 10", "labels",
+			(Action<HostRun>)(r => HostRun.Call(User(r), "SetUpgradeItem", 0, 101, (byte)10)), Give("iGold", 1100),
+			"click Btt_shop_gacha101", "frames 2", "labels popup_txt_cost_num", "click Btt_shop_buy_item_upgrade", "frames 2",
+			"labels count", "labels 101", "quit");
 		Assert.Contains("gold_count=900", strAgain);
 		Assert.Contains("gacha_Lv101=Lv.2", strAgain);
+		Assert.Contains("popup_txt_cost_num_upgrade=1,100", strAgain);
+		Assert.Contains("gold_count=0", strAgain);
+		Assert.Contains("gacha_Lv101=Lv.12", strAgain);
+		Assert.Contains("cash101=1,200", strAgain);
 	}
 
 	[Fact]
