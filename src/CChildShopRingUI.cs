@@ -439,8 +439,8 @@ public class CChildShopRingUI : CChildUI
 			return;
 		}
 				
-		// The check uses the list cash price even when a sale price is shown.
-		if(CSingleton<CClient>.Instance.pUser.pUserInfo.iCash < sShopPrice.iPriceCash)
+		// The check uses the cash price the row shows: the sale price while the item is on sale.
+		if(CSingleton<CClient>.Instance.pUser.pUserInfo.iCash < (sShopPrice.eItemEvent == e_EventType.sale ? sShopPrice.iSaleCash : sShopPrice.iPriceCash))
 		{
 			m_CUI.OpenNeedCashPopup();
 			return;
@@ -495,22 +495,24 @@ public class CChildShopRingUI : CChildUI
 		m_CUI.RemovePopupUI(m_CUI.SbString("popup_buy_item_Q_Panel(Clone)","_upgrade"));
 		
 		// Only 502–504 and 601 take a balance here, and 601 charges ruby or gold depending on
-		// m_bUseRuby. Other indexes go straight to BuySuccess without a charge.
+		// m_bUseRuby. Other indexes go straight to BuySuccess without a charge. Rubies are charged
+		// at the price the row shows, the sale price while the item is on sale.
+		int iCash = sShopPrice.eItemEvent == e_EventType.sale ? sShopPrice.iSaleCash : sShopPrice.iPriceCash;
 		switch(sShopPrice.iIndex)
 		{
 			case 502:
-				CSingleton<CClient>.Instance.pUser.pUserInfo.iCash -= sShopPrice.iPriceCash;		
+				CSingleton<CClient>.Instance.pUser.pUserInfo.iCash -= iCash;		
 				break;
 			case 503:
-				CSingleton<CClient>.Instance.pUser.pUserInfo.iCash -= sShopPrice.iPriceCash;		
+				CSingleton<CClient>.Instance.pUser.pUserInfo.iCash -= iCash;		
 				break;
 			case 504:
-				CSingleton<CClient>.Instance.pUser.pUserInfo.iCash -= sShopPrice.iPriceCash;		
+				CSingleton<CClient>.Instance.pUser.pUserInfo.iCash -= iCash;		
 				break;	
 			case 601:
 				if(m_bUseRuby)
 				{
-					CSingleton<CClient>.Instance.pUser.pUserInfo.iCash -= sShopPrice.iPriceCash;		
+					CSingleton<CClient>.Instance.pUser.pUserInfo.iCash -= iCash;		
 				}
 				else
 				{

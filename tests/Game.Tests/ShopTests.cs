@@ -90,12 +90,13 @@ public class ShopTests
 		HostRun run = new HostRun();
 		string strOut = HostRun.AfterStart(run.Start("Main", "frames 100", "scene", "click Btt_main_shop_ring", "frames 10",
 			"click Btt_buy_ruby502", "frames 2", "click Btt_need_cash_cancel1", "frames 2",
-			Give("iCash", 110),
+			Give("iCash", 100),
 			"click Btt_buy_ruby502", "frames 2", "click Btt_buy_item_Q_ok_upgrade", "frames 2", "click Btt_popup_set_ok9999", "frames 2",
 			"click Btt_buy_ruby503", "frames 2", "click Btt_buy_item_Q_ok_upgrade", "frames 2", "click Btt_popup_set_ok9999", "frames 2",
 			"click Btt_buy_ruby504", "frames 2", "click Btt_buy_item_Q_ok_upgrade", "frames 2", "click Btt_popup_set_ok9999", "frames 2",
 			"labels count", "labels txt_exist",
 			"click Btt_buy_cash501", "frames 2", "labels txt_popup_set_ok_no_contents", "click Btt_popup_set_ok_no_no9999", "frames 2", "quit"));
+		// 50 + 30 + 504's sale price 20, the price its row shows.
 		Assert.Contains("ruby_count=0", strOut);
 		Assert.DoesNotContain("Tapjoy: purchase", strOut);
 		Assert.Contains("txt_exist502=", strOut);
