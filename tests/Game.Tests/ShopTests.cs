@@ -57,9 +57,17 @@ public class ShopTests
 		Assert.Contains("gacha_Lv101=Lv.2", strOut);
 		Assert.Contains("cash101=200", strOut);
 		Assert.Contains("txt_Equipment_up=공격력 3", strOut);
-		string strAgain = new HostRun(run.strData).Start("Main", "frames 100", "click Btt_main_shop", "frames 10", "labels", "quit");
+		// Then from level 10, past the first ten rows of the cost table.
+		string strAgain = new HostRun(run.strData).Start("Main", "frames 100", "click Btt_main_shop", "frames 10", "labels",
+			(Action<HostRun>)(r => HostRun.Call(User(r), "SetUpgradeItem", 0, 101, (byte)10)), Give("iGold", 1100),
+			"click Btt_shop_gacha101", "frames 2", "labels popup_txt_cost_num", "click Btt_shop_buy_item_upgrade", "frames 2",
+			"labels count", "labels 101", "quit");
 		Assert.Contains("gold_count=900", strAgain);
 		Assert.Contains("gacha_Lv101=Lv.2", strAgain);
+		Assert.Contains("popup_txt_cost_num_upgrade=1,100", strAgain);
+		Assert.Contains("gold_count=0", strAgain);
+		Assert.Contains("gacha_Lv101=Lv.12", strAgain);
+		Assert.Contains("cash101=1,200", strAgain);
 	}
 
 	[Fact]
@@ -82,12 +90,13 @@ public class ShopTests
 		HostRun run = new HostRun();
 		string strOut = HostRun.AfterStart(run.Start("Main", "frames 100", "scene", "click Btt_main_shop_ring", "frames 10",
 			"click Btt_buy_ruby502", "frames 2", "click Btt_need_cash_cancel1", "frames 2",
-			Give("iCash", 110),
+			Give("iCash", 100),
 			"click Btt_buy_ruby502", "frames 2", "click Btt_buy_item_Q_ok_upgrade", "frames 2", "click Btt_popup_set_ok9999", "frames 2",
 			"click Btt_buy_ruby503", "frames 2", "click Btt_buy_item_Q_ok_upgrade", "frames 2", "click Btt_popup_set_ok9999", "frames 2",
 			"click Btt_buy_ruby504", "frames 2", "click Btt_buy_item_Q_ok_upgrade", "frames 2", "click Btt_popup_set_ok9999", "frames 2",
 			"labels count", "labels txt_exist",
 			"click Btt_buy_cash501", "frames 2", "labels txt_popup_set_ok_no_contents", "click Btt_popup_set_ok_no_no9999", "frames 2", "quit"));
+		// 50 + 30 + 504's sale price 20, the price its row shows.
 		Assert.Contains("ruby_count=0", strOut);
 		Assert.DoesNotContain("Tapjoy: purchase", strOut);
 		Assert.Contains("txt_exist502=", strOut);
