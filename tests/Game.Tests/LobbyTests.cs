@@ -226,9 +226,13 @@ public class LobbyTests
 			"axis Y axis 1", "frames 1", "axis Y axis 0", "frames 1", Seen,
 			"key JoystickButton0", "frames 2", Open,
 			"key Escape", "frames 2", Open, "key Escape", "frames 2", Open, "labels go_title",
-			"key JoystickButton1", "frames 2", Open, "key JoystickButton1", "frames 2", Open, "quit"));
+			"key JoystickButton1", "frames 2", Open, "key JoystickButton1", "frames 2", Open,
+			// the pop-up's own buttons take the highlight and the confirm; the lobby's behind it drop out
+			"frames 5", Seen, "axis X axis -1", "frames 1", "axis X axis 0", "frames 1", Seen,
+			"axis X axis 1", "frames 1", "axis X axis 0", "frames 1", "key JoystickButton0", "frames 2", Open, "quit"));
 		Assert.Equal(new[] { "-", "Btt_main_option", "Btt_main_shop", "Btt_main_option", "Btt_main_option",
-			"option", "lobby", "go title", "lobby", "go title" }, lstSeen);
+			"option", "lobby", "go title", "lobby", "go title",
+			"Btt_popup_set_go_title_no", "Btt_popup_set_go_title_ok", "lobby" }, lstSeen);
 		Assert.Contains("txt_popup_set_go_title_contents=타이틀로 돌아가시겠습니까?", strOut);
 	}
 }
