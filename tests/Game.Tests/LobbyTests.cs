@@ -210,7 +210,11 @@ public class LobbyTests
 	[Fact]
 	public void J30_TheStickMovesTheHighlightConfirmClicksItAndEscapeAsksToGoBack()
 	{
+		// a returning player (no tutorial page, which a pad button would turn once it has been up a wall-clock second),
+		// who closes the start-up pop-ups
 		HostRun run = new HostRun();
+		run.Play("Main", "frames 5", (Action<HostRun>)(r => ((System.Collections.Generic.List<int>)HostRun.Get(User(r), "lstTutorial")).AddRange(new[] { 1, 2 })), Save, "quit");
+		run = new HostRun(run.strData);
 		var lstSeen = new System.Collections.Generic.List<string>();
 		Action<HostRun> Seen = r =>
 		{
@@ -218,7 +222,7 @@ public class LobbyTests
 			lstSeen.Add(pMarker == null ? "-" : (string)HostRun.Get(pMarker, "transform.parent.name"));
 		};
 		Action<HostRun> Open = r => lstSeen.Add(Find(r, "demong_option_set(Clone)") != null ? "option" : Find(r, "popup_set_go_title(Clone)") != null ? "go title" : "lobby");
-		string strOut = HostRun.AfterStart(run.Start("Main", "frames 30", "scene", Seen,
+		string strOut = HostRun.AfterStart(run.Start("Main", "frames 30", "click Btt_attention_ok", "frames 2", "click Btt_CloudMigrate_cancel", "frames 2", "scene", Seen,
 			"joystick Gamepad", "frames 10", Seen,
 			"axis Y axis -1", "frames 1", "axis Y axis 0", "frames 1", Seen,
 			"axis Y axis 1", "frames 1", "axis Y axis 0", "frames 1", Seen,
