@@ -113,21 +113,23 @@ public class LobbyTests
 		// pressing the low-graphics mark again does not leave the group without a choice
 		lstSteps.AddRange(new object[] { "frames 10", "click graphic_Checkbox03", "frames 10",
 			(Action<HostRun>)(r => { strMarks = Marks(r); strAfter = Options(r); }),
-			// the language already set changes nothing; English re-texts the labels
+			// the language already set changes nothing; English, then Japanese re-text the labels
 			"click Btt_langage", "frames 2", "click Btt_langage_kor_lang", "frames 2", "labels caption",
-			"click Btt_langage", "frames 2", "click Btt_langage_USA_lang", "frames 2", "labels caption", "quit" });
+			"click Btt_langage", "frames 2", "click Btt_langage_USA_lang", "frames 2", "labels caption",
+			"click Btt_langage", "frames 2", "click Btt_langage_JPN_lang", "frames 2", "labels caption", "quit" });
 		string strOut = HostRun.AfterStart(run.Start("Main", lstSteps.ToArray()));
 		Assert.Equal("1 1 1 2 2 2", strBefore);
 		Assert.Equal("2 2 2 3 1 1", strMarks);
 		Assert.Equal("SOUND_OFF FX_OFF ALARM_OFF GRAPHIC_LOW CONTROL_FIX VIBRATE_ON LANG_KOR", strAfter);
-		Assert.Contains("txt_caption_HP=체력\ntxt_caption_Att=공격력\ntxt_caption_Def=방어력\ntxt_caption_HP=HP\ntxt_caption_Att=Attack\ntxt_caption_Def=Defence", strOut);
+		Assert.Contains("txt_caption_HP=체력\ntxt_caption_Att=공격력\ntxt_caption_Def=방어력\ntxt_caption_HP=HP\ntxt_caption_Att=Attack\ntxt_caption_Def=Defence\ntxt_caption_HP=体 力", strOut);
 
 		HostRun again = new HostRun(run.strData);
 		string strOut2 = HostRun.AfterStart(again.Start("Main", "frames 30", "scene", "labels caption", "click Btt_main_option", "frames 10",
 			(Action<HostRun>)(r => { strMarks = Marks(r); strAfter = Options(r); }), "quit"));
 		Assert.Equal("2 2 2 3 1 1", strMarks);
-		Assert.Equal("SOUND_OFF FX_OFF ALARM_OFF GRAPHIC_LOW CONTROL_FIX VIBRATE_ON LANG_ENG", strAfter);
-		Assert.Contains("txt_caption_HP=HP\ntxt_caption_Att=Attack", strOut2);
+		Assert.Equal("SOUND_OFF FX_OFF ALARM_OFF GRAPHIC_LOW CONTROL_FIX VIBRATE_ON LANG_JAP", strAfter);
+		// the table reader puts a space after each ideograph
+		Assert.Contains("txt_caption_HP=体 力\ntxt_caption_Att=攻 撃 力", strOut2);
 	}
 
 	// A stage cleared with a grade, as the result screen records it.
