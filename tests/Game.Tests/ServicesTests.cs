@@ -66,26 +66,36 @@ public class ServicesTests
 	public void J15_ExpiredTimersShowTheMemItemsAndEachGivesItsRewardOnce()
 	{
 		HostRun run = new HostRun();
-		// The test's own setup: map 100 is cleared (the lobby mems come then, CMainUI.MakeNpcCharacer) and the
-		// player comes back 13 hours after the last rewards (the game's own timers count the wall clock).
+		// The test's own setup: the player has won the tutorial stage (J24 plays it) and read its pages, and comes back
+		// 13 hours after the last rewards (the game's own timers count the wall clock).
 		Action<HostRun> pSetup = r =>
 		{
 			object pUser = HostRun.Get(r.Singleton("CClient"), "pUser.pUserInfo");
 			HostRun.Call(HostRun.Call(r.Singleton("CClient"), "Control", Enum.Parse(r.Type("CControl+EControlID"), "CI_START_INIT")),
-				"SetClearCharacterMap", HostRun.Get(pUser, "iCharacterIndex"), 100);
+				"SetClearCharacterMap", HostRun.Get(pUser, "iCharacterIndex"), 10010);
+			((List<int>)HostRun.Get(pUser, "lstTutorial")).AddRange(new[] { 1, 2, 3, 4, 5, 6 });
 			foreach (string strTime in new[] { "dtReceivedGoldTime", "dtAdPossibleOnTime", "dtAd3PossibleOnTime" })
 				pUser.GetType().GetField(strTime).SetValue(pUser, DateTime.Now.AddHours(-13));
 		};
+		// Map 100, which opens after the tutorial, brings the lobby mems with its clear (CMainUI.MakeNpcCharacer):
+		// its goblin is shot until the result comes.
+		Action<HostRun> pWon = r =>
+		{
+			for (int i = 0; i < 9000 && (string)HostRun.Get(r.Type("UnityEngine.EngineLoop"), "SceneName") != "result"; i++)
+				HostRun.Call(r.Type("UnityEngine.EngineLoop"), "Frame");
+		};
 		// The device reports its timers once a wall-clock second.
 		Action<HostRun> pSecond = r => Thread.Sleep(1100);
-		string strOut = run.Start("Title", "frames 60", pSetup, "click Btt_title_start", "frames 300", pSecond, "frames 2",
-			"labels txt_hunter_rank_num", "click Btt_mem_clickGold", "frames 2", "labels ld_count",
+		string strOut = run.Start("Title", "frames 60", pSetup, "click Btt_title_start", "frames 300", "click Btt_select_mission", "frames 5",
+			"click Btt_mission1_01", "frames 150", "press Joystick_attack0", pWon, "wait 8", "click Btt_reward_back_home", "frames 300", pSecond, "frames 2",
+			"labels txt_hunter_rank_num", "labels ld_count", "click Btt_mem_clickGold", "frames 2", "labels ld_count",
 			"click Btt_mem_clickRuby", "frames 2", "labels y_count", "click Btt_mem_clickTV", "frames 2", "wait 16", "labels y_count",
 			pSecond, "frames 2", "click Btt_mem_clickGold", "click Btt_mem_clickRuby", "click Btt_mem_clickTV", "quit").Replace("\r", "");
 		Assert.DoesNotContain("Exception:", strOut);
 		int iRank = int.Parse(Regex.Match(strOut, "txt_hunter_rank_num=(\\d+)").Groups[1].Value);
-		Match pGold = Regex.Match(strOut, "gold_count=(\\d+)\n");
-		Assert.Contains(int.Parse(pGold.Groups[1].Value), new[] { iRank * 50, iRank * 50 + 100 });
+		MatchCollection arrGold = Regex.Matches(strOut, "gold_count=(\\d+)\n");
+		Match pGold = arrGold[1];
+		Assert.Contains(int.Parse(pGold.Groups[1].Value) - int.Parse(arrGold[0].Groups[1].Value), new[] { iRank * 50, iRank * 50 + 100 });
 		Assert.Matches("ruby_count=5\n(.*\n)*ruby_count=(8|9|10)\n", strOut);
 		Assert.EndsWith("host: no active object Btt_mem_clickGold\nhost: no active object Btt_mem_clickRuby\nhost: no active object Btt_mem_clickTV\n", strOut);
 		string strRuby = Regex.Match(strOut, "ruby_count=(8|9|10)\n").Value;
