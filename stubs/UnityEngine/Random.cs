@@ -5,12 +5,6 @@ namespace UnityEngine
 	{
 		private static System.Random s_random = new System.Random(0);
 
-		// Restarts the sequence from the given seed.
-		public static int seed
-		{
-			set { s_random = new System.Random(value); }
-		}
-
 		// min inclusive, max exclusive; min when max is not above it.
 		public static int Range(int min, int max)
 		{

@@ -109,10 +109,6 @@ namespace UnityEngine
 				pParent.m_lstChildren.Add(this);
 		}
 
-		public int childCount { get { return m_lstChildren.Count; } }
-
-		public Transform GetChild(int index) { return m_lstChildren[index]; }
-
 		// A child by name, or a path "a/b/c" below this one; inactive children too.
 		public Transform Find(string name)
 		{

@@ -13,11 +13,6 @@ namespace GooglePlayGames
 			get { return m_bAuthenticated; }
 		}
 
-		public string userName
-		{
-			get { return "Player"; }
-		}
-
 		public string id
 		{
 			get { return "local"; }
