@@ -122,17 +122,14 @@ public static class Host
 				break;
 			case "install":
 				// The player leaves the game for the store, installs that app and comes back.
-				foreach (GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
-					go.SendMessage("OnApplicationPause", true, SendMessageOptions.DontRequireReceiver);
+				EngineLoop.ApplicationPause(true);
 				AndroidManager.lstInstalledPackage.Add(strArg);
-				foreach (GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
-					go.SendMessage("OnApplicationPause", false, SendMessageOptions.DontRequireReceiver);
+				EngineLoop.ApplicationPause(false);
 				break;
 			case "away":
 				// The player leaves the game for another app (the store a link opened) and comes back.
-				foreach (bool bPause in new[] { true, false })
-					foreach (GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
-						go.SendMessage("OnApplicationPause", bPause, SendMessageOptions.DontRequireReceiver);
+				EngineLoop.ApplicationPause(true);
+				EngineLoop.ApplicationPause(false);
 				break;
 			case "quit":
 				return;

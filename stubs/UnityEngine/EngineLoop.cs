@@ -137,6 +137,16 @@ namespace UnityEngine
 
 		public static void SetJoystickNames(params string[] names) { Input.s_arrJoysticks = names ?? new string[0]; }
 
+		// The app goes behind another screen (true: another app, a full-screen video) or comes back (false):
+		// OnApplicationPause to every live object. While it is away, frames still run (a video's own) leave
+		// the game's time standing.
+		public static void ApplicationPause(bool bPause)
+		{
+			Time.s_iHeld += bPause ? 1 : -1;
+			foreach (GameObject go in (GameObject[])Object.FindObjectsOfType(typeof(GameObject)))
+				go.SendMessage("OnApplicationPause", bPause, SendMessageOptions.DontRequireReceiver);
+		}
+
 		internal static void RequestScene(string strName, AsyncOperation pOp)
 		{
 			s_strPendingScene = strName;

@@ -1,6 +1,8 @@
-// Stands in for the video the Unity Ads SDK plays: 15 s, its frames paced to the wall clock as on a device
-// (no report before 15 wall-clock seconds since it started), while the app is paused behind it (the game's
-// time stands still, Time.s_iHeld); then the result is Finished and the player object goes.
+// Stands in for the video the Unity Ads SDK plays: its screen covers the game, so the app is paused while it
+// plays (EngineLoop.ApplicationPause: OnApplicationPause(true) as it opens, the game's time standing still);
+// its frames are paced to the wall clock as on a device and it closes at the first frame 15 wall-clock seconds
+// after it opened. As on a device, the game gets OnApplicationPause(false) as it closes, then the result
+// (Finished); then the player object goes.
 using System;
 using System.Collections;
 
@@ -18,13 +20,13 @@ namespace UnityEngine.Advertisements
 		private IEnumerator Run(ShowOptions options)
 		{
 			DateTime dtStart = DateTime.Now;
-			Time.s_iHeld++;
-			for (int i = 1; i * EngineLoop.FIXED_STEP < LENGTH + 1e-4f; ++i)
+			EngineLoop.ApplicationPause(true);
+			for (int i = 1; (DateTime.Now - dtStart).TotalSeconds < LENGTH; ++i)
 			{
 				yield return null;
 				System.Threading.Thread.Sleep(TimeSpan.FromSeconds(Math.Max(0, i * EngineLoop.FIXED_STEP - (DateTime.Now - dtStart).TotalSeconds)));
 			}
-			Time.s_iHeld--;
+			EngineLoop.ApplicationPause(false);
 			options.resultCallback?.Invoke(ShowResult.Finished);
 			Destroy(gameObject);
 		}
