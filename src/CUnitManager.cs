@@ -454,8 +454,15 @@ public class CUnitManager : CManager
 		for ( int i = 0; i < lstUnit.Count; i++ )
 		{
 			CUnit pUnit = lstUnit[i];
-			if ( pUnit == null || pUnit.eUnitType == CUnit.e_UnitType.user || pUnit.pUnitInfo == null || pUnit.pUnitInfo.bDied )
+			if ( pUnit == null || pUnit.pUnitInfo == null || pUnit.pUnitInfo.bDied )
 			{
+				continue;
+			}
+			// The revived user: a blow that landed after its death (a missile in flight, a swing under way)
+			// left its body zone off, as CCollisionProcess keeps a dead unit's zones off.
+			if ( pUnit.eUnitType == CUnit.e_UnitType.user )
+			{
+				pUnit.EnableOnOneHitCollision( CCollisionProcess.e_CollisionPart.BODY );
 				continue;
 			}
 			pUnit.pUnitInfo.bMotionStop = false;
