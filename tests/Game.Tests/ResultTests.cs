@@ -14,11 +14,33 @@ public class ResultTests
 	static float Now(HostRun r) { return (float)HostRun.Get(r.Type("UnityEngine.Time"), "time"); }
 	static float TimeScale(HostRun r) { return (float)HostRun.Get(r.Type("UnityEngine.Time"), "timeScale"); }
 
-	static object UserUnit(HostRun r)
+	static object UnitManager(HostRun r)
 	{
 		object pPlay = HostRun.Get(r.Type("CSingletonMono`1").MakeGenericType(r.Type("CGamePlay")), "Instance");
-		return HostRun.Call(HostRun.Call(pPlay, "Manager", Enum.Parse(r.Type("CManager+EManagerID"), "MI_UNIT_MANAGER")), "GetUserUnit");
+		return HostRun.Call(pPlay, "Manager", Enum.Parse(r.Type("CManager+EManagerID"), "MI_UNIT_MANAGER"));
 	}
+
+	static object UserUnit(HostRun r) { return HostRun.Call(UnitManager(r), "GetUserUnit"); }
+
+	// A live monster with a weapon zone.
+	static object Monster(HostRun r)
+	{
+		foreach (object pUnit in (IEnumerable)HostRun.Get(UnitManager(r), "lstUnit"))
+			if (pUnit != null && HostRun.Get(pUnit, "eUnitType").ToString() == "monster" && !(bool)HostRun.Get(pUnit, "pUnitInfo.bDied") && Zone(pUnit, "WEAPON") != null)
+				return pUnit;
+		return null;
+	}
+
+	// The zone of that part (BODY, WEAPON, ...) of a unit.
+	static object Zone(object pUnit, string strPart)
+	{
+		foreach (object pZone in (IEnumerable)HostRun.Get(pUnit, "lstCollisionProcess"))
+			if (HostRun.Get(pZone, "COLLISION_PART").ToString() == strPart)
+				return pZone;
+		return null;
+	}
+
+	static object Collider(HostRun r, object pZone) { return pZone.GetType().GetMethod("GetComponent", new[] { typeof(Type) }).Invoke(pZone, new object[] { r.Type("UnityEngine.Collider") }); }
 
 	static object ClearInfo(HostRun r, int iMap)
 	{
@@ -75,6 +97,8 @@ public class ResultTests
 			(Action<HostRun>)(r => HostRun.Call(HostRun.Call(HostRun.Get(r.Type("CSingletonMono`1").MakeGenericType(r.Type("CGamePlay")), "Instance"), "Manager",
 				Enum.Parse(r.Type("CManager+EManagerID"), "MI_TRIGGER_MANAGER")), "CreateTrigger",
 				Activator.CreateInstance(r.Type("CTriggerRecoverHp"), Now(r), 1f, (int)HostRun.Get(UserUnit(r), "iIndex"), 30))), "frames 40",
+			// a swing under way lands on the dead user: a monster's weapon zone touches the user's body
+			(Action<HostRun>)(r => HostRun.Call(Zone(Monster(r), "WEAPON"), "OnTriggerEnter", Collider(r, Zone(UserUnit(r), "BODY")))),
 			(Action<HostRun>)(r => Assert.Equal(0f, HostRun.Get(UserUnit(r), "pPlayerInfo.fHP"))),
 			"labels txt_ruby_pay_num", "click Btt_popup_set_continue_reload", "frames 1",
 			(Action<HostRun>)(r =>
@@ -84,8 +108,8 @@ public class ResultTests
 				Assert.Equal(3.5f, (float)HostRun.Get(UserUnit(r), "pPlayerInfo.fUnBeatableTime") - Now(r), 1);
 				Assert.Equal("ESTATE_PLAYING", State(r));
 			}),
-			// the one continue of the stage is spent: the next death loses the stage
-			Until(r => Scene(r) == "result"), "wait 4", "labels txt_result04",
+			// the monsters hit the revived user again; the one continue of the stage is spent: the next death loses the stage
+			Until(r => (float)HostRun.Get(UserUnit(r), "pPlayerInfo.fHP") < 300f, 30), Until(r => Scene(r) == "result"), "wait 4", "labels txt_result04",
 			(Action<HostRun>)(r =>
 			{
 				Assert.False((bool)HostRun.Get(ClearInfo(r, 10101), "bMapClear"));
@@ -93,9 +117,13 @@ public class ResultTests
 			}),
 			"click Btt_next", "click Btt_reward_onemore", Until(r => Scene(r) == "GamePlay"),
 			Until(r => State(r) == "ESTATE_CONTINUE"), "labels txt_ruby_pay_num",
-			"click Btt_popup_set_ads_reload", Until(r => State(r) == "ESTATE_PLAYING"),
+			// the video: the player watches it for 16 s of the wall clock (the app paused behind it), then it closes
+			"click Btt_popup_set_ads_reload", "frames 1", "sleep 16", "frames 2",
 			(Action<HostRun>)(r =>
 			{
+				Assert.Equal("ESTATE_PLAYING", State(r));
+				Assert.Equal(1f, TimeScale(r));
+				Assert.False((bool)HostRun.Get(r.Singleton("CGlobalUI"), "bDissconnectionApp"));
 				Assert.Equal(1, HostRun.Get(UserInfo(r), "iCash"));
 				Assert.Equal(HostRun.Get(UserUnit(r), "pPlayerInfo.fMaxHP"), HostRun.Get(UserUnit(r), "pPlayerInfo.fHP"));
 			}),
