@@ -49,7 +49,7 @@ public static class Host
 		return 0;
 	}
 
-	// One command a line: frames N | wait SECONDS | sleep SECONDS | click NAME | press NAME | release NAME | key CODE |
+	// One command a line: frames N | wait SECONDS | sleep SECONDS | click NAME | press NAME | release NAME | stick NAME X Y | key CODE |
 	// axis NAME VALUE | joystick [NAME] | labels [TEXT] | scene | type NAME TEXT | coupon [CODE] |
 	// install PACKAGE | away | quit.  '#' starts a comment.
 	public static void Run(TextReader input)
@@ -87,6 +87,15 @@ public static class Host
 				break;
 			case "key":
 				EngineLoop.PressKey(strArg);
+				break;
+			case "stick":
+				// The player's finger on the on-screen stick NAME, dragged to X Y (-1..1 each); release NAME lets go.
+				string[] arrStick = strArg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				GameObject goStick = GameObject.Find(arrStick[0]);
+				if (goStick == null || goStick.GetComponent<UIJoystick>() == null)
+					Console.WriteLine("host: no active stick " + arrStick[0]);
+				else
+					goStick.GetComponent<UIJoystick>().SetTouch(new Vector2(float.Parse(arrStick[1], CultureInfo.InvariantCulture), float.Parse(arrStick[2], CultureInfo.InvariantCulture)), 1);
 				break;
 			case "axis":
 				int iLast = strArg.LastIndexOf(' ');
