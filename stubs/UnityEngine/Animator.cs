@@ -9,7 +9,8 @@
 //   goes on to its follow-up (AttackReady to AttackIdle, *Start to *Mid) or back to the looping state asked for or
 //   last played.
 // - Idle goes to Run while the float fMoveSpeed is above 0, and Run back to Idle when it is 0 unless Run is asked for.
-// - with applyRootMotion, the Run clip carries the object forward RUN_METRES a second times speed times fMoveSpeed.
+// - with applyRootMotion, the Run clip carries the object forward RUN_METRES a second times speed times fMoveSpeed, and
+//   the Roll clip carries it sideways (to its right for a positive fMoveX) as far times fMoveSpeed times fMoveX.
 // - re-enabling the object starts it again from its defaults (Unity rebinds an Animator on enable).
 using System.Collections.Generic;
 
@@ -131,6 +132,10 @@ namespace UnityEngine
 			if (applyRootMotion && Name(Current()) == "Run")
 			{
 				transform.position += transform.forward * (RUN_METRES * m_fSpeed * GetFloat("fMoveSpeed") * Time.deltaTime);
+			}
+			else if (applyRootMotion && Name(Current()) == "Roll")
+			{
+				transform.position += transform.rotation * new Vector3(RUN_METRES * m_fSpeed * GetFloat("fMoveSpeed") * GetFloat("fMoveX") * Time.deltaTime, 0f, 0f);
 			}
 		}
 
