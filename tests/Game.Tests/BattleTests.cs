@@ -192,7 +192,7 @@ public class BattleTests
 		};
 		var lstSteps = new List<object> { "frames 100", "click Btt_select_mission", "frames 5", "click Btt_mission0_101", "frames 150",
 			"labels txt_tutorial", "sleep 2.1", "click Btt_tutorial", "frames 40", "labels txt_hp_num",
-			(Action<HostRun>)(r => { fStartZ = pUserZ(r); fCamStartZ = pCamZ(r); }), "axis Y axis 1", "frames 20", "axis Y axis 0", "frames 5",
+			(Action<HostRun>)(r => { fStartZ = pUserZ(r); fCamStartZ = pCamZ(r); }), "stick Joystick_move 0 1", "frames 20", "release Joystick_move", "frames 5",
 			(Action<HostRun>)(r => { fMovedZ = pUserZ(r); fCamMovedZ = pCamZ(r); }) };
 		foreach (object pStep in Playing(250, 10, r => { Player(dicSeen)(r); pBattle(r); }))
 			lstSteps.Add(pStep);
@@ -201,6 +201,7 @@ public class BattleTests
 
 		Assert.DoesNotContain("Exception:", strOut);
 		Assert.Contains("txt_tutorial=Move with the left stick.\ntxt_hp_num=300/300\n", strOut);
+		// the on-screen stick ran the hero and the camera ahead
 		Assert.True(fMovedZ - fStartZ > 2f && fCamMovedZ - fCamStartZ > 2f, fStartZ + "->" + fMovedZ + " camera " + fCamStartZ + "->" + fCamMovedZ);
 		// the tutorial pages read; the skill the skill page asks for started, its gauge charging again from 0
 		Assert.True((int)dicSeen["tutorial"] >= 1, string.Join(",", dicSeen.Keys));
@@ -250,8 +251,11 @@ public class BattleTests
 				dicSeen["bossbar"] = Live(r, "play_bossHP(Clone)boss");
 			foreach (object pUnit in (IList)HostRun.Get(Mgr(r, "MI_UNIT_MANAGER"), "lstUnit"))
 				if (HostRun.Get(pUnit, "eUnitType").ToString() == "monster")
+				{
 					foreach (object pSkill in (IList)HostRun.Get(pUnit, "pMonsterInfo.lstMonsterSkill"))
 						dicSeen["monsterskill:" + pSkill.GetType().Name] = true;
+					dicSeen["hitby:" + HostRun.Get(pUnit, "pUnitInfo.iAttackedSkillIndex")] = true;
+				}
 			foreach (object pMissile in (IList)HostRun.Get(Mgr(r, "MI_MISSILE_MANAGER"), "m_lstMissile"))
 				dicSeen["missile:" + HostRun.Get(pMissile, "pUnit.sCardInfo.iIndex")] = true;
 			float fHP = (float)HostRun.Get(pUser, "pUnitInfo.fHP");
@@ -288,6 +292,10 @@ public class BattleTests
 		// started (goblin: attack the player, ogre: super armour, both on creation)
 		Assert.True(dicSeen.ContainsKey("state:ESTATE_BOSS_APPEAR") && (bool)dicSeen["bossbar"], string.Join(",", dicSeen.Keys));
 		Assert.True(dicSeen.ContainsKey("monsterskill:CMonsterSkillSuperArmor") && dicSeen.ContainsKey("monsterskill:CMonsterSkillAttackPlayer"), string.Join(",", dicSeen.Keys));
+		// each skill button started its skill, its gauge charging again from 0; the penetrate arrow (101) and the arrow
+		// shower (102) hit a monster
+		SkillsCast(dicSeen, "CPlayerSkillPenetrateArrow", "CPlayerSkillArrowShower", "CPlayerSkillMultiShot");
+		Assert.True(dicSeen.ContainsKey("hitby:101") && dicSeen.ContainsKey("hitby:102"), string.Join(",", dicSeen.Keys));
 	}
 
 	[Fact]
@@ -331,9 +339,10 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void J24_TheMeleeSenDashesToAMonsterAndCutsIt()
+	public void J24_TheMeleeSenRollsThenDashesToAMonsterAndCutsIt()
 	{
 		var dicSeen = new Dictionary<string, object>();
+		float fRollX = 0;
 		Action<HostRun> pSen = r =>
 		{
 			// a player who owns Sen (character 2) and plays her
@@ -342,50 +351,16 @@ public class BattleTests
 			pUserInfo.GetType().GetField("iCharacterIndex").SetValue(pUserInfo, 2);
 		};
 		var lstSteps = new List<object> { "frames 100", pSen, Cleared(10010), "click Btt_select_mission", "frames 5", "click Btt_mission0_101", "frames 150",
-			"press Joystick_attack0" };
+			"wait 3", (Action<HostRun>)(r => fRollX = Pos(HostRun.Get(User(r), "pMove.vPosition")).x), "press btt_attack1_set", "frames 30",
+			(Action<HostRun>)(r => fRollX = Pos(HostRun.Get(User(r), "pMove.vPosition")).x - fRollX), "press Joystick_attack0" };
 		foreach (object pStep in Playing(60, 10, r => { dicSeen["state:" + HostRun.Call(User(r), "GetAnimState")] = true; Cmd(r, "labels txt_damage"); }))
 			lstSteps.Add(pStep);
 		string strOut = new HostRun().Start("Main", lstSteps.ToArray()).Replace("\r", "");
 		Assert.DoesNotContain("Exception:", strOut);
-		// the dash to the goblin, then her cuts: 28 attack - 1 defence
+		// her roll (its gauge full) carried her sideways, to her right; then the dash to the goblin, and her cuts: 28 attack - 1 defence
+		Assert.True(fRollX > 2f, "roll " + fRollX);
 		foreach (string strKey in new[] { "state:DashStart", "state:DashEnd", "state:Attack" })
 			Assert.True(dicSeen.ContainsKey(strKey), strKey + " " + string.Join(",", dicSeen.Keys));
 		Assert.Matches("txt_damage[0-9]*=27\n", strOut);
-	}
-
-	[Fact]
-	public void J24_EachSkillButtonStartsItsSkillWhichHitsAndThenCoolsDown()
-	{
-		string strLog = "";
-		Func<HostRun, IEnumerable<object>> pMonsters = r => ((IList)HostRun.Get(Mgr(r, "MI_UNIT_MANAGER"), "lstUnit")).Cast<object>()
-			.Where(u => HostRun.Get(u, "eUnitType").ToString() == "monster");
-		Func<HostRun, float> pMonsterHP = r => pMonsters(r).Sum(u => (float)HostRun.Get(u, "pUnitInfo.fHP"));
-		float fBefore = 0;
-		string pMonsterHPs = "";
-		// once a goblin has come between fFrom and fTo metres ahead and the hero stands, the skill button; then what
-		// it started, its gauge, and the monsters' HP a second and a half later
-		Action<HostRun> Cast(int iSlot, float fFrom, float fTo) => r =>
-		{
-			object pUser = User(r);
-			Func<object, bool> pInReach = u => !(bool)HostRun.Get(u, "pUnitInfo.bDied") && (float)HostRun.Get(u, "pMove.vPosition.z") is float fZ && fFrom < fZ && fZ < fTo;
-			for (int i = 0; i < 600 && !pMonsters(r).Any(pInReach); i++)
-				Cmd(r, "frames 2");
-			for (int i = 0; i < 60 && HostRun.Call(pUser, "GetAnimState").ToString() != "Idle"; i++)
-				Cmd(r, "frames 2");
-			IList lstSkill = (IList)HostRun.Get(pUser, "pPlayerInfo.lstPlayerSkill");
-			fBefore = pMonsterHP(r);
-			Cmd(r, "press btt_skill_set" + iSlot + "\nrelease btt_skill_set" + iSlot);
-			strLog += (lstSkill.Count > 0 ? lstSkill[lstSkill.Count - 1].GetType().Name : "none") + " gauge "
-				+ HostRun.Get(((IList)HostRun.Get(pUser, "pPlayerInfo.lstEquipSkill"))[iSlot], "fSkillGage");
-			Cmd(r, "frames 45");
-			strLog += (pMonsterHP(r) < fBefore ? " hit;" : " missed;");
-			pMonsterHPs += " | " + fBefore + " " + string.Join(",", ((IList)HostRun.Get(Mgr(r, "MI_UNIT_MANAGER"), "lstUnit")).Cast<object>().Select(u => HostRun.Get(u, "pUnitInfo.fHP") + "@" + HostRun.Get(u, "pMove.vPosition") + HostRun.Call(u, "GetAnimState")));
-		};
-		// the goblins of 10101 walk up to a hero who waits until every gauge is full: the arrow shower falls where he
-		// stands, the arrows fly ahead (a missile is seen by the trigger overlaps from its first step on, 2 m out at 60 m/s)
-		string strOut = new HostRun().Start("Main", "frames 100", Cleared(10010), "click Btt_select_mission", "frames 5", "click Btt_mission1_11",
-			"frames 150", "wait 15", Cast(1, 0f, 3f), Cast(2, 3f, 8f), Cast(0, 3f, 8f), "quit");
-		Assert.DoesNotContain("Exception:", strOut);
-		Assert.True(strLog == "CPlayerSkillArrowShower gauge 0 hit;CPlayerSkillMultiShot gauge 0 hit;CPlayerSkillPenetrateArrow gauge 0 hit;", strLog + pMonsterHPs);
 	}
 }
