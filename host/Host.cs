@@ -50,7 +50,7 @@ public static class Host
 	}
 
 	// One command a line: frames N | wait SECONDS | sleep SECONDS | click NAME | press NAME | release NAME | stick NAME X Y | key CODE |
-	// axis NAME VALUE | joystick [NAME] | labels [TEXT] | scene | type NAME TEXT | coupon [CODE] |
+	// axis NAME VALUE | joystick [NAME] | labels [TEXT] | scene | type NAME TEXT | coupon [CODE] | offer [CAMPAIGN QUANTITY] |
 	// install PACKAGE | away | quit.  '#' starts a comment.
 	public static void Run(TextReader input)
 	{

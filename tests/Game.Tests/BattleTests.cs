@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// J5 stage select, J6 loading and J24 the battle (with issues 8-11), from Main through the host as a player
+// J5 stage select, J6 loading and J24 the battle (kills, exp, HP bar and skill gauge), from Main through the host as a player
 // would. Spawn places, gold and criticals are random per run (the game's own unseeded random), so the
 // battles are checked by their outcome. A returning player's clears and tutorials are the test's setup.
 public class BattleTests
@@ -167,7 +167,7 @@ public class BattleTests
 		Func<HostRun, float> pUserZ = r => (float)HostRun.Get(User(r), "pMove.vPosition.z");
 		Action<HostRun> pBattle = r =>
 		{
-			// what issues 8-11 ask of a stage, as long as it runs
+			// what a stage counts and shows, as long as it runs
 			if (Scene(r) != "GamePlay")
 				return;
 			object pMap = Mgr(r, "MI_MAP_MANAGER"), pUser = User(r);
@@ -196,7 +196,7 @@ public class BattleTests
 			(Action<HostRun>)(r => { fMovedZ = pUserZ(r); fCamMovedZ = pCamZ(r); }) };
 		foreach (object pStep in Playing(250, 10, r => { Player(dicSeen)(r); pBattle(r); }))
 			lstSteps.Add(pStep);
-		lstSteps.AddRange(new object[] { "scene", "quit" });
+		lstSteps.AddRange(new object[] { "scene", (Action<HostRun>)(r => dicSeen["noskill"] = ((IList)HostRun.Get(r.Singleton("CClient"), "pUser.pUserInfo.lstNoSkillMapIndex")).Count), "quit" });
 		string strOut = run.Start("Main", lstSteps.ToArray()).Replace("\r", "");
 
 		Assert.DoesNotContain("Exception:", strOut);
@@ -221,6 +221,8 @@ public class BattleTests
 		Assert.Equal(80, dicSeen["exp"]);
 		Assert.Equal((float)dicSeen["hp"] / 300f, (float)dicSeen["hpbar"], 3);
 		Assert.False(dicSeen.ContainsKey("gauge off"), dicSeen.GetValueOrDefault("gauge off") as string);
+		// a clear with a skill cast is no clear without skills
+		Assert.Equal(0, dicSeen["noskill"]);
 		Assert.EndsWith("scene=result\n", strOut);
 	}
 
