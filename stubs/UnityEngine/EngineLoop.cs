@@ -43,8 +43,6 @@ namespace UnityEngine
 		// Set by Application.Quit.
 		public static bool QuitRequested { get; internal set; }
 
-		public static int FrameCount { get { return s_iFrame; } }
-
 		// Clears the engine (every object, coroutine, timer, loaded prefab) and sets the paths; null keeps the default.
 		public static void Init(string assetsDir, string streamingAssets, string persistentData)
 		{
@@ -132,8 +130,6 @@ namespace UnityEngine
 		public static void PressKey(string code) { Input.Press(code); }
 
 		public static void SetAxis(string name, float value) { Input.s_dicAxes[name] = value; }
-
-		public static void SetTouches(params Touch[] touches) { Input.s_arrTouches = touches ?? new Touch[0]; }
 
 		public static void SetJoystickNames(params string[] names) { Input.s_arrJoysticks = names ?? new string[0]; }
 

@@ -40,17 +40,10 @@ namespace UnityEngine
 			return true;
 		}
 
-		public float remainingDistance => m_bHasPath ? Level(m_v3Destination - transform.position).magnitude : 0f;
-
 		public void Stop()
 		{
 			m_bStopped = true;
 			velocity = Vector3.zero;
-		}
-
-		public void Resume()
-		{
-			m_bStopped = false;
 		}
 
 		internal void Update()
