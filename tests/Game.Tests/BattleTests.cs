@@ -77,8 +77,10 @@ public class BattleTests
 			if (HostRun.Get(pUnit, "eUnitType").ToString() == "monster" && !(bool)HostRun.Get(pUnit, "pUnitInfo.bDied"))
 				fNearest = Math.Min(fNearest, Math.Abs(v3Unit.x - v3User.x) + Math.Abs(v3Unit.z - v3User.z));
 		}
+		// (a skill started and waiting for its shot takes no other: the attack goes on until it shoots)
 		foreach (object pEquip in (IList)HostRun.Get(pUser, "pPlayerInfo.lstEquipSkill"))
-			if (fNearest < ((int)HostRun.Get(pEquip, "iIndex") == 102 ? 4f : 9f) && (float)HostRun.Get(pEquip, "fMaxSkillGage") <= (float)HostRun.Get(pEquip, "fSkillGage"))
+			if (fNearest < ((int)HostRun.Get(pEquip, "iIndex") == 102 ? 4f : 9f) && (float)HostRun.Get(pEquip, "fMaxSkillGage") <= (float)HostRun.Get(pEquip, "fSkillGage")
+				&& ((IList)HostRun.Get(pUser, "pPlayerInfo.lstPlayerSkill")).Count == 0)
 			{
 				string strButton = "btt_skill_set" + HostRun.Get(pEquip, "btSlot");
 				Cmd(r, "axis X axis 0\naxis Y axis 0\nrelease Joystick_attack0");
