@@ -143,6 +143,21 @@ namespace UnityEngine
 				go.SendMessage("OnApplicationPause", bPause, SendMessageOptions.DontRequireReceiver);
 		}
 
+		// A full-screen video over the game (a coroutine): the app is paused as it opens (then pOpened runs), its
+		// frames are paced to the wall clock, and it comes back at the first frame fSeconds of wall clock later.
+		public static IEnumerator FullScreenVideo(float fSeconds, Action pOpened)
+		{
+			DateTime dtStart = DateTime.Now;
+			ApplicationPause(true);
+			pOpened?.Invoke();
+			for (int i = 1; (DateTime.Now - dtStart).TotalSeconds < fSeconds; ++i)
+			{
+				yield return null;
+				System.Threading.Thread.Sleep(TimeSpan.FromSeconds(Math.Max(0, i * FIXED_STEP - (DateTime.Now - dtStart).TotalSeconds)));
+			}
+			ApplicationPause(false);
+		}
+
 		internal static void RequestScene(string strName, AsyncOperation pOp)
 		{
 			s_strPendingScene = strName;

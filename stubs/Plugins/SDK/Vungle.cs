@@ -1,5 +1,5 @@
 // Stands in for the Vungle video ads plug-in: an ad is always cached. A video opens on the next frame and covers
-// the game, so the app is paused while it plays (EngineLoop.ApplicationPause: OnApplicationPause(true), then
+// the game, so the app is paused while it plays (EngineLoop.FullScreenVideo: OnApplicationPause(true), then
 // started; the game's time stands still); its frames are paced to the wall clock as on a device and it closes
 // at the first frame 15 wall-clock seconds after it opened: OnApplicationPause(false), then viewed and ended.
 using System.Collections;
@@ -32,16 +32,11 @@ public class Vungle
 	private static IEnumerator PlayVideo()
 	{
 		yield return null;
-		System.DateTime dtStart = System.DateTime.Now;
-		EngineLoop.ApplicationPause(true);
-		Debug.Log("Vungle: video started");
-		if (onAdStartedEvent != null) onAdStartedEvent();
-		for (int i = 1; (System.DateTime.Now - dtStart).TotalSeconds < VIDEO_SECONDS; ++i)
+		yield return EngineLoop.FullScreenVideo(VIDEO_SECONDS, () =>
 		{
-			yield return null;
-			System.Threading.Thread.Sleep(System.TimeSpan.FromSeconds(System.Math.Max(0, i * EngineLoop.FIXED_STEP - (System.DateTime.Now - dtStart).TotalSeconds)));
-		}
-		EngineLoop.ApplicationPause(false);
+			Debug.Log("Vungle: video started");
+			if (onAdStartedEvent != null) onAdStartedEvent();
+		});
 		Debug.Log("Vungle: video finished");
 		if (onAdViewedEvent != null) onAdViewedEvent(VIDEO_SECONDS, VIDEO_SECONDS);
 		if (onAdEndedEvent != null) onAdEndedEvent();

@@ -1,9 +1,8 @@
 // Stands in for the video the Unity Ads SDK plays: its screen covers the game, so the app is paused while it
-// plays (EngineLoop.ApplicationPause: OnApplicationPause(true) as it opens, the game's time standing still);
+// plays (EngineLoop.FullScreenVideo: OnApplicationPause(true) as it opens, the game's time standing still);
 // its frames are paced to the wall clock as on a device and it closes at the first frame 15 wall-clock seconds
 // after it opened. As on a device, the game gets OnApplicationPause(false) as it closes, then the result
 // (Finished); then the player object goes.
-using System;
 using System.Collections;
 
 namespace UnityEngine.Advertisements
@@ -19,14 +18,7 @@ namespace UnityEngine.Advertisements
 
 		private IEnumerator Run(ShowOptions options)
 		{
-			DateTime dtStart = DateTime.Now;
-			EngineLoop.ApplicationPause(true);
-			for (int i = 1; (DateTime.Now - dtStart).TotalSeconds < LENGTH; ++i)
-			{
-				yield return null;
-				System.Threading.Thread.Sleep(TimeSpan.FromSeconds(Math.Max(0, i * EngineLoop.FIXED_STEP - (DateTime.Now - dtStart).TotalSeconds)));
-			}
-			EngineLoop.ApplicationPause(false);
+			yield return EngineLoop.FullScreenVideo(LENGTH, null);
 			options.resultCallback?.Invoke(ShowResult.Finished);
 			Destroy(gameObject);
 		}
