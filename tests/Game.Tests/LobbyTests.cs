@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using Xunit;
 
@@ -213,9 +214,10 @@ public class LobbyTests
 	public void J30_TheStickMovesTheHighlightConfirmClicksItAndEscapeAsksToGoBack()
 	{
 		// a returning player (no tutorial page, which a pad button would turn once it has been up a wall-clock second),
-		// who closes the start-up pop-ups
+		// with gold for an upgrade, who closes the start-up pop-ups
 		HostRun run = new HostRun();
-		run.Play("Main", "frames 5", (Action<HostRun>)(r => ((System.Collections.Generic.List<int>)HostRun.Get(User(r), "lstTutorial")).AddRange(new[] { 1, 2 })), Save, "quit");
+		run.Play("Main", "frames 5", (Action<HostRun>)(r => ((System.Collections.Generic.List<int>)HostRun.Get(User(r), "lstTutorial")).AddRange(new[] { 1, 2 })),
+			(Action<HostRun>)(r => HostRun.Set(User(r), "iGold", 1000)), Save, "quit");
 		run = new HostRun(run.strData);
 		var lstSeen = new System.Collections.Generic.List<string>();
 		Action<HostRun> Seen = r =>
@@ -235,10 +237,21 @@ public class LobbyTests
 			"key JoystickButton1", "frames 2", Open, "key JoystickButton1", "frames 2", Open,
 			// the pop-up's own buttons take the highlight and the confirm; the lobby's behind it drop out
 			"frames 5", Seen, "axis X axis -1", "frames 1", "axis X axis 0", "frames 1", Seen,
-			"axis X axis 1", "frames 1", "axis X axis 0", "frames 1", "key JoystickButton0", "frames 2", Open, "quit"));
+			"axis X axis 1", "frames 1", "axis X axis 0", "frames 1", "key JoystickButton0", "frames 2", Open, "frames 10",
+			// down, down, confirm: the gold shop; three packs left, then confirm twice with the stick untouched
+			"axis Y axis -1", "frames 1", "axis Y axis 0", "frames 1", "axis Y axis -1", "frames 1", "axis Y axis 0", "frames 1",
+			"key JoystickButton0", "frames 30", "axis X axis -1", "frames 1", "axis X axis 0", "frames 1",
+			"axis X axis -1", "frames 1", "axis X axis 0", "frames 1", "axis X axis -1", "frames 1", "axis X axis 0", "frames 1",
+			"key JoystickButton0", "frames 30", "key JoystickButton0", "frames 30", Seen,
+			// back, up, confirm: the upgrade shop; two rows left, confirm (its pop-up), back, confirm again: the same row's pop-up
+			"key JoystickButton1", "frames 10", "axis Y axis 1", "frames 1", "axis Y axis 0", "frames 1", "key JoystickButton0", "frames 30",
+			"axis X axis -1", "frames 1", "axis X axis 0", "frames 1", "axis X axis -1", "frames 1", "axis X axis 0", "frames 1",
+			"key JoystickButton0", "frames 30", "key JoystickButton1", "frames 10", Seen, "key JoystickButton0", "frames 30", "labels popup_item_name_upgrade", "quit"));
 		Assert.Equal(new[] { "-", "Btt_main_option", "Btt_main_shop", "Btt_main_option", "Btt_main_option",
 			"option", "lobby", "go title", "lobby", "go title",
-			"Btt_popup_set_go_title_no", "Btt_popup_set_go_title_ok", "lobby" }, lstSeen);
+			"Btt_popup_set_go_title_no", "Btt_popup_set_go_title_ok", "lobby", "Btt_shop_cash303", "Btt_shop_gacha103" }, lstSeen);
 		Assert.Contains("txt_popup_set_go_title_contents=타이틀로 돌아가시겠습니까?", strOut);
+		Assert.Contains("popup_item_name_upgrade=장갑", strOut);
+		Assert.Equal(new[] { "gold_03", "gold_03" }, System.Text.RegularExpressions.Regex.Matches(strOut, @"BillingManager: purchase (\S+)").Select(m => m.Groups[1].Value));
 	}
 }
