@@ -951,6 +951,7 @@ public class CAnimatorUser  : CAnimatorController {
 		if( m_pUnit == null )	return;
 		
 		CVisualControl	l_pVisualControl 		= (CVisualControl)CSingleton< CClient >.Instance.Control( CControl.EControlID.CI_VISUAL_CONTROL );
+		if( l_pVisualControl.pUI == null )	return;
 		if( l_pVisualControl.pUI.strThisScene != CDefine.strSceneGamePlay )
 		{
 			return;
