@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 public class CCardControl : CControl
 {
@@ -212,7 +213,7 @@ public class CCardControl : CControl
 						strAttributeName = "모델Size";
 						if ((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sCardInfo.fModelSize = float.Parse(attr[strAttributeName].Value);
+							sCardInfo.fModelSize = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "shadowScale";
