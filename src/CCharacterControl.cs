@@ -1,5 +1,6 @@
 using System.IO;
 using System.Xml;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -155,14 +156,14 @@ public class CCharacterControl : CControl
                         if (attrCharacter[strAttributeName] != null &&
                             attrCharacter[strAttributeName].Value != string.Empty)
                         {
-                            pCharInfo.fAttackStartDecisionTime = float.Parse(attrCharacter[strAttributeName].Value);
+                            pCharInfo.fAttackStartDecisionTime = float.Parse(attrCharacter[strAttributeName].Value, CultureInfo.InvariantCulture);
                         }
 
                         strAttributeName = "공격판정끝";
                         if (attrCharacter[strAttributeName] != null &&
                             attrCharacter[strAttributeName].Value != string.Empty)
                         {
-                            pCharInfo.fAttackEndDecisionTime = float.Parse(attrCharacter[strAttributeName].Value);
+                            pCharInfo.fAttackEndDecisionTime = float.Parse(attrCharacter[strAttributeName].Value, CultureInfo.InvariantCulture);
                         }
 
                         strAttributeName = "name_code";
@@ -176,7 +177,7 @@ public class CCharacterControl : CControl
                         if (attrCharacter[strAttributeName] != null &&
                             attrCharacter[strAttributeName].Value != string.Empty)
                         {
-                            pCharInfo.fShadowScale = float.Parse(attrCharacter[strAttributeName].Value);
+                            pCharInfo.fShadowScale = float.Parse(attrCharacter[strAttributeName].Value, CultureInfo.InvariantCulture);
                         }
 
                         strAttributeName = "condition";
@@ -247,7 +248,7 @@ public class CCharacterControl : CControl
                         if (attrCharacter[strAttributeName] != null &&
                             attrCharacter[strAttributeName].Value != string.Empty)
                         {
-                            pCharInfo.fChargeCoolTime = float.Parse(attrCharacter[strAttributeName].Value);
+                            pCharInfo.fChargeCoolTime = float.Parse(attrCharacter[strAttributeName].Value, CultureInfo.InvariantCulture);
                         }
 
                         strAttributeName = "missile";
@@ -381,63 +382,63 @@ public class CCharacterControl : CControl
                         if (attrCharacter[strAttributeName] != null &&
                             attrCharacter[strAttributeName].Value != string.Empty)
                         {
-                            pStatus.fBaseHP = float.Parse(attrCharacter[strAttributeName].Value);
+                            pStatus.fBaseHP = float.Parse(attrCharacter[strAttributeName].Value, CultureInfo.InvariantCulture);
                         }
 
                         strAttributeName = "공격력";
                         if (attrCharacter[strAttributeName] != null &&
                             attrCharacter[strAttributeName].Value != string.Empty)
                         {
-                            pStatus.fBaseAttack = float.Parse(attrCharacter[strAttributeName].Value);
+                            pStatus.fBaseAttack = float.Parse(attrCharacter[strAttributeName].Value, CultureInfo.InvariantCulture);
                         }
 
                         strAttributeName = "방어력";
                         if (attrCharacter[strAttributeName] != null &&
                             attrCharacter[strAttributeName].Value != string.Empty)
                         {
-                            pStatus.fBaseDeffence = float.Parse(attrCharacter[strAttributeName].Value);
+                            pStatus.fBaseDeffence = float.Parse(attrCharacter[strAttributeName].Value, CultureInfo.InvariantCulture);
                         }
 
                         strAttributeName = "공격속도";
                         if (attrCharacter[strAttributeName] != null &&
                             attrCharacter[strAttributeName].Value != string.Empty)
                         {
-                            pStatus.fAttackSpeed = float.Parse(attrCharacter[strAttributeName].Value);
+                            pStatus.fAttackSpeed = float.Parse(attrCharacter[strAttributeName].Value, CultureInfo.InvariantCulture);
                         }
 
                         strAttributeName = "이동속도";
                         if (attrCharacter[strAttributeName] != null &&
                             attrCharacter[strAttributeName].Value != string.Empty)
                         {
-                            pStatus.fMoveSpeed = float.Parse(attrCharacter[strAttributeName].Value);
+                            pStatus.fMoveSpeed = float.Parse(attrCharacter[strAttributeName].Value, CultureInfo.InvariantCulture);
                         }
 
                         strAttributeName = "치명타율";
                         if (attrCharacter[strAttributeName] != null &&
                             attrCharacter[strAttributeName].Value != string.Empty)
                         {
-                            pStatus.fCritical = float.Parse(attrCharacter[strAttributeName].Value);
+                            pStatus.fCritical = float.Parse(attrCharacter[strAttributeName].Value, CultureInfo.InvariantCulture);
                         }
 
                         strAttributeName = "피하기거리";
                         if (attrCharacter[strAttributeName] != null &&
                             attrCharacter[strAttributeName].Value != string.Empty)
                         {
-                            pStatus.fAvoidDistance = float.Parse(attrCharacter[strAttributeName].Value);
+                            pStatus.fAvoidDistance = float.Parse(attrCharacter[strAttributeName].Value, CultureInfo.InvariantCulture);
                         }
 
                         strAttributeName = "피하기쿨타임";
                         if (attrCharacter[strAttributeName] != null &&
                             attrCharacter[strAttributeName].Value != string.Empty)
                         {
-                            pStatus.fAvoidCoolTime = float.Parse(attrCharacter[strAttributeName].Value);
+                            pStatus.fAvoidCoolTime = float.Parse(attrCharacter[strAttributeName].Value, CultureInfo.InvariantCulture);
                         }
 
                         strAttributeName = "탐색범위";
                         if (attrCharacter[strAttributeName] != null &&
                             attrCharacter[strAttributeName].Value != string.Empty)
                         {
-                            pStatus.fSearchRange = float.Parse(attrCharacter[strAttributeName].Value);
+                            pStatus.fSearchRange = float.Parse(attrCharacter[strAttributeName].Value, CultureInfo.InvariantCulture);
                         }
 
                         // Stat rows for an unknown hero are dropped silently; a repeated level for
