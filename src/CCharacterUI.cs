@@ -373,7 +373,7 @@ public class CCharacterUI : CUI {
 		
 		iCharacterPrev = iCharacter;
 		
-		iCharacter = 0;
+		iCharacter = iMinKey;
 		foreach (int v in m_DicUnit.Keys) {
 			if (v < iCharacterPrev && v > iCharacter)
 				iCharacter = v;
