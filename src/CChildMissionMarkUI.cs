@@ -222,10 +222,10 @@ public class CChildMissionMarkUI : CChildUI
 
             if (mapControl.dicClearMapInfo.ContainsKey(mapIndex) || mapIndex == 10117)
             {
-                // Map 10117 also enters this block when it has no clear record, so this lookup
-                // requires dicClearMapInfo to hold 10117 whenever its skill total is 1 to 3.
-                clear = mapControl.dicClearMapInfo[mapIndex].bMapClear;
-                rank = (byte)mapControl.dicClearMapInfo[mapIndex].eMapResult;
+                // Map 10117 also enters this block when it has no clear record, so it keeps the
+                // clear and rank worked out from its skill total.
+                clear = mapIndex == 10117 ? clear : mapControl.dicClearMapInfo[mapIndex].bMapClear;
+                rank = mapIndex == 10117 ? rank : (byte)mapControl.dicClearMapInfo[mapIndex].eMapResult;
 
                 // A clear below rank A shows no badge or stars; the slot keeps the locked state
                 // set in ResetRelic.
