@@ -440,12 +440,15 @@ public class CChildSelectMissionUI : CChildUI
 		{
 			CSingleton<CClient>.Instance.pUser.pUserInfo.SetLastSelectMapChar(CSingleton<CClient>.Instance.pUser.pUserInfo.iCharacterIndex, zoneStartStage.usZoneNo, zoneStartStage.iIndex, string.Empty);
 		}
-		// goPlayer must already have been found in Start. Parenting it to the stage button moves
+		// When goPlayer was found in Start, parenting it to the stage button moves
 		// the character with that button, at its origin with z set to -100.
-		this.goPlayer.transform.parent = this.m_CUI.GetUI(text).transform;
-		CDefine.v3Temp.x = (CDefine.v3Temp.y = 0f);
-		CDefine.v3Temp.z = -100f;
-		this.goPlayer.transform.localPosition = CDefine.v3Temp;
+		if (this.goPlayer != null)
+		{
+			this.goPlayer.transform.parent = this.m_CUI.GetUI(text).transform;
+			CDefine.v3Temp.x = (CDefine.v3Temp.y = 0f);
+			CDefine.v3Temp.z = -100f;
+			this.goPlayer.transform.localPosition = CDefine.v3Temp;
+		}
 		// Only the stage set for the chosen zone stays active, covering sets 1 to 3.
 		for (ushort num = 1; num < 4; num += 1)
 		{
