@@ -415,7 +415,7 @@ public class CChildShopGachaUI : CChildUI
         CSingleton<CClient>.Instance.pUser.pUserInfo.SetUpgradeItem(sShopPrice.iIndex, true);
         CSingleton<CClient>.Instance.pUser.pUserInfo.iGold -= iPrice;
         CSingleton<CGlobalUI>.Instance.SetMainUI(m_CUI);
-        m_CUI.RemovePopupUI("popup_buy_item_Panel(Clone)");
+        m_CUI.RemovePopupUI(m_CUI.SbString("popup_buy_item_Panel(Clone)", "_upgrade"));
         // Stats are recomputed so the new equipment level takes effect before saving.
         CSingleton<CClient>.Instance.pUser.pUserInfo.pMainCharacter.ResetStatsPoint();
         CSingleton<CFileControl>.Instance.SaveFile(false, false);
