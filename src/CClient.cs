@@ -177,7 +177,7 @@ public class CClient
         // 컨트롤 로드
         foreach (CControl.EControlID eControlID in m_dicControl.Keys)
         {
-            m_dicControl[eControlID].LoadFromFile(); // 로드
+            m_dicControl[eControlID].pUI.StartCoroutine(m_dicControl[eControlID].LoadFromFile()); // 로드
         }
     }
 
