@@ -430,7 +430,7 @@ public class CDefine
 		lGUID = lGUID + ((datetime.Year%100) * 1000000000000000);
 		lGUID = lGUID + (datetime.Month * 10000000000000);
 		lGUID = lGUID + (datetime.Day * 100000000000);
-		lGUID = lGUID + (datetime.Hour * 1000000000);
+		lGUID = lGUID + (datetime.Hour * 1000000000L);
 		lGUID = lGUID + (datetime.Minute * 10000000);
 		lGUID = lGUID + (datetime.Second * 100000);
 		lGUID = lGUID + (lGUIAddCount++);
