@@ -134,6 +134,7 @@ public class CGameMain : CManager
 			if ( m_fStopTime == 0.000f )
 			{
 				m_fStopTime = Time.time;
+				m_fResetGameTime = m_fStartGameTime;
 			}
 			m_fStartGameTime = m_fResetGameTime + ( Time.time - m_fStopTime );
 		}
