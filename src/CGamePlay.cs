@@ -265,7 +265,7 @@ public class CGamePlay : MonoBehaviour
 	public void BackTextureColor( Color color, e_BackColorMode eBackColorMode )
 	{	
 		m_colorBack = color;
-		// Fills the whole texture with one color; the change is not applied with Apply here.
+		// Fills the whole texture with one color and applies the change with Apply here.
 		Color[] temp = new Color[textureBlack.width * textureBlack.height];
 	
 		for ( int i = 0; i < temp.Length; i++ )
@@ -274,6 +274,7 @@ public class CGamePlay : MonoBehaviour
 		}			
 		
 		textureBlack.SetPixels( 0, 0, textureBlack.width, textureBlack.height, temp );
+		textureBlack.Apply();
 		
 		m_eBackColorMode = eBackColorMode;
 		
