@@ -797,10 +797,6 @@ public class CGamePlayUI : CUI
 			CSingleton<CInput>.Instance.eAutoFire = CInput.e_AutoFire.autoTarget;
 		}
 
-		// 테스트
-		CSingleton<CInput>.Instance.eAutoFire = CInput.e_AutoFire.autoTarget;
-		ActiveUI("btt_auto_fire0_set", true, true);
-		ActiveUI("btt_auto_fire1_set", false, true);
 
 
 

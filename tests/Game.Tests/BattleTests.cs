@@ -194,7 +194,7 @@ public class BattleTests
 		};
 		var lstSteps = new List<object> { "frames 100", "click Btt_select_mission", "frames 5", "click Btt_mission0_101", "frames 150",
 			"labels txt_tutorial", "sleep 2.1", "click Btt_tutorial", "frames 40", "labels txt_hp_num",
-			(Action<HostRun>)(r => { fStartZ = pUserZ(r); fCamStartZ = pCamZ(r); }), "stick Joystick_move 0 1", "frames 20", "release Joystick_move", "frames 5",
+			(Action<HostRun>)(r => { fStartZ = pUserZ(r); fCamStartZ = pCamZ(r); dicSeen["autofire"] = Live(r, "btt_auto_fire0_set"); }), "stick Joystick_move 0 1", "frames 20", "release Joystick_move", "frames 5",
 			(Action<HostRun>)(r => { fMovedZ = pUserZ(r); fCamMovedZ = pCamZ(r); }) };
 		foreach (object pStep in Playing(250, 10, r => { Player(dicSeen)(r); pBattle(r); }))
 			lstSteps.Add(pStep);
@@ -203,6 +203,8 @@ public class BattleTests
 
 		Assert.DoesNotContain("Exception:", strOut);
 		Assert.Contains("txt_tutorial=Move with the left stick.\ntxt_hp_num=300/300\n", strOut);
+		// a new player has not unlocked auto fire: its button stays hidden
+		Assert.False((bool)dicSeen["autofire"]);
 		// the on-screen stick ran the hero and the camera ahead
 		Assert.True(fMovedZ - fStartZ > 2f && fCamMovedZ - fCamStartZ > 2f, fStartZ + "->" + fMovedZ + " camera " + fCamStartZ + "->" + fCamMovedZ);
 		// the tutorial pages read; the skill the skill page asks for started, its gauge charging again from 0
@@ -268,7 +270,7 @@ public class BattleTests
 				Log(q => "potion " + fHP + "->" + HostRun.Get(pUser, "pUnitInfo.fHP") + " shown " + Live(q, "btt_potion"))(r);
 			}
 		};
-		var lstSteps = new List<object> { "frames 100", Cleared(10010, 10101, 10102, 10103, 10110), pSkin, "click Btt_select_mission", "frames 5",
+		var lstSteps = new List<object> { "frames 100", Cleared(10010, 10101, 10102, 10103, 10110, 10117), pSkin, "click Btt_select_mission", "frames 5",
 			"click Btt_mission1_171", "frames 150", "click Btt_chat", "frames 2", Log(r => pTime(r) + " " + Live(r, "popup_stop_Panel(Clone)stop")),
 			"frames 30", Log(r => pTime(r)), "click Btt_stop_closestop", "frames 30", Log(r => pTime(r) + " " + Live(r, "popup_stop_Panel(Clone)stop")),
 			"click btt_auto_fire0_set", Log(pAutoFire), "click btt_auto_fire0_set", Log(pAutoFire) };
@@ -282,7 +284,7 @@ public class BattleTests
 		Assert.EndsWith(" True", arrLog[0]);
 		Assert.StartsWith(arrLog[0].Split(' ')[0], arrLog[1]);
 		Assert.True(float.Parse(arrLog[2].Split(' ')[0]) > float.Parse(arrLog[1]) + 0.9f && arrLog[2].EndsWith(" False"), strLog);
-		// the auto-fire button toggles auto fire and back to auto target
+		// the auto-fire button, unlocked by the stage's S clear, toggles auto fire and back to auto target
 		Assert.Equal("autoFire;autoTarget", arrLog[3] + ";" + arrLog[4]);
 		// the potion (30% of the HP back) once; it is then gone
 		Assert.Matches("^potion [0-9.]+->[0-9.]+ shown False$", arrLog[5]);
