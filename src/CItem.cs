@@ -246,7 +246,7 @@ public class CItem : MonoBehaviour {
 				CAchieveControl pAchieveControl = (CAchieveControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_ACHIEVE_CONTROL);
 				// The level is read after SetUpgradeItem has already run. The achievement is then
 				// looked up for level btIndex + 1.
-				byte btIndex = CSingleton<CClient>.Instance.pUser.pUserInfo.GetUpgradeLevel(sShopPrice.iIndex);
+				byte btIndex = CSingleton<CClient>.Instance.pUser.pUserInfo.GetUpgradeLevel(iShopIndex);
 				string sAchieveId = pAchieveControl.GetAchieveID(pAchieveControl.ItemPartToAchieveType(ePart), (byte)CSingleton<CClient>.Instance.pUser.pUserInfo.iCharacterIndex, (byte)(btIndex + 1));
 				if(string.IsNullOrEmpty(sAchieveId) == false) {
 					CSingleton<CClient>.Instance.pUser.pUserInfo.bOnAlarmGoogle = true;
