@@ -6,6 +6,7 @@ using System.Xml;
 using System.Collections.Generic;
 using LitJson;
 using System.Xml.XPath;
+using System.Globalization;
 using ICSharpCode.SharpZipLib.GZip;
 
 public class CItemControl : CControl
@@ -142,11 +143,11 @@ public class CItemControl : CControl
 
 							strTemp = "모델Size";
 							if (attrCol[strTemp] != null && attrCol[strTemp].Value != string.Empty)
-								stTemp.fModelSize = float.Parse(attrCol[strTemp].Value);
+								stTemp.fModelSize = float.Parse(attrCol[strTemp].Value, CultureInfo.InvariantCulture);
 
 							strTemp = "shadowScale";
 							if (attrCol[strTemp] != null && attrCol[strTemp].Value != string.Empty)
-								stTemp.fShadowSize = float.Parse(attrCol[strTemp].Value);
+								stTemp.fShadowSize = float.Parse(attrCol[strTemp].Value, CultureInfo.InvariantCulture);
 
 							strTemp = "장비번호";
 							if (attrCol[strTemp] != null && attrCol[strTemp].Value != string.Empty)
@@ -154,21 +155,21 @@ public class CItemControl : CControl
 
 							strTemp = "피버타임";
 							if (attrCol[strTemp] != null && attrCol[strTemp].Value != string.Empty)
-								stTemp.fFeverTime = float.Parse(attrCol[strTemp].Value);
+								stTemp.fFeverTime = float.Parse(attrCol[strTemp].Value, CultureInfo.InvariantCulture);
 
 							strTemp = "회복량";
 							if (attrCol[strTemp] != null && attrCol[strTemp].Value != string.Empty)
-								stTemp.fRecoverHp = float.Parse(attrCol[strTemp].Value);
+								stTemp.fRecoverHp = float.Parse(attrCol[strTemp].Value, CultureInfo.InvariantCulture);
 
 							strTemp = "회복시간";
 							if (attrCol[strTemp] != null && attrCol[strTemp].Value != string.Empty)
-								stTemp.fRecoverTime = float.Parse(attrCol[strTemp].Value);
+								stTemp.fRecoverTime = float.Parse(attrCol[strTemp].Value, CultureInfo.InvariantCulture);
 							
 							strTemp = "확률";
 							// The rate is stored as a running total in tenths of a percent, not
 							// per row. For example, rates 2.5, 10 and 0.33 give 25, 125 and 128.
 							// GetRandDropItem compares a roll against these totals.
-							float fPercent = float.Parse(attrCol[strTemp].Value);
+							float fPercent = float.Parse(attrCol[strTemp].Value, CultureInfo.InvariantCulture);
 							// The total keeps growing across every row and every monster, so rows
 							// must be listed in the order they should be tested.
 							iTotalPercent += Mathf.FloorToInt(fPercent * 10.0f);
