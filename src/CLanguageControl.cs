@@ -166,6 +166,7 @@ public class CLanguageControl : CControl
 							if (attrCol[strTemp] != null && attrCol[strTemp].Value != string.Empty)
 								iCode = int.Parse(attrCol[strTemp].Value);
 
+							strText = string.Empty;
 							strTemp = "text";
 							if (attrCol[strTemp] != null && attrCol[strTemp].Value != string.Empty)
 								strText = attrCol[strTemp].Value;
