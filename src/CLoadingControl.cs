@@ -175,6 +175,8 @@ public class CLoadingControl : CControl
 		int iRand = 0;
 		if (m_lstLoadingCode.Count > 0)
 			iRand = UnityEngine.Random.Range(0, m_lstLoadingCode.Count);
+		else
+			return 0;
 
 		return m_lstLoadingCode[iRand];
 	}
