@@ -65,7 +65,8 @@ public class CLoadingUI : CUI
 
 		if(ResourceSwitcher.eResourceMode == ResourceSwitcher.eMode.eAssetbundle)
 		{
-			SetSceneLoad();
+			// Scene loading is started from Update once the downloaded content is in place.
+			m_bAssetBundleLoad = false;
 		}
 		else
 		{
