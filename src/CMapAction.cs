@@ -232,10 +232,10 @@ public class CMapActCreateMonster : CMapAction {
 			iResultIndex = CSingleton<CRandomTable>.Instance.GetRandom(CRandomTable.eTableIndex.other_time_lose_check_add_1, 0, m_lstRegenPoint.Count);
 			List<stMapRegen> lstRegen = m_pMapManager.GetlstMapRegen(m_lstRegenPoint[iResultIndex]);
 			pUnitManager.ReserveCreateMonster(m_iIndex, (byte)0, sCardInfo.iIndex, lstRegen[0].strIndex);
-			// A "once" action stops being kept alive after its spawn, and the "once" respawn check
-			// runs only while the caller keeps calling Action.
+			// A "once" action forgets its saved unit after a spawn and stays kept alive, so the
+			// respawn check waits for the new unit from SetSaveUnit.
 			if(m_eRegenType == stMapRegen.e_RegenType.once) {
-				m_bKeepAction = false;
+				m_iSaveUnit = 0;
 			} //if
 		} //if
 	} //Action
