@@ -263,9 +263,8 @@ public class CMapControl : CControl
     }
 
     /// <summary>
-    /// Only the sort keys are sorted. Each entry is then fetched again by key through
-    /// GetCalcOrderZoneMap, which reads m_dicMapInfo and not dic. That means dic has to be the
-    /// current m_dicMapInfo.
+    /// Only the sort keys are sorted. Each entry is then taken from dic by matching its sort key,
+    /// skipping entries that were already added.
     /// </summary>
     Dictionary<int, stMapInfo> OrderBy(Dictionary<int, stMapInfo> dic, bool bDesc = false)
     {
@@ -296,10 +295,16 @@ public class CMapControl : CControl
         //기존 맵데이타에서 참조해서 정렬된 순으로 생성.
         for (int i = 0; i < lstCalcOrderZoneMap.Count; i++)
         {
-            // When several stages share a sort key, this always finds the first stage in
-            // m_dicMapInfo that has that key.
-            stMapInfo tMapInfo = GetCalcOrderZoneMap(lstCalcOrderZoneMap[i]);
-            dicOrderedMapInfo.Add(tMapInfo.iIndex, tMapInfo);
+            // When several stages share a sort key, this takes the first stage in dic with that
+            // key that has not been added yet.
+            foreach (int iKey in dic.Keys)
+            {
+                if (dic[iKey].iCalcOrderZoneMapSubNo == lstCalcOrderZoneMap[i] && !dicOrderedMapInfo.ContainsKey(iKey))
+                {
+                    dicOrderedMapInfo.Add(iKey, dic[iKey]);
+                    break;
+                }
+            }
         }
 
         return dicOrderedMapInfo;
