@@ -123,6 +123,7 @@ public class CMessageProcess
                 {
                     m_btProgresLine++; // 책을 넘기자.
                     NextPage();
+                    m_pMessageText = GetEmptyMessageText(m_pMessageText);
                 }
 
                 return false;
@@ -167,7 +168,7 @@ public class CMessageProcess
         // unless the next character is '.' or '다'.
         if(m_fMaxWidth != 0 && m_fMaxWidth <= GetProgresLineWidth())
         {
-            if(m_strText[m_iTextCount]!='.' && m_strText[m_iTextCount]!='다')
+            if(m_strText[m_iTextCount]!='.' && m_strText[m_iTextCount]!='다' && !(m_pMessageText.iLength == 0 && m_pMessageText.pUILabel.text == ".."))
             {
                 m_pMessageText = GetEmptyMessageText();
                 m_pMessageText.btLine = m_btProgresLine;
@@ -215,6 +216,7 @@ public class CMessageProcess
                 case 'l' : m_pMessageText.pUILabel.transform.localScale = Vector3.one;  break;
             }
             m_strText = m_strText.Remove(m_iTextCount, 1);
+            if(m_strText.Length <= m_iTextCount) return false;
         }
 
 		// 변수 처리
@@ -279,8 +281,8 @@ public class CMessageProcess
     }
 
     /// <summary>
-    /// With bDestroy the label objects are destroyed; otherwise they are reset. In both cases the
-    /// list is emptied.
+    /// With bDestroy the label objects are destroyed and the list is emptied; otherwise they are
+    /// reset, and those under the current textParent are kept in the list for reuse.
     /// </summary>
     public void ResetMessageText(bool bDestroy=false)
     {
@@ -295,7 +297,8 @@ public class CMessageProcess
                 m_lstMessageText[i].Reset();
             }
         }
-        m_lstMessageText.Clear();
+        if(bDestroy==true) m_lstMessageText.Clear();
+        else m_lstMessageText.RemoveAll(p => p.pUILabel == null || p.pUILabel.transform.parent != m_textParent);
     }
 
     public CMessageText pMessageText
@@ -465,10 +468,10 @@ public class CMessageProcess
             Vector3 v3BackSpritePosition = m_v3BackSpritePosition;
             Vector3 v3BackSpriteScale = m_v3BackSpriteScale;
 
-            // If m_btProgresLine passes MAX_LINE_COUNT this byte subtraction wraps around to a
-            // large value.
+            // Lines past MAX_LINE_COUNT count as MAX_LINE_COUNT, so this byte subtraction stays at
+            // zero or above.
             byte btMakeLine = MAX_LINE_COUNT;
-            btMakeLine -= m_btProgresLine;
+            btMakeLine -= (byte)Mathf.Min(m_btProgresLine, MAX_LINE_COUNT);
 
             v3BackSpritePosition.y += (VERTICAL_INTERVAL/2) * btMakeLine;
             v3BackSpriteScale.y -= VERTICAL_INTERVAL * btMakeLine;

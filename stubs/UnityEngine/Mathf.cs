@@ -16,6 +16,7 @@ namespace UnityEngine
 		public static float Ceil(float f) => (float)Math.Ceiling(f);
 		public static float Floor(float f) => (float)Math.Floor(f);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
+		public static int Min(int a, int b) => Math.Min(a, b);
 
 		// Halves go to the even number, as in Unity.
 		public static int RoundToInt(float f) => (int)Math.Round(f);
