@@ -149,7 +149,7 @@ public abstract class CMissile
 
         CDefine.DebugLog((this.m_pMove.vPosition.y) + "  :  " + pHit.point.y + " : " + pHit.transform.name);
 
-        if (pHit.collider != null)
+        if (pHit.collider == null)
             return false;
 
         if (m_bBounding == false)
