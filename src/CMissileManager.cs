@@ -774,7 +774,7 @@ public class CMissileManager : CManager
 					// Both landing invoke types are offered once the warning and the flight are
 					// over. SummonWaveMonster fires only the one matching the table, and only
 					// once.
-					if (cMissile.fWarningTime + cMissile.fDurationTime + cMissile.sMissileInfo.fWarningTime <= Time.time)
+					if (cMissile.fStartTime + cMissile.fDurationTime <= Time.time)
 					{
 						this.SummonWaveMonster(cMissile, stMissileInfo.e_SpecialInvoke.summonWave_parabolicGround);
 						this.SummonWaveMonster(cMissile, stMissileInfo.e_SpecialInvoke.summonWave_parabolicGroundAndHit);
