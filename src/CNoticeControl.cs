@@ -443,10 +443,10 @@ public class CNoticeControl : CControl
             pUI.EditButtonLinkScript("Btt_event_close", pUI, UIButtonMessage.Trigger.OnClick);
             pUI.EditButtonLinkFunction("Btt_event_close", "EH_btn_Event_close", UIButtonMessage.Trigger.OnClick);
 
-            // Indexing throws if the banner for this event has not been downloaded into the cache
-            // yet.
-            Texture2D tTexture = m_dicNoticeImage[m_lstWebEvent[iIndex].strImageKey];
-            pUI.EditUITexture("popup_bg_event", tTexture);
+            // The banner is set only if it has already been downloaded into the cache.
+            Texture2D tTexture;
+            if (m_dicNoticeImage.TryGetValue(m_lstWebEvent[iIndex].strImageKey, out tTexture))
+                pUI.EditUITexture("popup_bg_event", tTexture);
         }
         
     }
