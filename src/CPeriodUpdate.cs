@@ -36,9 +36,8 @@ public class CPeriodUpdate
 
     public bool IsNowUpdateTime()
     {
-        // With no time argument fCurrTime is 0, so a time-based instance with a nonzero period
-        // never fires through this overload.
-        return IsNowUpdateTime(0f);
+        // With no time argument the current game time is used.
+        return IsNowUpdateTime(Time.time);
     }
 
     public bool IsNowUpdateTime(float fCurrTime)
