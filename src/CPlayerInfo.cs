@@ -307,6 +307,7 @@ public class CPlayerInfo : CUnitInfo
             if (pPlayerSkill != null)
             {
                 lstPlayerSkill.RemoveAt(i);
+                pPlayerSkill.OnDestroy();
                 pPlayerSkill = null;
             }
             else ++i;
