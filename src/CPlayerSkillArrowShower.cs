@@ -48,6 +48,7 @@ public class CPlayerSkillArrowShower : CPlayerSkill
         {            
             for (int i = 1; i <= 100; ++i)
             {
+                CDefine.v3Temp = ray.GetPoint(i);
                 if (NavMesh.SamplePosition(CDefine.v3Temp, out CDefine.pNavMeshHit, 100.0f, NavMesh.AllAreas))
                 {
                     // Only a sample lying above the probe position is accepted; otherwise the loop
