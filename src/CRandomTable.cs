@@ -116,7 +116,7 @@ public class CRandomTable
         {
             // When seed plus index passes the end, the index is counted from Count - seed instead,
             // e.g. Count 100, seed 95, iSelect 10 reads entry 15.
-            iRandom = m_lstRandom[(m_lstRandom.Count - m_iRandomSeed) + iSelect];
+            iRandom = m_lstRandom[((m_lstRandom.Count - m_iRandomSeed) + iSelect) % m_lstRandom.Count];
         }
 
         // The result lies in [iMin, iMax), and iMax itself is never returned; a negative table
@@ -141,7 +141,7 @@ public class CRandomTable
 
         int iRandom = int.Parse(sValue.Substring(2, sValue.Length-2));
 
-        return (iMin + iRandom) % iMax;
+        return iMin + (iRandom % (iMax - iMin));
     }
 
     public float GetRandom(int iSelect, float fMin, float fMax)
@@ -157,7 +157,7 @@ public class CRandomTable
         }
         else
         {
-            fRandom = m_lstRandom[(m_lstRandom.Count - m_iRandomSeed) + iSelect];
+            fRandom = m_lstRandom[((m_lstRandom.Count - m_iRandomSeed) + iSelect) % m_lstRandom.Count];
         }
 
         // Table entries are read as hundredths, e.g. 1234 becomes 12.34 before the range modulo,
