@@ -686,7 +686,7 @@ public class CResultUI : CUI {
         }
         // The first touch speeds up the whole screen fivefold. UpdateExpBar sets the time scale
         // back to 1 when the bar finishes.
-        if (CSingleton<CInput>.Instance.Touch && m_fExpBarStartTime != 0f && !m_bTouch) {
+        if (CSingleton<CInput>.Instance.Touch && m_fExpBarStartTime != 0f && !m_bTouch && m_bUpdateExpBar) {
             m_bTouch = true;
             Time.timeScale = 5;
         }

@@ -176,6 +176,10 @@ public class ResultTests
 			Assert.Equal(50, HostRun.Get(UserInfo(r), "iGold"));
 			Assert.Equal(100000L, HostRun.Get(ClearInfo(r, 10102), "lClearTime"));
 		}));
+		// a tap once the exp bar has filled speeds nothing up
+		new HostRun().Play("result", Won(10102, 100f, 406, 50, 280f),
+			Until(r => HostRun.Call(r.Type("UnityEngine.GameObject"), "Find", "Btt_reward_back_home") != null, 20), "key A", "frames 2",
+			(Action<HostRun>)(r => Assert.Equal(1f, TimeScale(r))));
 	}
 
 	[Fact]
