@@ -825,7 +825,7 @@ public class CSoundControl : CControl
 
     public void StopBcast()
     {
-        foreach (string key in m_dicSound.Keys)
+        foreach (string key in new List<string>(m_dicSound.Keys))
         {
             // "bcast" and "bcomm" together make up the broadcast category. The same pair is used
             // by the mute and volume methods below.
@@ -838,7 +838,7 @@ public class CSoundControl : CControl
 
     public bool IsBcastPlaying()
     {
-        foreach (string key in m_dicSound.Keys)
+        foreach (string key in new List<string>(m_dicSound.Keys))
         {
             if (key.Contains("bcast") || key.Contains("bcomm"))
             {
@@ -1335,6 +1335,11 @@ public class CSoundControl : CControl
     {
         foreach (AudioSource Element in m_dicSound.Values)
         {
+            if (null == Element)
+            {
+                continue;
+            }
+
             // Every registered source whose name contains one of these tags is stopped, including
             // BGM.
             if (Element.name.Contains("BGM")
