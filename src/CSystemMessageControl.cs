@@ -142,6 +142,10 @@ public class CSystemMessageControl : CControl
         bBreak = true;
         if (m_dicSystemMessage.ContainsKey(eType) == true)
         {
+            foreach (CSystemMessage message in m_dicSystemMessage[eType].lstMessage)
+            {
+                message.OnDestroy();
+            }
             m_dicSystemMessage[eType].lstMessage.Clear();
         }
         bBreak = false;
@@ -154,6 +158,10 @@ public class CSystemMessageControl : CControl
         {
             if (m_dicSystemMessage.ContainsKey(type) == true)
             {
+                foreach (CSystemMessage message in m_dicSystemMessage[type].lstMessage)
+                {
+                    message.OnDestroy();
+                }
                 m_dicSystemMessage[type].lstMessage.Clear();
             }
         }
