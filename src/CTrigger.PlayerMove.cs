@@ -29,7 +29,7 @@ public class CTriggerFielderMove : CTrigger
 
 		float fAccDecMaxUnitTime = 3.0f;
 		float fAccDecMaxTime = 0.5f;
-		float fLength = CDefine.GetDistance2D(m_vStartLocation, m_vFinalLocation);
+		float fLength = Vector3.Distance(m_vStartLocation, m_vFinalLocation);
 
 		if (fEndTime - fStartTime > fAccDecMaxUnitTime)
 		{
@@ -226,7 +226,7 @@ public class CTriggerFielderStepping : CTrigger
 		m_vFinalLocation = v3EndPosition;
 
 		// 속도를 계산
-		float fLength = CDefine.GetDistance2D(m_vStartLocation, m_vFinalLocation);
+		float fLength = Vector3.Distance(m_vStartLocation, m_vFinalLocation);
 		m_fSpeed = fLength / (fEndTime - fStartTime);
 	}
 
