@@ -63,6 +63,10 @@ public class CTriggerDotDamage : CTrigger
             // If the target is gone, the colour reset and number are applied to the user unit
             // instead.
             pUnit = unitManager.GetUserUnit();
+            if (pUnit == null)
+            {
+                return;
+            }
         }
 
 
