@@ -72,14 +72,14 @@ public class CTriggerHitOptionChaos : CTrigger
             // Wobble in three legs over the duration: a quarter out to +d/4 on x, half across to
             // -d/4, a quarter back. With d = 2 the unit goes 0.5 right, 1 left, then back over
             // 0.5, 1 and 0.5 seconds.
-            tTriggerManager.CreateTrigger(new CTriggerRotation(Time.time, 0f, unit.iIndex, CDefine.GetRotation2D(unit.pMove.vPosition, unit.pMove.vPosition + new Vector3(m_fDurationTime / 4, unit.pMove.vPosition.y, 0f))));
-            tTriggerManager.CreateTrigger(new CTriggerMove(Time.time, m_fDurationTime / 4f, unit.iIndex, unit.pMove.vPosition, unit.pMove.vPosition + new Vector3(m_fDurationTime / 4, unit.pMove.vPosition.y, 0f), true, 0f));
+            tTriggerManager.CreateTrigger(new CTriggerRotation(Time.time, 0f, unit.iIndex, CDefine.GetRotation2D(unit.pMove.vPosition, unit.pMove.vPosition + new Vector3(m_fDurationTime / 4, 0f, 0f))));
+            tTriggerManager.CreateTrigger(new CTriggerMove(Time.time, m_fDurationTime / 4f, unit.iIndex, unit.pMove.vPosition, unit.pMove.vPosition + new Vector3(m_fDurationTime / 4, 0f, 0f), true, 0f));
 
-            tTriggerManager.CreateTrigger(new CTriggerRotation(Time.time + m_fDurationTime / 4f, 0f, unit.iIndex, CDefine.GetRotation2D(unit.pMove.vPosition + new Vector3(m_fDurationTime / 4, unit.pMove.vPosition.y, 0f), unit.pMove.vPosition + new Vector3(-m_fDurationTime / 4, unit.pMove.vPosition.y, 0f))));
-            tTriggerManager.CreateTrigger(new CTriggerMove(Time.time + m_fDurationTime / 4f, m_fDurationTime / 2f, unit.iIndex, unit.pMove.vPosition + new Vector3(m_fDurationTime / 4, unit.pMove.vPosition.y, 0f), unit.pMove.vPosition + new Vector3(-m_fDurationTime / 4, unit.pMove.vPosition.y, 0f), true, 0f));
+            tTriggerManager.CreateTrigger(new CTriggerRotation(Time.time + m_fDurationTime / 4f, 0f, unit.iIndex, CDefine.GetRotation2D(unit.pMove.vPosition + new Vector3(m_fDurationTime / 4, 0f, 0f), unit.pMove.vPosition + new Vector3(-m_fDurationTime / 4, 0f, 0f))));
+            tTriggerManager.CreateTrigger(new CTriggerMove(Time.time + m_fDurationTime / 4f, m_fDurationTime / 2f, unit.iIndex, unit.pMove.vPosition + new Vector3(m_fDurationTime / 4, 0f, 0f), unit.pMove.vPosition + new Vector3(-m_fDurationTime / 4, 0f, 0f), true, 0f));
 
-            tTriggerManager.CreateTrigger(new CTriggerRotation(Time.time + (m_fDurationTime / 4f) + m_fDurationTime / 2, 0f, unit.iIndex, CDefine.GetRotation2D(unit.pMove.vPosition + new Vector3(-m_fDurationTime / 4, unit.pMove.vPosition.y, 0f), unit.pMove.vPosition)));
-            tTriggerManager.CreateTrigger(new CTriggerMove(Time.time + (m_fDurationTime / 4f) + m_fDurationTime / 2, m_fDurationTime / 4f, unit.iIndex, unit.pMove.vPosition + new Vector3(-m_fDurationTime / 4, unit.pMove.vPosition.y, 0f), unit.pMove.vPosition, true, 0f));
+            tTriggerManager.CreateTrigger(new CTriggerRotation(Time.time + (m_fDurationTime / 4f) + m_fDurationTime / 2, 0f, unit.iIndex, CDefine.GetRotation2D(unit.pMove.vPosition + new Vector3(-m_fDurationTime / 4, 0f, 0f), unit.pMove.vPosition)));
+            tTriggerManager.CreateTrigger(new CTriggerMove(Time.time + (m_fDurationTime / 4f) + m_fDurationTime / 2, m_fDurationTime / 4f, unit.iIndex, unit.pMove.vPosition + new Vector3(-m_fDurationTime / 4, 0f, 0f), unit.pMove.vPosition, true, 0f));
 
             // Restores the facing captured at Start once the wobble finishes.
             tTriggerManager.CreateTrigger(new CTriggerRotation(Time.time + m_fDurationTime, 0f, unit.iIndex, unit.pMove.vRotation));
