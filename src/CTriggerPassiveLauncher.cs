@@ -89,7 +89,7 @@ public class CTriggerPassiveLauncher : CTrigger
             var activeSkill = player.pPlayerInfo.GetActivePlayerSkill();
             for (byte i = 0; i< player.pPlayerInfo.lstEquipSkill.Count; i++)
             {
-                if(activeSkill.sSkillInfo.iIndex == player.pPlayerInfo.lstEquipSkill[i].iIndex)
+                if(activeSkill != null && activeSkill.sSkillInfo.iIndex == player.pPlayerInfo.lstEquipSkill[i].iIndex)
                 {
                     player.pPlayerInfo.lstEquipSkill[i].btChargeAdd += passive.btCharge;
                     break;
