@@ -47,7 +47,7 @@ public class CTriggerPullPosition : CTrigger
                 continue;
             }
 
-            if (eUnitType == CUnit.e_UnitType.user)
+            if (eUnitType == CUnit.e_UnitType.user && unit.pMonsterInfo != null)
             {
                 if (unit.pMonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.pullImmune) != null)
                 {
@@ -60,9 +60,9 @@ public class CTriggerPullPosition : CTrigger
                 var jump = unit.pMonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.jump) as CMonsterSkillJump;
                 if (jump != null)
                 {
-                    // A single monster with a jump skill ends the whole pass, so units later in
-                    // the list are not pulled.
-                    return;
+                    // A monster with a jump skill is skipped; units later in the list are still
+                    // pulled.
+                    continue;
                 }
 
                 if(unit.GetNavMeshAgentSpeed() == 0f)
@@ -96,7 +96,7 @@ public class CTriggerPullPosition : CTrigger
                 CTriggerManager triggerManager = Manager(CManager.EManagerID.MI_TRIGGER_MANAGER) as CTriggerManager;
                 triggerManager.CreateTrigger(new CTriggerMove(Time.time, 0.1f, unit.iIndex, unit.pMove.vPosition, CDefine.v3Temp, true, 0f));
 
-                if (eUnitType == CUnit.e_UnitType.user)
+                if (eUnitType == CUnit.e_UnitType.user && unit.pMonsterInfo != null)
                 {
                     // Marks the monster as pulled; CTriggerPullEnd clears this flag.
                     unit.pMonsterInfo.bPullPosition = true;
