@@ -147,6 +147,7 @@ public class CTutorialControl : CControl
                 {
                     CUnitManager pUnitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
                     if (pUnitManager == null) return;
+                    if (pUnitManager.GetUserUnit() == null || pUnitManager.GetUserUnit().pPlayerInfo == null) return;
 
                     for (byte cnt = 0; cnt < pUnitManager.GetUserUnit().pPlayerInfo.lstEquipSkill.Count; ++cnt)
                     {
