@@ -444,8 +444,8 @@ public partial class CUI : MonoBehaviour {
 		
 		//AUDIOSOURCE UI
 		if (m_dicAudioSource.ContainsKey(strUIName)) {
+			Destroy(m_dicAudioSource[strUIName].gameObject);
 			m_dicAudioSource.Remove(strUIName);
-			Destroy(m_pUIButton.gameObject);
 		}
 		
 		//UIButton UI
