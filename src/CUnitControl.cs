@@ -271,7 +271,7 @@ public class CUnitControl : CControl
 		else 
 		{
 			// .. 내 비율이 비교 비율보다 높거나 같은 경우 
-			return ( ( float )iLevel - 1.0f + ( 1.0f - fTargetRate + fSourceRate ) );  // 4.0f - 3.0f = 1.0f;
+			return ( ( float )iLevel - 1.0f + ( 1.0f - fSourceRate + fTargetRate ) );  // 4.0f - 3.0f = 1.0f;
 		}   // end else 
 	}
 }   // end class CUnitControl
