@@ -173,14 +173,17 @@ public class CUserControl : CControl
 	/// </summary>
 	public CUser GetUser( long lUserSeq )
 	{
-		// The result comes from the shared m_pUser cache, so it reflects whichever lookup ran
-		// last.
-		if( SetUser( lUserSeq ) == false )
+		// The result comes from the shared m_pUser cache, so the lookup and the read are made
+		// under one lock.
+		lock( m_dicUser )
 		{
-			return null;
-		}   // end if 
-		
-		return m_pUser;
+			if( SetUser( lUserSeq ) == false )
+			{
+				return null;
+			}   // end if 
+			
+			return m_pUser;
+		}   // end lock
 	}
 	
 	/// <summary>
@@ -213,12 +216,15 @@ public class CUserControl : CControl
 	/// </summary>
 	public CUser GetUser( string strID )
 	{
-		if( SetUser( strID ) == false )
+		lock( m_dicUser )
 		{
-			return null;
-		}   // end if 
-		
-		return m_pUser;
+			if( SetUser( strID ) == false )
+			{
+				return null;
+			}   // end if 
+			
+			return m_pUser;
+		}   // end lock
 	}	
 	
 	/// <summary>
