@@ -108,7 +108,10 @@ public class CVisualManager : CManager
             pVisual = m_dicVisual[sKey];
             if (pVisual != null && pVisual.GetUse() == false && pVisual.fUseTime + fTime < Time.time)
             {
-                pUIManager.pGamePlayUI.RemoveDynamicUI(pVisual.pGameObject.name);
+                if (pVisual.pGameObject != null)
+                {
+                    pUIManager.pGamePlayUI.RemoveDynamicUI(pVisual.pGameObject.name);
+                }
                 lstRemove.Add(sKey);
             }
         }
@@ -127,7 +130,7 @@ public class CVisualManager : CManager
         // Moves m_sCount past any index that is already taken before it is assigned. Indices start
         // at 1, so 0 is never handed out by this path. Because m_sCount is a short, after 32767 it
         // wraps to negative values, and the loop keeps skipping keys that are still in use.
-        while (m_dicVisual.ContainsKey((short)(m_sCount + 1)))
+        while (m_dicVisual.ContainsKey(m_sCount))
         {
             ++m_sCount;
         }
@@ -147,7 +150,7 @@ public class CVisualManager : CManager
     {
         // Same index-skipping as the GameObject overload. It runs before the load, so a failed
         // load can still move m_sCount forward without adding an entry.
-        while (m_dicVisual.ContainsKey((short)(m_sCount + 1)))
+        while (m_dicVisual.ContainsKey(m_sCount))
         {
             ++m_sCount;
         }
@@ -231,12 +234,12 @@ public class CVisualManager : CManager
 
     /// <summary>
     /// Destroys the GameObject, releases the CVisual and removes the index, then clears the cache
-    /// so that later lookups cannot return a removed entry. Returns false if the index does not
-    /// resolve, in which case nothing is removed.
+    /// so that later lookups cannot return a removed entry. Returns false if the index is not
+    /// known, in which case nothing is removed.
     /// </summary>
     public bool DestroyVisual(short sVisualIndex)
     {
-        if (SetVisual(sVisualIndex) == false)
+        if (SetVisual(sVisualIndex) == false && m_pVisual == null)
         {
             return false;
         }
@@ -994,6 +997,7 @@ public class CVisualManager : CManager
                         Texture pTexture = null;
                         for (int j = 0; j < renderer.materials.Length; ++j)
                         {
+                            pTexture = null;
                             if (j < m_pVisual.dicTexturePart[strKey].Count)
                             {
                                 pTexture = m_pVisual.dicTexturePart[strKey][j];
@@ -1079,9 +1083,13 @@ public class CVisualManager : CManager
                                 {
                                     m_pVisual.dicTexturePart.Add(strKey, new List<Texture>());
                                 }
-                                // A slot is added only when index j has not been saved yet. If an
-                                // earlier j was skipped, the saved list falls out of step with the
-                                // material indices.
+                                // A slot is added only when index j has not been saved yet. Earlier
+                                // skipped indices are padded with null so the saved list stays in
+                                // step with the material indices.
+                                while (m_pVisual.dicTexturePart[strKey].Count < j)
+                                {
+                                    m_pVisual.dicTexturePart[strKey].Add(null);
+                                }
                                 if (m_pVisual.dicTexturePart[strKey].Count <= j)
                                 {
                                     m_pVisual.dicTexturePart[strKey].Add(renderer.materials[j].GetTexture("_MainTex"));
