@@ -53,19 +53,19 @@ public class JoypadManager : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		// Every slot calls SetUseInputJoypadMode, so the last name in the array decides the mode.
+		// Any named slot enables the mode; if every slot is empty the mode is disabled.
 		// An empty array leaves the mode unchanged.
-		for (int i = 0; i < Input.GetJoystickNames().Length; ++i)
+		string[] arrJoyNames = Input.GetJoystickNames();
+		bool bAnyJoyPad = false;
+		for (int i = 0; i < arrJoyNames.Length; ++i)
 		{
-			if (string.IsNullOrEmpty(Input.GetJoystickNames()[i]))
+			if (string.IsNullOrEmpty(arrJoyNames[i]) == false)
 			{
-				SetUseInputJoypadMode(false);
-			}
-			else
-			{
-				SetUseInputJoypadMode(true);
+				bAnyJoyPad = true;
 			}
 		}
+		if (arrJoyNames.Length > 0)
+			SetUseInputJoypadMode(bAnyJoyPad);
 
 		if (Input.GetKeyDown (KeyCode.JoystickButton0))
 		{
@@ -193,11 +193,13 @@ public class JoypadManager : MonoBehaviour
 		// Outside the main scene, a call that arrives before the previous delay has passed is
 		// dropped. A value of 0 means nothing is pending.
 		if (m_CUI.strThisScene != CDefine.strSceneMain &&		// 인게임에서 조이패드 마우스 따라가는 현상 방지용
-			m_fInputJoyPadUpdate != 0 && Time.time < m_fInputJoyPadUpdate)
+			m_fInputJoyPadUpdate != 0 && Time.realtimeSinceStartup < m_fInputJoyPadUpdate)
 			yield break;
 
-		m_fInputJoyPadUpdate = Time.time + fDelay;
-		yield return new WaitForSeconds(fDelay);
+		float fWaitEnd = Time.realtimeSinceStartup + fDelay;
+		m_fInputJoyPadUpdate = fWaitEnd;
+		while (Time.realtimeSinceStartup < fWaitEnd)
+			yield return null;
 
 		InputJoyPadUpdateDone (strUI);
 
