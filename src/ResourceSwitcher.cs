@@ -333,6 +333,7 @@ public static class ResourceSwitcher
 		{
 			AssetBundle bundle = m_dicAssetBundle[path];
 			bundle.Unload(bAllObjects);
+			m_dicAssetBundle.Remove(path);
 			Resources.UnloadUnusedAssets();
 			System.GC.Collect();
 		}
