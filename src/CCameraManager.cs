@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Collections;
 using System.IO;
 using System.Xml;
@@ -528,7 +529,7 @@ public class CCameraManager : CManager
                         // delay time
                         strAttirbute = "delayTime";
                         if (AttributeCol[strAttirbute] != null && AttributeCol[strAttirbute].Value != string.Empty)
-                            sData.fDelayTime = float.Parse(AttributeCol[strAttirbute].Value);
+                            sData.fDelayTime = float.Parse(AttributeCol[strAttirbute].Value, CultureInfo.InvariantCulture);
 
                         // start table
                         strAttirbute = "startTable";
@@ -567,7 +568,7 @@ public class CCameraManager : CManager
                         // duration
                         strAttirbute2 = "duration";
                         if (AttributeCol2[strAttirbute2] != null && AttributeCol2[strAttirbute2].Value != string.Empty)
-                            sData.fDuration = float.Parse(AttributeCol2[strAttirbute2].Value);
+                            sData.fDuration = float.Parse(AttributeCol2[strAttirbute2].Value, CultureInfo.InvariantCulture);
 
                         // user motion
                         strAttirbute2 = "userMotion";
@@ -582,7 +583,7 @@ public class CCameraManager : CManager
                         // camera distance
                         strAttirbute2 = "distance";
                         if (AttributeCol2[strAttirbute2] != null && AttributeCol2[strAttirbute2].Value != string.Empty)
-                            sData.fCameraDistance = float.Parse(AttributeCol2[strAttirbute2].Value);
+                            sData.fCameraDistance = float.Parse(AttributeCol2[strAttirbute2].Value, CultureInfo.InvariantCulture);
 
                         // start target
                         strAttirbute2 = "startTarget";
@@ -592,17 +593,17 @@ public class CCameraManager : CManager
                         // start X
                         strAttirbute2 = "startX";
                         if (AttributeCol2[strAttirbute2] != null && AttributeCol2[strAttirbute2].Value != string.Empty)
-                            sData.v3StartPosition.x = float.Parse(AttributeCol2[strAttirbute2].Value);
+                            sData.v3StartPosition.x = float.Parse(AttributeCol2[strAttirbute2].Value, CultureInfo.InvariantCulture);
 
                         // start Y
                         strAttirbute2 = "startY";
                         if (AttributeCol2[strAttirbute2] != null && AttributeCol2[strAttirbute2].Value != string.Empty)
-                            sData.v3StartPosition.y = float.Parse(AttributeCol2[strAttirbute2].Value);
+                            sData.v3StartPosition.y = float.Parse(AttributeCol2[strAttirbute2].Value, CultureInfo.InvariantCulture);
 
                         // start Z
                         strAttirbute2 = "startZ";
                         if (AttributeCol2[strAttirbute2] != null && AttributeCol2[strAttirbute2].Value != string.Empty)
-                            sData.v3StartPosition.z = float.Parse(AttributeCol2[strAttirbute2].Value);
+                            sData.v3StartPosition.z = float.Parse(AttributeCol2[strAttirbute2].Value, CultureInfo.InvariantCulture);
 
                         // end target
                         strAttirbute2 = "endTarget";
@@ -612,22 +613,22 @@ public class CCameraManager : CManager
                         // end X
                         strAttirbute2 = "endX";
                         if (AttributeCol2[strAttirbute2] != null && AttributeCol2[strAttirbute2].Value != string.Empty)
-                            sData.v3EndPosition.x = float.Parse(AttributeCol2[strAttirbute2].Value);
+                            sData.v3EndPosition.x = float.Parse(AttributeCol2[strAttirbute2].Value, CultureInfo.InvariantCulture);
 
                         // end Y
                         strAttirbute2 = "endY";
                         if (AttributeCol2[strAttirbute2] != null && AttributeCol2[strAttirbute2].Value != string.Empty)
-                            sData.v3EndPosition.y = float.Parse(AttributeCol2[strAttirbute2].Value);
+                            sData.v3EndPosition.y = float.Parse(AttributeCol2[strAttirbute2].Value, CultureInfo.InvariantCulture);
 
                         // end Z
                         strAttirbute2 = "endZ";
                         if (AttributeCol2[strAttirbute2] != null && AttributeCol2[strAttirbute2].Value != string.Empty)
-                            sData.v3EndPosition.z = float.Parse(AttributeCol2[strAttirbute2].Value);
+                            sData.v3EndPosition.z = float.Parse(AttributeCol2[strAttirbute2].Value, CultureInfo.InvariantCulture);
 
                         // camera speed
                         strAttirbute2 = "cameraSpeed";
                         if (AttributeCol2[strAttirbute2] != null && AttributeCol2[strAttirbute2].Value != string.Empty)
-                            sData.fCameraSpeed = float.Parse(AttributeCol2[strAttirbute2].Value);
+                            sData.fCameraSpeed = float.Parse(AttributeCol2[strAttirbute2].Value, CultureInfo.InvariantCulture);
 
                         // inverse
                         strAttirbute2 = "inverse";

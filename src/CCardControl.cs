@@ -219,7 +219,7 @@ public class CCardControl : CControl
 						strAttributeName = "shadowScale";
 						if ((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sCardInfo.fShadowScale = float.Parse(attr[strAttributeName].Value);
+							sCardInfo.fShadowScale = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "애니No";
@@ -231,7 +231,7 @@ public class CCardControl : CControl
 						strAttributeName = "약점uiSize";
 						if ((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sCardInfo.fWeekUISize = float.Parse(attr[strAttributeName].Value);
+							sCardInfo.fWeekUISize = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "사망이펙트";
@@ -249,13 +249,13 @@ public class CCardControl : CControl
 						strAttributeName = "이동속도m_s";
 						if ((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sCardInfo.fSpeedMS = float.Parse(attr[strAttributeName].Value);
+							sCardInfo.fSpeedMS = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "뛰기속도m_s";
 						if ((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sCardInfo.fRunSpeedMS = float.Parse(attr[strAttributeName].Value);
+							sCardInfo.fRunSpeedMS = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "장애물";
@@ -267,37 +267,37 @@ public class CCardControl : CControl
 						strAttributeName = "방어력";
 						if ((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sCardInfo.fDefence = float.Parse(attr[strAttributeName].Value);
+							sCardInfo.fDefence = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "체력";
 						if ((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sCardInfo.fHP = float.Parse(attr[strAttributeName].Value);
+							sCardInfo.fHP = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "체력계수";
 						if ((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sCardInfo.fHPCoefficient = float.Parse(attr[strAttributeName].Value);
+							sCardInfo.fHPCoefficient = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "공격력";
 						if ((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sCardInfo.fAttack = float.Parse(attr[strAttributeName].Value);
+							sCardInfo.fAttack = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "공격속도s";
 						if ((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sCardInfo.fAttackSpeed = float.Parse(attr[strAttributeName].Value);
+							sCardInfo.fAttackSpeed = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "AI체크타임s";
 						if ((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sCardInfo.fAICheckTime = float.Parse(attr[strAttributeName].Value);
+							sCardInfo.fAICheckTime = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "공격AI";
@@ -321,19 +321,19 @@ public class CCardControl : CControl
 						strAttributeName = "사정거리m";
 						if ((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sCardInfo.fAttackRange = float.Parse(attr[strAttributeName].Value);
+							sCardInfo.fAttackRange = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "탐색범위m";
 						if ((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sCardInfo.fSearchRange = float.Parse(attr[strAttributeName].Value);
+							sCardInfo.fSearchRange = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "피격시간";
 						if ((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sCardInfo.fHittedMotionSpeed = float.Parse(attr[strAttributeName].Value);
+							sCardInfo.fHittedMotionSpeed = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "링크";
@@ -345,13 +345,13 @@ public class CCardControl : CControl
 						strAttributeName = "공격판정시작";
 						if ((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sCardInfo.fAttackStartDecisionTime = float.Parse(attr[strAttributeName].Value);
+							sCardInfo.fAttackStartDecisionTime = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "공격판정끝";
 						if ((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sCardInfo.fAttackEndDecisionTime = float.Parse(attr[strAttributeName].Value);
+							sCardInfo.fAttackEndDecisionTime = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "골드확률";
@@ -497,13 +497,13 @@ public class CCardControl : CControl
 						strAttributeName = "time";
 						if((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sMonSkill.fTime = float.Parse(attr[strAttributeName].Value);			
+							sMonSkill.fTime = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);			
 						}
 
 						strAttributeName = "jump_height";
 						if((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sMonSkill.fJumpHeight = float.Parse(attr[strAttributeName].Value);						
+							sMonSkill.fJumpHeight = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);						
 						}
 
 						strAttributeName = "jump_camera";
@@ -521,7 +521,7 @@ public class CCardControl : CControl
 						strAttributeName = "damage_per";
 						if((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sMonSkill.fDamagePercent = float.Parse(attr[strAttributeName].Value);
+							sMonSkill.fDamagePercent = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "효과종류";
@@ -533,13 +533,13 @@ public class CCardControl : CControl
 						strAttributeName = "효과시간";
 						if((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sMonSkill.fOptionTime = float.Parse(attr[strAttributeName].Value);
+							sMonSkill.fOptionTime = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "속성효과";
 						if((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sMonSkill.fOptionValue = float.Parse(attr[strAttributeName].Value);
+							sMonSkill.fOptionValue = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "regen_index";
@@ -557,7 +557,7 @@ public class CCardControl : CControl
 						strAttributeName = "스킬후딜레이";
 						if((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sMonSkill.fLastDelay = float.Parse(attr[strAttributeName].Value);
+							sMonSkill.fLastDelay = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "애니메이션";
@@ -569,19 +569,19 @@ public class CCardControl : CControl
 						strAttributeName = "애니_속도";
 						if((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sMonSkill.fMotionSpeed = float.Parse(attr[strAttributeName].Value);
+							sMonSkill.fMotionSpeed = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "공격판정시작";
 						if((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sMonSkill.fAttackStartDecisionTime = float.Parse(attr[strAttributeName].Value);
+							sMonSkill.fAttackStartDecisionTime = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "공격판정끝";
 						if((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sMonSkill.fAttackEndDecisionTime = float.Parse(attr[strAttributeName].Value);
+							sMonSkill.fAttackEndDecisionTime = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "사정거리on";
@@ -611,7 +611,7 @@ public class CCardControl : CControl
 						strAttributeName = "돌진m";
 						if((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sMonSkill.fRushDistance = float.Parse(attr[strAttributeName].Value);
+							sMonSkill.fRushDistance = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "슈퍼아머";
@@ -623,19 +623,19 @@ public class CCardControl : CControl
 						strAttributeName = "링크_범위";
 						if((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sMonSkill.fLinkRange = float.Parse(attr[strAttributeName].Value);				
+							sMonSkill.fLinkRange = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);				
 						}
 
 						strAttributeName = "링크_선딜레이";
 						if((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sMonSkill.fLinkDelay = float.Parse(attr[strAttributeName].Value);				
+							sMonSkill.fLinkDelay = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);				
 						}
 
 						strAttributeName = "수치";
 						if((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sMonSkill.fValue = float.Parse(attr[strAttributeName].Value);				
+							sMonSkill.fValue = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);				
 						}
 
 						strAttributeName = "이동AI";
@@ -647,7 +647,7 @@ public class CCardControl : CControl
 						strAttributeName = "배회범위";
 						if((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sMonSkill.fRoamingRange = float.Parse(attr[strAttributeName].Value);
+							sMonSkill.fRoamingRange = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "변신모델인덱스";
@@ -710,7 +710,7 @@ public class CCardControl : CControl
 
 								while( (attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty )
 								{
-									sMonSkill.lstSwimHeight.Add(float.Parse(attr[strAttributeName].Value));
+									sMonSkill.lstSwimHeight.Add(float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture));
 									strAttributeName = "헤엄y" + (++iDataNum);
 								}
 							}
@@ -827,7 +827,7 @@ public class CCardControl : CControl
 						strAttributeName = "normal_att_per";
 						if((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sMonSkillSet.sHittedSkill[2].fAttackPercent = float.Parse(attr[strAttributeName].Value);
+							sMonSkillSet.sHittedSkill[2].fAttackPercent = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "skill_att_use_skill";
@@ -843,7 +843,7 @@ public class CCardControl : CControl
 						strAttributeName = "skill_att_per";
 						if((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sMonSkillSet.sHittedSkill[0].fAttackPercent = float.Parse(attr[strAttributeName].Value);
+							sMonSkillSet.sHittedSkill[0].fAttackPercent = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						strAttributeName = "weak_att_use_skill";
@@ -859,7 +859,7 @@ public class CCardControl : CControl
 						strAttributeName = "weak_att_per";
 						if((attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty)
 						{
-							sMonSkillSet.sHittedSkill[1].fAttackPercent = float.Parse(attr[strAttributeName].Value);
+							sMonSkillSet.sHittedSkill[1].fAttackPercent = float.Parse(attr[strAttributeName].Value, CultureInfo.InvariantCulture);
 						}
 
 						{
@@ -876,7 +876,7 @@ public class CCardControl : CControl
 									// missing, reading Value on the null attribute throws. For
 									// example, time_skill2 pairs with time2.
 									sMonSkillSet.lstTimeSkill.Add( new stMonsterSkillSet.stTimeSkill(int.Parse(attr[strAttributeName].Value),
-																									 float.Parse(attr["time"+iDataNum].Value)) );
+																									 float.Parse(attr["time"+iDataNum].Value, CultureInfo.InvariantCulture)) );
 
 									strAttributeName = "time_skill" + (++iDataNum);
 								}
@@ -911,7 +911,7 @@ public class CCardControl : CControl
 							{
 								stMonsterSkillSet.stActive sActive = new stMonsterSkillSet.stActive();
 								sActive.lstSkill = new List<int>();
-								sActive.fCycle = float.Parse(attr["set_cycle_" + iDataNum].Value);
+								sActive.fCycle = float.Parse(attr["set_cycle_" + iDataNum].Value, CultureInfo.InvariantCulture);
 								byte iDataNum2 = 1;
 								strAttributeName = "skill_" + iDataNum + iDataNum2;
 								while( (attr[strAttributeName] != null) && attr[strAttributeName].Value != string.Empty )
@@ -939,7 +939,7 @@ public class CCardControl : CControl
 									// Each hp_skillN likewise needs a matching hpN attribute, or
 									// the load throws.
 									sMonSkillSet.lstHPSkill.Add( new stMonsterSkillSet.stHPSkill(int.Parse(attr[strAttributeName].Value),
-																								 float.Parse(attr["hp"+iDataNum].Value)) );
+																								 float.Parse(attr["hp"+iDataNum].Value, CultureInfo.InvariantCulture)) );
 
 									strAttributeName = "hp_skill" + (++iDataNum);
 								}

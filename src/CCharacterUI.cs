@@ -638,7 +638,7 @@ public class CCharacterUI : CUI {
 			}
 
 			if(false == string.IsNullOrEmpty(strNum)){
-				fTotalValue +=float.Parse(strNum);
+				fTotalValue +=float.Parse(strNum, System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -185,13 +186,13 @@ public class CEventControl : CControl
                             strTraitID = "width";
                             if (null != XmlAttribute_Info[strTraitID] && string.Empty != XmlAttribute_Info[strTraitID].Value)
                             {
-                                stCommentInfo.fWidth = float.Parse(XmlAttribute_Info[strTraitID].Value);
+                                stCommentInfo.fWidth = float.Parse(XmlAttribute_Info[strTraitID].Value, CultureInfo.InvariantCulture);
                             }
 
                             strTraitID = "height";
                             if (null != XmlAttribute_Info[strTraitID] && string.Empty != XmlAttribute_Info[strTraitID].Value)
                             {
-                                stCommentInfo.fHeight = float.Parse(XmlAttribute_Info[strTraitID].Value);
+                                stCommentInfo.fHeight = float.Parse(XmlAttribute_Info[strTraitID].Value, CultureInfo.InvariantCulture);
                             }
 
                             strTraitID = "line";
@@ -203,7 +204,7 @@ public class CEventControl : CControl
                             strTraitID = "time";
                             if (null != XmlAttribute_Info[strTraitID] && string.Empty != XmlAttribute_Info[strTraitID].Value)
                             {
-                                stCommentInfo.fTime = float.Parse(XmlAttribute_Info[strTraitID].Value);
+                                stCommentInfo.fTime = float.Parse(XmlAttribute_Info[strTraitID].Value, CultureInfo.InvariantCulture);
                             }
 
                             strTraitID = "type";

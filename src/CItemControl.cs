@@ -226,7 +226,7 @@ public class CItemControl : CControl
 
 							strTemp = "value1";
 							if (attrCol[strTemp] != null && attrCol[strTemp].Value != string.Empty)
-								stTemp.fValue = float.Parse(attrCol[strTemp].Value);
+								stTemp.fValue = float.Parse(attrCol[strTemp].Value, CultureInfo.InvariantCulture);
 
 							strTemp = "iconFile";
 							if (attrCol[strTemp] != null && attrCol[strTemp].Value != string.Empty)
@@ -288,11 +288,11 @@ public class CItemControl : CControl
 
 							strTemp = "value";
 							if (attrCol[strTemp] != null && attrCol[strTemp].Value != string.Empty)
-								stTemp.fValue = float.Parse(attrCol[strTemp].Value);
+								stTemp.fValue = float.Parse(attrCol[strTemp].Value, CultureInfo.InvariantCulture);
 
 							strTemp = "time";
 							if (attrCol[strTemp] != null && attrCol[strTemp].Value != string.Empty)
-								stTemp.fTime = float.Parse(attrCol[strTemp].Value);
+								stTemp.fTime = float.Parse(attrCol[strTemp].Value, CultureInfo.InvariantCulture);
 
 							strTemp = "itemcode";
 							if (attrCol[strTemp] != null && attrCol[strTemp].Value != string.Empty)

@@ -1722,7 +1722,7 @@ public class CMainUI : CUI
     IEnumerator onDidGiveRewardItemResultPopUp(object data)
     {
         string strValue = (string)data;
-        float fDelay = float.Parse(strValue);
+        float fDelay = float.Parse(strValue, System.Globalization.CultureInfo.InvariantCulture);
         yield return new WaitForSeconds(fDelay);
 
         CLanguageControl pLangControl = (CLanguageControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_LANG_CONTROL);

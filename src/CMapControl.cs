@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using LibUI;
@@ -166,16 +167,16 @@ public class CMapControl : CControl
                         strKey = "gold_max"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.iRewardGoldMax = Int32.Parse(lstAttributes[strKey].Value);
                         strKey = "first_clear"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.iRewardGoldFirstClear = Int32.Parse(lstAttributes[strKey].Value);
 
-                        strKey = "startX"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.v3StartPosition.x = float.Parse(lstAttributes[strKey].Value);
-                        strKey = "startY"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.v3StartPosition.y = float.Parse(lstAttributes[strKey].Value);
-                        strKey = "startZ"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.v3StartPosition.z = float.Parse(lstAttributes[strKey].Value);
+                        strKey = "startX"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.v3StartPosition.x = float.Parse(lstAttributes[strKey].Value, CultureInfo.InvariantCulture);
+                        strKey = "startY"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.v3StartPosition.y = float.Parse(lstAttributes[strKey].Value, CultureInfo.InvariantCulture);
+                        strKey = "startZ"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.v3StartPosition.z = float.Parse(lstAttributes[strKey].Value, CultureInfo.InvariantCulture);
 
-                        strKey = "startX2"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.v3StartPosition2.x = float.Parse(lstAttributes[strKey].Value);
-                        strKey = "startY2"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.v3StartPosition2.y = float.Parse(lstAttributes[strKey].Value);
-                        strKey = "startZ2"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.v3StartPosition2.z = float.Parse(lstAttributes[strKey].Value);
+                        strKey = "startX2"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.v3StartPosition2.x = float.Parse(lstAttributes[strKey].Value, CultureInfo.InvariantCulture);
+                        strKey = "startY2"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.v3StartPosition2.y = float.Parse(lstAttributes[strKey].Value, CultureInfo.InvariantCulture);
+                        strKey = "startZ2"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.v3StartPosition2.z = float.Parse(lstAttributes[strKey].Value, CultureInfo.InvariantCulture);
 
-                        strKey = "moveL"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.v2MoveLimit.x = float.Parse(lstAttributes[strKey].Value);
-                        strKey = "moveR"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.v2MoveLimit.y = float.Parse(lstAttributes[strKey].Value);
+                        strKey = "moveL"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.v2MoveLimit.x = float.Parse(lstAttributes[strKey].Value, CultureInfo.InvariantCulture);
+                        strKey = "moveR"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.v2MoveLimit.y = float.Parse(lstAttributes[strKey].Value, CultureInfo.InvariantCulture);
 
                         strKey = "목표"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.strTarget = lstAttributes[strKey].Value;
                         strKey = "설명"; if (lstAttributes[strKey] != null && lstAttributes[strKey].Value != string.Empty) tInfo.strCaption = lstAttributes[strKey].Value;

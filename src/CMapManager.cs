@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -302,7 +303,7 @@ public class CMapManager : CManager
 	float GetFloat( XmlAttributeCollection lstAttributes, string strKey )
 	{
 		string strValue = GetAttribute( lstAttributes, strKey );
-		return strValue == string.Empty ? 0f : float.Parse( strValue );
+		return strValue == string.Empty ? 0f : float.Parse( strValue, CultureInfo.InvariantCulture );
 	}
 
 	/// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -140,7 +141,7 @@ public class CMissileManager : CManager
 							key = "땅볼";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fGroundPosition = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fGroundPosition = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "이름";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
@@ -155,7 +156,7 @@ public class CMissileManager : CManager
 							key = "모델Size";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fModelSize = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fModelSize = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "텍스쳐No";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
@@ -176,77 +177,77 @@ public class CMissileManager : CManager
 							key = "간격딜레이";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fDiffDelayTime = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fDiffDelayTime = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "간격x";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.v3Interval.x = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.v3Interval.x = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "간격y";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.v3Interval.y = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.v3Interval.y = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "간격z";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.v3Interval.z = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.v3Interval.z = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "목표x";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.v3Target.x = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.v3Target.x = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "목표y";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.v3Target.y = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.v3Target.y = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "목표z";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.v3Target.z = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.v3Target.z = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "공격력계수";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fAttackFactor = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fAttackFactor = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "타격범위m";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fHitRange = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fHitRange = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "오차범위";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fRandPos = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fRandPos = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "투사체속도s";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fSpeedS = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fSpeedS = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "투사체속도m_s";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fSpeedMS = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fSpeedMS = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "공격간격";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fHitTime = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fHitTime = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "예고";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fWarningTime = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fWarningTime = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "예고Scale";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fWarningScale = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fWarningScale = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							// A warning scale of 0 is treated as 1 so the warning marker is never
 							// invisible.
@@ -257,27 +258,27 @@ public class CMissileManager : CManager
 							key = "Degree";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fDegree = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fDegree = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "OffSet";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fOffSet = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fOffSet = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "rotationX";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.v3AddRotation.x = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.v3AddRotation.x = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "rotationY";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.v3AddRotation.y = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.v3AddRotation.y = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "rotationZ";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.v3AddRotation.z = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.v3AddRotation.z = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "이펙트이름";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
@@ -287,7 +288,7 @@ public class CMissileManager : CManager
 							key = "이펙트Size";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fExplosionScale = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fExplosionScale = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "발사사운드";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
@@ -307,27 +308,27 @@ public class CMissileManager : CManager
 							key = "선딜레이";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fFirstDelayTime = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fFirstDelayTime = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "startX";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.v3StartPosition.x = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.v3StartPosition.x = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "startY";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.v3StartPosition.y = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.v3StartPosition.y = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "startZ";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.v3StartPosition.z = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.v3StartPosition.z = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "shadowScale";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fShadowScale = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fShadowScale = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "폭발미사일";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
@@ -337,7 +338,7 @@ public class CMissileManager : CManager
 							key = "폭발시간";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fExplosionTime = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fExplosionTime = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "데미지타입";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
@@ -362,7 +363,7 @@ public class CMissileManager : CManager
 							key = "특수간격";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 							{
-								stMissileInfo.fSpecialInterval = float.Parse(attributeCollection[key].Value);
+								stMissileInfo.fSpecialInterval = float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture);
 							}
 							key = "특수이펙트";
 							if (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
@@ -380,7 +381,7 @@ public class CMissileManager : CManager
 								stMissileInfo.lstSpecialValue = new List<float>();
 								while (attributeCollection[key] != null && attributeCollection[key].Value != string.Empty)
 								{
-									stMissileInfo.lstSpecialValue.Add(float.Parse(attributeCollection[key].Value));
+									stMissileInfo.lstSpecialValue.Add(float.Parse(attributeCollection[key].Value, CultureInfo.InvariantCulture));
 									key = "특수수치" + (b += 1);
 								}
 							}

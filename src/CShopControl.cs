@@ -1,4 +1,5 @@
 using System.IO;
+using System.Globalization;
 using System.Xml;
 using System.Collections;
 using UnityEngine;
@@ -483,13 +484,13 @@ public class CShopControl : CControl
 						strTag = "효과1";
 						if( attributeCollection[strTag] != null && attributeCollection[strTag].Value != string.Empty)
 						{
-							sStruct.fValue1 = float.Parse( attributeCollection[strTag].Value);
+							sStruct.fValue1 = float.Parse( attributeCollection[strTag].Value, CultureInfo.InvariantCulture);
 						}
 						
 						strTag = "효과2";
 						if( attributeCollection[strTag] != null && attributeCollection[strTag].Value != string.Empty)
 						{
-							sStruct.fValue2 = float.Parse( attributeCollection[strTag].Value);
+							sStruct.fValue2 = float.Parse( attributeCollection[strTag].Value, CultureInfo.InvariantCulture);
 						}
 
 						strTag = "name_code";

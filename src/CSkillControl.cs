@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
@@ -198,31 +199,31 @@ public class CSkillControl : CControl
 					strTagName					= "쿨타임";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillInfo.fCoolTime			= float.Parse( attrs[strTagName].Value );
+						skillInfo.fCoolTime			= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 					
 					strTagName					= "공격력";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillInfo.fAttack			= float.Parse( attrs[strTagName].Value );
+						skillInfo.fAttack			= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 
 					strTagName					= "효과1";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillInfo.fValue1			= float.Parse( attrs[strTagName].Value );
+						skillInfo.fValue1			= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 					
 					strTagName					= "효과2";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillInfo.fValue2			= float.Parse( attrs[strTagName].Value );
+						skillInfo.fValue2			= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 
 					strTagName					= "효과3";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillInfo.fValue3			= float.Parse( attrs[strTagName].Value );
+						skillInfo.fValue3			= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 
 					strTagName					= "즉시발사";
@@ -393,37 +394,37 @@ public class CSkillControl : CControl
 					strTagName					= "효과기본값1";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillOption.fBaseValue1		= float.Parse(attrs[strTagName].Value);
+						skillOption.fBaseValue1		= float.Parse(attrs[strTagName].Value, CultureInfo.InvariantCulture);
 					}
 
 					strTagName					= "효과기본값2";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillOption.fBaseValue2		= float.Parse(attrs[strTagName].Value);
+						skillOption.fBaseValue2		= float.Parse(attrs[strTagName].Value, CultureInfo.InvariantCulture);
 					}
 
 					strTagName					= "효과기본값3";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillOption.fBaseValue3		= float.Parse(attrs[strTagName].Value);
+						skillOption.fBaseValue3		= float.Parse(attrs[strTagName].Value, CultureInfo.InvariantCulture);
 					}
 
 					strTagName					= "효과증가값1";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillOption.fLevelValue1	= float.Parse(attrs[strTagName].Value);
+						skillOption.fLevelValue1	= float.Parse(attrs[strTagName].Value, CultureInfo.InvariantCulture);
 					}
 
 					strTagName					= "효과증가값2";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillOption.fLevelValue2	= float.Parse(attrs[strTagName].Value);
+						skillOption.fLevelValue2	= float.Parse(attrs[strTagName].Value, CultureInfo.InvariantCulture);
 					}
 
 					strTagName					= "효과증가값3";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillOption.fLevelValue3	= float.Parse(attrs[strTagName].Value);
+						skillOption.fLevelValue3	= float.Parse(attrs[strTagName].Value, CultureInfo.InvariantCulture);
 					}
 
 					strTagName					= "미사일인덱스";
@@ -483,13 +484,13 @@ public class CSkillControl : CControl
 					strTagName					= "데미지증가";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillPassive.fDamagePercent	= float.Parse(attrs[strTagName].Value);
+						skillPassive.fDamagePercent	= float.Parse(attrs[strTagName].Value, CultureInfo.InvariantCulture);
 					}
 
 					strTagName					= "데미지감소";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillPassive.fGuardPercent	= float.Parse(attrs[strTagName].Value);
+						skillPassive.fGuardPercent	= float.Parse(attrs[strTagName].Value, CultureInfo.InvariantCulture);
 					}
 
 					strTagName					= "추가공격";
@@ -501,13 +502,13 @@ public class CSkillControl : CControl
 					strTagName					= "공격속도";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillPassive.fAttackSpeed	= float.Parse(attrs[strTagName].Value);
+						skillPassive.fAttackSpeed	= float.Parse(attrs[strTagName].Value, CultureInfo.InvariantCulture);
 					}
 
 					strTagName					= "쿨타임";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillPassive.fSkillCooltime	= float.Parse(attrs[strTagName].Value);
+						skillPassive.fSkillCooltime	= float.Parse(attrs[strTagName].Value, CultureInfo.InvariantCulture);
 					}
 
 					strTagName					= "골드";
@@ -519,19 +520,19 @@ public class CSkillControl : CControl
 					strTagName					= "흡혈율";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillPassive.fVampiric		= float.Parse(attrs[strTagName].Value);
+						skillPassive.fVampiric		= float.Parse(attrs[strTagName].Value, CultureInfo.InvariantCulture);
 					}
 
 					strTagName					= "크리율";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillPassive.fCritical		= float.Parse(attrs[strTagName].Value);
+						skillPassive.fCritical		= float.Parse(attrs[strTagName].Value, CultureInfo.InvariantCulture);
 					}
 
 					strTagName					= "유지시간";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skillPassive.fDuration		= float.Parse(attrs[strTagName].Value);
+						skillPassive.fDuration		= float.Parse(attrs[strTagName].Value, CultureInfo.InvariantCulture);
 					}
 
 					strTagName					= "충전";
@@ -644,13 +645,13 @@ public class CSkillControl : CControl
 					strTagName					= "missileDelay";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skllLevel.fMissileDelay			= float.Parse( attrs[strTagName].Value );
+						skllLevel.fMissileDelay			= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 
 					strTagName					= "attackDistance";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skllLevel.fAttackDistance		= float.Parse( attrs[strTagName].Value );
+						skllLevel.fAttackDistance		= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 
 					strTagName					= "attackCount";
@@ -664,25 +665,25 @@ public class CSkillControl : CControl
 					strTagName					= "attackHitDelay";	// 한번 베는 아이인데 느릴경우 사용한다.
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skllLevel.fAttackDelay			= float.Parse( attrs[strTagName].Value );
+						skllLevel.fAttackDelay			= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 					
 					strTagName					= "attackAngle";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skllLevel.fAttackAngle			= float.Parse( attrs[strTagName].Value );
+						skllLevel.fAttackAngle			= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 					
 					strTagName					= "attackAddDamage";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skllLevel.fAttackAddDamage		= float.Parse( attrs[strTagName].Value );
+						skllLevel.fAttackAddDamage		= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 
 					strTagName					= "effectScale";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skllLevel.fEffectScale			= float.Parse( attrs[strTagName].Value );
+						skllLevel.fEffectScale			= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 					
 					strTagName					= "maxcharge";
@@ -724,7 +725,7 @@ public class CSkillControl : CControl
 					strTagName					= "afterStunTime";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skllLevel.fAfterStunTime		= float.Parse( attrs[strTagName].Value );
+						skllLevel.fAfterStunTime		= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 
 					strTagName					= "afterKnockback";
@@ -736,7 +737,7 @@ public class CSkillControl : CControl
 					strTagName					= "afterKnockbackDist";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skllLevel.fAfterKnockbackDist	= float.Parse( attrs[strTagName].Value );
+						skllLevel.fAfterKnockbackDist	= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 					
 					strTagName					= "afterIce";
@@ -748,19 +749,19 @@ public class CSkillControl : CControl
 					strTagName					= "afterIcePer";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skllLevel.fAfterIcePer			= float.Parse( attrs[strTagName].Value );
+						skllLevel.fAfterIcePer			= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 					
 					strTagName					= "afterIceDamage";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skllLevel.fAfterIceDamage		= float.Parse( attrs[strTagName].Value );
+						skllLevel.fAfterIceDamage		= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 
 					strTagName					= "afterIceTime";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skllLevel.fAfterIceTime			= float.Parse( attrs[strTagName].Value );
+						skllLevel.fAfterIceTime			= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 					
 					strTagName					= "afterPoison";
@@ -773,19 +774,19 @@ public class CSkillControl : CControl
 					strTagName					= "afterPosionDamage";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skllLevel.fAfterPoisonDamage	= float.Parse( attrs[strTagName].Value );
+						skllLevel.fAfterPoisonDamage	= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 
 					strTagName					= "afterPoisonTime";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skllLevel.fAfterPoisonTime		= float.Parse( attrs[strTagName].Value );
+						skllLevel.fAfterPoisonTime		= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 					
 					strTagName					= "afterPoisonDelay";
 					if ( attrs[strTagName] != null && attrs[strTagName].Value != string.Empty )
 					{
-						skllLevel.fAfterPoisonDelay		= float.Parse( attrs[strTagName].Value );
+						skllLevel.fAfterPoisonDelay		= float.Parse( attrs[strTagName].Value, CultureInfo.InvariantCulture );
 					}
 
 					// The level goes into the lstLevel list of the stored entry. That list is a

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 using System.Collections.Generic;
 using System.IO;
 using System;
@@ -346,7 +347,7 @@ public class CVisualControl : CControl
 											
 										{
 											// key 이름 넣기 
-											pAnimInfo.dicAnimSpeed[( CAnimatorController.e_State )n2].Add( strKey, float.Parse( xmlAttributeList[strKey].Value ) );
+											pAnimInfo.dicAnimSpeed[( CAnimatorController.e_State )n2].Add( strKey, float.Parse( xmlAttributeList[strKey].Value, CultureInfo.InvariantCulture ) );
 										}   // end if 
 									}   // end if 값 인식 
 								}   // end for 
@@ -398,7 +399,7 @@ public class CVisualControl : CControl
 						strKey	= "delayTime";
 						if( xmlAttributeList[strKey] != null && xmlAttributeList[strKey].Value != string.Empty )
 						{
-							sLobbyMotion.fDelayTime				= float.Parse( xmlAttributeList[strKey].Value );
+							sLobbyMotion.fDelayTime				= float.Parse( xmlAttributeList[strKey].Value, CultureInfo.InvariantCulture );
 						}   // end if
 						
 						// 시작 테이블  
@@ -456,7 +457,7 @@ public class CVisualControl : CControl
 						strKey	= "duration";
 						if( xmlAttributeList[strKey] != null && xmlAttributeList[strKey].Value != string.Empty )
 						{
-							sLobbyMotionTable.fDuration			= float.Parse( xmlAttributeList[strKey].Value );
+							sLobbyMotionTable.fDuration			= float.Parse( xmlAttributeList[strKey].Value, CultureInfo.InvariantCulture );
 						}   // end if				
 
 						strKey	= "userMotion";
@@ -468,7 +469,7 @@ public class CVisualControl : CControl
 						strKey	= "subState";
 						if( xmlAttributeList[strKey] != null && xmlAttributeList[strKey].Value != string.Empty )
 						{
-							sLobbyMotionTable.fSubState			= float.Parse( xmlAttributeList[strKey].Value );
+							sLobbyMotionTable.fSubState			= float.Parse( xmlAttributeList[strKey].Value, CultureInfo.InvariantCulture );
 						}   // end if				
 						
 						if( m_dicLobbyMotionTable.ContainsKey( sLobbyMotionTable.iIndex ) == false )

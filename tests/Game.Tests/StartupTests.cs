@@ -116,6 +116,24 @@ public class StartupTests
 		strOut = new HostRun(run.strData).Play("Title", "frames 60", "key Escape", "frames 1", "click Btt_quit_ok", "frames 1", "scene");
 		Assert.Contains("Application.Quit", strOut);
 		Assert.DoesNotContain("host: no active", strOut);
+
+		// on a device set to a comma decimal separator the tables' decimals read as written (Balrog's shadow 1.2,
+		// passive 1001's damage 0.2)
+		System.Globalization.CultureInfo pCulture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		Func<HostRun, string, object> Control = (r, strID) => HostRun.Call(r.Singleton("CClient"), "Control", Enum.Parse(r.Type("CControl+EControlID"), strID));
+		try
+		{
+			new HostRun(run.strData).Play("Title", "frames 60", (Action<HostRun>)(r =>
+			{
+				Assert.Equal(1.2f, HostRun.Get(HostRun.Call(Control(r, "CI_CHARACTER_CONTROL"), "GetCharacterInfo", 1), "fShadowScale"));
+				Assert.Equal(0.2f, HostRun.Get(HostRun.Call(Control(r, "CI_SKILL_CONTROL"), "GetSkillPassive", 1001), "fDamagePercent"));
+			}), "quit");
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = pCulture;
+		}
 	}
 
 	[Fact]
