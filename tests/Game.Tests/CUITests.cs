@@ -1,7 +1,7 @@
 using System;
 using Xunit;
 
-// The missing part of CUI (src/CUI.6.cs): effects end at their end values after their duration.
+// The missing part of CUI (src/CUI.Effects.cs): effects end at their end values after their duration.
 public class CUITests
 {
 	[Fact]
