@@ -622,15 +622,14 @@ public class CMissileManager : CManager
 		// Rotates the relative offset in the xz plane by -fRotation degrees and adds it to the
 		// position; y is added unrotated. Example: a rotation of 90 and an offset of (1, 0, 0)
 		// give position + (0, 0, -1).
-		float num = -(fRotation * 3.14159274f / 180f);
-		Vector2 vector = new Vector2(v3RelativePosition.x, v3RelativePosition.z);
-		num += Mathf.Atan2(vector.y, vector.x);
-		Vector3 zero = Vector3.zero;
-		zero = v3PlayerPosition;
-		zero.x += Mathf.Cos(num) * vector.magnitude;
-		zero.y += v3RelativePosition.y;
-		zero.z += Mathf.Sin(num) * vector.magnitude;
-		return zero;
+		float fRadian = -(fRotation * Mathf.PI / 180f);
+		Vector2 v2Relative = new Vector2(v3RelativePosition.x, v3RelativePosition.z);
+		fRadian += Mathf.Atan2(v2Relative.y, v2Relative.x);
+		Vector3 v3Location = v3PlayerPosition;
+		v3Location.x += Mathf.Cos(fRadian) * v2Relative.magnitude;
+		v3Location.y += v3RelativePosition.y;
+		v3Location.z += Mathf.Sin(fRadian) * v2Relative.magnitude;
+		return v3Location;
 	}
 
 	public override void Update()
@@ -826,18 +825,18 @@ public class CMissileManager : CManager
 				// one.
 				for (byte b = 0; b < missileInfo.btCount; b += 1)
 				{
-					int num = (int)b;
+					int iFan = b;
 					if (b % 2 == 0)
 					{
-						num = num / 2 * -1;
+						iFan = iFan / 2 * -1;
 					}
 					else
 					{
-						num = num / 2 + 1;
+						iFan = iFan / 2 + 1;
 					}
 					Vector3 v3Interval = missileInfo.v3Interval;
-					v3Interval *= (float)num;
-					this.CreateMissile(pMissile.pUnit, pMissile.pMove.vPosition, missileInfo.iIndex, missileInfo.strLaunchSound, pMissile.iSkillIndex, Time.time + missileInfo.fFirstDelayTime + (float)b * missileInfo.fDiffDelayTime, missileInfo.strStartBipPosition, missileInfo.v3StartPosition, Vector3.zero, CUnit.e_UnitType.user, v3Interval, false, 0);
+					v3Interval *= iFan;
+					this.CreateMissile(pMissile.pUnit, pMissile.pMove.vPosition, missileInfo.iIndex, missileInfo.strLaunchSound, pMissile.iSkillIndex, Time.time + missileInfo.fFirstDelayTime + b * missileInfo.fDiffDelayTime, missileInfo.strStartBipPosition, missileInfo.v3StartPosition, Vector3.zero, CUnit.e_UnitType.user, v3Interval, false, 0);
 				}
 			}
 		}
@@ -925,7 +924,7 @@ public class CMissileManager : CManager
 		// The default launch point is 0.5 above the unit's feet. "local_position" places it
 		// relative to the user unit, "world_position" uses the table's fixed start, and any other
 		// name is looked up as a bone socket (an unknown name keeps the default).
-		Vector3 vector = new Vector3(pUnit.pMove.vPosition.x, pUnit.pMove.vPosition.y + 0.5f, pUnit.pMove.vPosition.z);
+		Vector3 v3Start = new Vector3(pUnit.pMove.vPosition.x, pUnit.pMove.vPosition.y + 0.5f, pUnit.pMove.vPosition.z);
 		if (!string.IsNullOrEmpty(strStartPosition))
 		{
 			switch (strStartPosition)
@@ -933,98 +932,97 @@ public class CMissileManager : CManager
 			case "local_position":
 			{
 				CUnitManager cUnitManager = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-				vector = cUnitManager.GetUserUnit().pMove.vPosition + v3RelativePosition;
+				v3Start = cUnitManager.GetUserUnit().pMove.vPosition + v3RelativePosition;
 				break;
 			}
 			case "world_position":
-				vector = missileInfo.v3StartPosition;
+				v3Start = missileInfo.v3StartPosition;
 				break;
 			default:
 				if (pUnit.pVisual.dicBipSocket.ContainsKey(strStartPosition))
 				{
-					vector = pUnit.pVisual.dicBipSocket[strStartPosition].position;
+					v3Start = pUnit.pVisual.dicBipSocket[strStartPosition].position;
 				}
 				break;
 			}
 		}
-		Vector3 zero = Vector3.zero;
+		Vector3 v3End = Vector3.zero;
 		switch (missileInfo.eDirection)
 		{
 		case stMissileInfo.e_Direction.player:
 		{
-			zero = v3Target;
-			zero.y += 0.5f;
+			v3End = v3Target;
+			v3End.y += 0.5f;
 			// Angles are in degrees from CalDegree, inverted as 360 - angle, and converted with
 			// 0.0174532924 (pi / 180).
-			float num = 360f - CDefine.CalDegree(vector.x, vector.z, v3Target.x, v3Target.z);
-			float num2 = num * 0.0174532924f;
+			float fRadian = (360f - CDefine.CalDegree(v3Start.x, v3Start.z, v3Target.x, v3Target.z)) * Mathf.Deg2Rad;
 			// Straight and guided shots from non-user units have their aim point moved 15 units
 			// along this angle, extending the line beyond the target.
 			if ((missileInfo.eType == stMissileInfo.e_Type.straight || missileInfo.eType == stMissileInfo.e_Type.guided) && pUnit.eUnitType != CUnit.e_UnitType.user)
 			{
-				zero.x -= 15f * Mathf.Cos(num2);
-				zero.z += 15f * Mathf.Sin(num2);
+				v3End.x -= 15f * Mathf.Cos(fRadian);
+				v3End.z += 15f * Mathf.Sin(fRadian);
 			}
 			// v3Interval.x is an extra yaw in degrees around the launch point, and the table's
 			// v3Target.x lengthens the radius. Example: a distance of 10 with v3Target.x 2 puts
 			// the end 12 away, rotated by v3Interval.x.
 			if (v3Interval.x != 0f || missileInfo.v3Target != Vector3.zero)
 			{
-				float num3 = Vector3.Distance(vector, zero);
-				CDefine.fTemp = 360f - CDefine.CalDegree(vector.x, vector.z, zero.x, zero.z) + v3Interval.x;
-				CDefine.v3Temp = zero;
-				CDefine.v3Temp.x = -(num3 + missileInfo.v3Target.x) * Mathf.Cos(CDefine.fTemp * 0.0174532924f) + vector.x;
-				CDefine.v3Temp.z = (num3 + missileInfo.v3Target.x) * Mathf.Sin(CDefine.fTemp * 0.0174532924f) + vector.z;
-				zero = CDefine.v3Temp;
+				float fDistance = Vector3.Distance(v3Start, v3End);
+				CDefine.fTemp = 360f - CDefine.CalDegree(v3Start.x, v3Start.z, v3End.x, v3End.z) + v3Interval.x;
+				CDefine.v3Temp = v3End;
+				CDefine.v3Temp.x = -(fDistance + missileInfo.v3Target.x) * Mathf.Cos(CDefine.fTemp * Mathf.Deg2Rad) + v3Start.x;
+				CDefine.v3Temp.z = (fDistance + missileInfo.v3Target.x) * Mathf.Sin(CDefine.fTemp * Mathf.Deg2Rad) + v3Start.z;
+				v3End = CDefine.v3Temp;
 			}
 			break;
 		}
 		case stMissileInfo.e_Direction.front:
-			zero = vector;
-			zero.z = v3Target.z;
-			zero.y = v3Target.y + 0.5f;
+			v3End = v3Start;
+			v3End.z = v3Target.z;
+			v3End.y = v3Target.y + 0.5f;
 			if ((missileInfo.eType == stMissileInfo.e_Type.straight || missileInfo.eType == stMissileInfo.e_Type.guided) && pUnit.eUnitType != CUnit.e_UnitType.user)
 			{
 				// Non-user straight and guided shots in the front direction have their end pulled
 				// back by the card's attack range.
-				zero.z -= pUnit.sCardInfo.fAttackRange;
+				v3End.z -= pUnit.sCardInfo.fAttackRange;
 			}
 			if (missileInfo.v3Target != Vector3.zero)
 			{
-				zero += missileInfo.v3Target;
+				v3End += missileInfo.v3Target;
 			}
 			break;
 		case stMissileInfo.e_Direction.target:
-			zero = v3Target;
+			v3End = v3Target;
 			if (pUnit.eUnitType != CUnit.e_UnitType.user && missileInfo.v3Target != Vector3.zero)
 			{
-				zero = missileInfo.v3Target;
+				v3End = missileInfo.v3Target;
 			}
 			if (v3Interval.x != 0f)
 			{
-				float num4 = Vector3.Distance(vector, zero);
-				CDefine.fTemp = 360f - CDefine.CalDegree(vector.x, vector.z, zero.x, zero.z) + v3Interval.x;
-				CDefine.v3Temp = zero;
-				CDefine.v3Temp.x = -num4 * Mathf.Cos(CDefine.fTemp * 0.0174532924f) + vector.x;
-				CDefine.v3Temp.z = num4 * Mathf.Sin(CDefine.fTemp * 0.0174532924f) + vector.z;
-				zero = CDefine.v3Temp;
+				float fDistance = Vector3.Distance(v3Start, v3End);
+				CDefine.fTemp = 360f - CDefine.CalDegree(v3Start.x, v3Start.z, v3End.x, v3End.z) + v3Interval.x;
+				CDefine.v3Temp = v3End;
+				CDefine.v3Temp.x = -fDistance * Mathf.Cos(CDefine.fTemp * Mathf.Deg2Rad) + v3Start.x;
+				CDefine.v3Temp.z = fDistance * Mathf.Sin(CDefine.fTemp * Mathf.Deg2Rad) + v3Start.z;
+				v3End = CDefine.v3Temp;
 			}
 			if (pUnit.eUnitType != CUnit.e_UnitType.user)
 			{
-				pUnit.pMonsterInfo.v3AttackDirection = zero;
+				pUnit.pMonsterInfo.v3AttackDirection = v3End;
 			}
 			break;
 		case stMissileInfo.e_Direction.selfPosition:
 		{
 			if (strStartPosition != "local_position" && strStartPosition != "world_position")
 			{
-				vector = (zero = pUnit.pMove.vPosition);
+				v3Start = (v3End = pUnit.pMove.vPosition);
 			}
 			else
 			{
-				zero.x = (vector.x = pUnit.pMove.vPosition.x);
-				zero.z = (vector.z = pUnit.pMove.vPosition.z);
-				zero.y = pUnit.pMove.vPosition.y;
+				v3End.x = (v3Start.x = pUnit.pMove.vPosition.x);
+				v3End.z = (v3Start.z = pUnit.pMove.vPosition.z);
+				v3End.y = pUnit.pMove.vPosition.y;
 			}
 			// The end is placed at radius v3Target.x around the unit, facing the target plus
 			// v3Interval.x degrees, and raised by v3Target.y. Straight missiles also move their
@@ -1032,14 +1030,14 @@ public class CMissileManager : CManager
 			if (v3Interval.x != 0f || missileInfo.v3Target != Vector3.zero)
 			{
 				CDefine.fTemp = 360f - CDefine.CalDegree(pUnit.pMove.vPosition.x, pUnit.pMove.vPosition.z, v3Target.x, v3Target.z) + v3Interval.x;
-				zero.y += missileInfo.v3Target.y;
-				vector.y += missileInfo.v3Target.y;
-				zero.x = -missileInfo.v3Target.x * Mathf.Cos(CDefine.fTemp * 0.0174532924f) + pUnit.pMove.vPosition.x;
-				zero.z = missileInfo.v3Target.x * Mathf.Sin(CDefine.fTemp * 0.0174532924f) + pUnit.pMove.vPosition.z;
+				v3End.y += missileInfo.v3Target.y;
+				v3Start.y += missileInfo.v3Target.y;
+				v3End.x = -missileInfo.v3Target.x * Mathf.Cos(CDefine.fTemp * Mathf.Deg2Rad) + pUnit.pMove.vPosition.x;
+				v3End.z = missileInfo.v3Target.x * Mathf.Sin(CDefine.fTemp * Mathf.Deg2Rad) + pUnit.pMove.vPosition.z;
 				if (missileInfo.eType == stMissileInfo.e_Type.straight)
 				{
-					vector.x = zero.x;
-					vector.z = zero.z;
+					v3Start.x = v3End.x;
+					v3Start.z = v3End.z;
 				}
 			}
 			break;
@@ -1048,26 +1046,26 @@ public class CMissileManager : CManager
 		{
 			if (strStartPosition != "local_position" && strStartPosition != "world_position")
 			{
-				vector = (zero = v3Target);
+				v3Start = (v3End = v3Target);
 			}
 			else
 			{
-				zero.x = (vector.x = v3Target.x);
-				zero.z = (vector.z = v3Target.z);
-				zero.y = v3Target.y;
+				v3End.x = (v3Start.x = v3Target.x);
+				v3End.z = (v3Start.z = v3Target.z);
+				v3End.y = v3Target.y;
 			}
 			if (v3Interval.x != 0f || missileInfo.v3Target != Vector3.zero)
 			{
 				// Mirrors selfPosition but centred on the target and facing the unit.
 				CDefine.fTemp = 360f - CDefine.CalDegree(v3Target.x, v3Target.z, pUnit.pMove.vPosition.x, pUnit.pMove.vPosition.z) + v3Interval.x;
-				zero.y += missileInfo.v3Target.y;
-				vector.y += missileInfo.v3Target.y;
-				zero.x = -missileInfo.v3Target.x * Mathf.Cos(CDefine.fTemp * 0.0174532924f) + v3Target.x;
-				zero.z = missileInfo.v3Target.x * Mathf.Sin(CDefine.fTemp * 0.0174532924f) + v3Target.z;
+				v3End.y += missileInfo.v3Target.y;
+				v3Start.y += missileInfo.v3Target.y;
+				v3End.x = -missileInfo.v3Target.x * Mathf.Cos(CDefine.fTemp * Mathf.Deg2Rad) + v3Target.x;
+				v3End.z = missileInfo.v3Target.x * Mathf.Sin(CDefine.fTemp * Mathf.Deg2Rad) + v3Target.z;
 				if (missileInfo.eType == stMissileInfo.e_Type.straight)
 				{
-					vector.x = zero.x;
-					vector.z = zero.z;
+					v3Start.x = v3End.x;
+					v3Start.z = v3End.z;
 				}
 			}
 			break;
@@ -1077,18 +1075,18 @@ public class CMissileManager : CManager
 		// heading. Example: 0.5 on a 10 m shot ends 5 m out. y is reset to 0.
 		if (missileInfo.eKeepType == stMissileInfo.e_KeepType.ground)
 		{
-			float num5 = Vector3.Distance(vector, zero);
-			CDefine.fTemp = 360f - CDefine.CalDegree(vector.x, vector.z, zero.x, zero.z);
+			float fDistance = Vector3.Distance(v3Start, v3End);
+			CDefine.fTemp = 360f - CDefine.CalDegree(v3Start.x, v3Start.z, v3End.x, v3End.z);
 			CDefine.v3Temp = Vector3.zero;
-			CDefine.v3Temp.x = -(num5 * missileInfo.fGroundPosition) * Mathf.Cos(CDefine.fTemp * 0.0174532924f) + vector.x;
-			CDefine.v3Temp.z = num5 * missileInfo.fGroundPosition * Mathf.Sin(CDefine.fTemp * 0.0174532924f) + vector.z;
-			zero = CDefine.v3Temp;
+			CDefine.v3Temp.x = -(fDistance * missileInfo.fGroundPosition) * Mathf.Cos(CDefine.fTemp * Mathf.Deg2Rad) + v3Start.x;
+			CDefine.v3Temp.z = fDistance * missileInfo.fGroundPosition * Mathf.Sin(CDefine.fTemp * Mathf.Deg2Rad) + v3Start.z;
+			v3End = CDefine.v3Temp;
 		}
 		// Straight and guided flights stay level at launch height unless the start was given as a
 		// local or world position.
 		if ((missileInfo.eType == stMissileInfo.e_Type.straight || missileInfo.eType == stMissileInfo.e_Type.guided) && strStartPosition != "local_position" && strStartPosition != "world_position")
 		{
-			zero.y = vector.y;
+			v3End.y = v3Start.y;
 		}
 		CMissile cMissile = null;
 		switch (missileInfo.eType)
@@ -1173,54 +1171,44 @@ public class CMissileManager : CManager
 			cMissile.bWaring = false;
 			cMissile.sMissileInfo = missileInfo;
 			cMissile.pMove = new CMove();
-			float num6 = 0f;
+			float fWarningStart = 0f;
 			// Warned missiles record their creation time (or the requested start) as the warning
 			// start. Update raises the warning marker once this time has passed.
 			if (missileInfo.fWarningTime != 0f)
 			{
 				cMissile.bWaring = true;
-				num6 = ((fStartTime == 0f) ? Time.time : fStartTime);
+				fWarningStart = ((fStartTime == 0f) ? Time.time : fStartTime);
 			}
-			cMissile.fWarningTime = num6;
-			cMissile.fDistance = Vector3.Distance(vector, zero);
+			cMissile.fWarningTime = fWarningStart;
+			cMissile.fDistance = Vector3.Distance(v3Start, v3End);
 			// Random scatter of up to plus or minus fRandPos on x and z is applied to the end
 			// point. For target, selfPosition and targetPosition directions the start moves by the
 			// same amount, keeping the shot's shape. Only non-straight missiles recompute their
 			// distance, so straight missiles keep the speed derived from the unscattered distance.
 			if (missileInfo.fRandPos != 0f)
 			{
-				CRandomTable instance = CSingleton<CRandomTable>.Instance;
-				int type = 8;
-				stMissileInfo sMissileInfo = cMissile.sMissileInfo;
-				float min = -sMissileInfo.fRandPos;
-				stMissileInfo sMissileInfo2 = cMissile.sMissileInfo;
-				float num7 = instance.GetRandom(type, min, sMissileInfo2.fRandPos);
-				CRandomTable instance2 = CSingleton<CRandomTable>.Instance;
-				int type2 = 9;
-				stMissileInfo sMissileInfo3 = cMissile.sMissileInfo;
-				float min2 = -sMissileInfo3.fRandPos;
-				stMissileInfo sMissileInfo4 = cMissile.sMissileInfo;
-				float num8 = instance2.GetRandom(type2, min2, sMissileInfo4.fRandPos);
-				zero.x += num7;
-				zero.z += num8;
+				float fRandX = CSingleton<CRandomTable>.Instance.GetRandom(8, -cMissile.sMissileInfo.fRandPos, cMissile.sMissileInfo.fRandPos);
+				float fRandZ = CSingleton<CRandomTable>.Instance.GetRandom(9, -cMissile.sMissileInfo.fRandPos, cMissile.sMissileInfo.fRandPos);
+				v3End.x += fRandX;
+				v3End.z += fRandZ;
 				if (missileInfo.eDirection == stMissileInfo.e_Direction.target || missileInfo.eDirection == stMissileInfo.e_Direction.selfPosition || missileInfo.eDirection == stMissileInfo.e_Direction.targetPosition)
 				{
-					vector.x += num7;
-					vector.z += num8;
+					v3Start.x += fRandX;
+					v3Start.z += fRandZ;
 				}
 				if (missileInfo.eType != stMissileInfo.e_Type.straight)
 				{
-					cMissile.fDistance = Vector3.Distance(vector, zero);
+					cMissile.fDistance = Vector3.Distance(v3Start, v3End);
 				}
 			}
 			// NaN coordinates, which the angle maths can produce, are passed through IsNanFloat
 			// before the positions are used.
-			CDefine.IsNanFloat(ref vector.x);
-			CDefine.IsNanFloat(ref vector.y);
-			CDefine.IsNanFloat(ref vector.z);
-			CDefine.IsNanFloat(ref zero.x);
-			CDefine.IsNanFloat(ref zero.y);
-			CDefine.IsNanFloat(ref zero.z);
+			CDefine.IsNanFloat(ref v3Start.x);
+			CDefine.IsNanFloat(ref v3Start.y);
+			CDefine.IsNanFloat(ref v3Start.z);
+			CDefine.IsNanFloat(ref v3End.x);
+			CDefine.IsNanFloat(ref v3End.y);
+			CDefine.IsNanFloat(ref v3End.z);
 			// Flight time is either a fixed number of seconds (fSpeedS) or distance divided by
 			// speed (fSpeedMS), with 1 s when both are 0. Example: 12 m at 4 m/s gives 3 s and
 			// fPower = 4.
@@ -1238,10 +1226,9 @@ public class CMissileManager : CManager
 			}
 			cMissile.fPower = cMissile.fDistance / cMissile.fDurationTime;
 			cMissile.fEndTime = cMissile.fStartTime + cMissile.fDurationTime;
-			stMissileInfo sMissileInfo5 = cMissile.sMissileInfo;
 			// keep2x keeps the missile alive for one more flight time. The ground type adds
 			// duration / fGroundPosition, so 0.5 adds two more flight times.
-			if (sMissileInfo5.eKeepType == stMissileInfo.e_KeepType.keep2x)
+			if (cMissile.sMissileInfo.eKeepType == stMissileInfo.e_KeepType.keep2x)
 			{
 				cMissile.fEndTime += cMissile.fDurationTime;
 			}
@@ -1251,10 +1238,10 @@ public class CMissileManager : CManager
 			}
 			// When start and end coincide, the end is lifted 0.01 so the direction is not a zero
 			// vector, and fPower is pinned to 0.01 instead of the 0 the distance would give.
-			if (vector == zero)
+			if (v3Start == v3End)
 			{
 				cMissile.bSelfPosition = true;
-				zero.y += 0.01f;
+				v3End.y += 0.01f;
 				cMissile.fPower = 0.01f;
 			}
 			// The warning plays first, so flight start and end both move later by the warning
@@ -1284,12 +1271,12 @@ public class CMissileManager : CManager
 				// Non-looping particle systems whose lifetime exceeds the missile's remaining life
 				// are shortened to it. This keeps particles from outliving the missile when the
 				// visual is released.
-				float num9 = cMissile.fEndTime - Time.time;
+				float fRemainTime = cMissile.fEndTime - Time.time;
 				for (int i = 0; i < cMissile.pVisual.lstParticleSystem.Count; i++)
 				{
-					if (cMissile.pVisual.lstParticleSystem[i].startLifetime > num9 && !cMissile.pVisual.lstParticleSystem[i].loop)
+					if (cMissile.pVisual.lstParticleSystem[i].startLifetime > fRemainTime && !cMissile.pVisual.lstParticleSystem[i].loop)
 					{
-						cMissile.pVisual.lstParticleSystem[i].startLifetime = num9;
+						cMissile.pVisual.lstParticleSystem[i].startLifetime = fRemainTime;
 					}
 				}
 			}
@@ -1313,8 +1300,8 @@ public class CMissileManager : CManager
 			// Collisions stay off until launch. Update turns them on at launch, or halfway through
 			// flight for trajectory missiles.
 			cMissile.EnableAllCollision(false);
-			cMissile.pVisual.pTransform.position = (cMissile.pMove.vPosition = (cMissile.v3StartPos = vector));
-			cMissile.v3EndPos = zero;
+			cMissile.pVisual.pTransform.position = (cMissile.pMove.vPosition = (cMissile.v3StartPos = v3Start));
+			cMissile.v3EndPos = v3End;
 			cMissile.pVisual.pTransform.localScale = cMissile.pVisual.v3Scale;
 			if (cMissile.sMissileInfo.fModelSize != 0f)
 			{
