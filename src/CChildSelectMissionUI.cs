@@ -115,7 +115,6 @@ public class CChildSelectMissionUI : CChildUI
 
 	private void InitScroll(float fDelay)
 	{
-		bool flag = true;
 		CMapControl cMapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
 		foreach (int current in cMapControl.dicMapInfo.Keys)
 		{
@@ -135,14 +134,14 @@ public class CChildSelectMissionUI : CChildUI
 			}
 		}
 		stMapInfo lastClearMapInfo = cMapControl.GetLastClearMapInfo();
-		bool flag2 = cMapControl.CheckClearZone(CGlobalUI.E_DIFFICULT.hard);
+		bool bHardZoneClear = cMapControl.CheckClearZone(CGlobalUI.E_DIFFICULT.hard);
 		// The screen is built only while its root does not exist yet, so later InitScroll calls
 		// skip stage unlocking and button binding and only refresh the difficulty tabs, the hidden
 		// stage check and the highlight.
 		if (this.m_CUI.GetUI("demong_map_select_set(Clone)") == null)
 		{
 			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/demong_ui/demong_map_select_set"));
-			GameObject gameObject2 = null;
+			GameObject goSet = null;
 			this.m_CUI.AddDynamicUI(gameObject.transform, "Anchor", string.Empty);
 			this.m_CUI.AddPopupUI(gameObject.name, CChildUI.EChildID.selectMission);
 			if (this.m_CUI.GetUI("demong_map_select_tab_set(Clone)") == null)
@@ -151,20 +150,20 @@ public class CChildSelectMissionUI : CChildUI
 				this.m_CUI.AddDynamicUI(gameObject.transform, "demong_map_select_set(Clone)", string.Empty);
 			}
 			this.m_bOpenStage = cMapControl.CheckOpenStage();
-			int num = lastClearMapInfo.iCalcOrderZoneMapSubNo;
+			int iLastClearOrder = lastClearMapInfo.iCalcOrderZoneMapSubNo;
 			stMapInfo zoneStartStage = cMapControl.GetZoneStartStage(2);
-			int num2 = 0;
+			int iSet = 0;
 			// Walks demong_stage1_set, demong_stage2_set and so on until a prefab fails to load,
 			// so the number of difficulty tabs follows the prefabs present, and set N holds the
 			// stages whose eDifficult is N-1. The loop starts only because gameObject still refers
 			// to the last instantiated set.
 			while (gameObject != null)
 			{
-				num2++;
+				iSet++;
 				gameObject = (GameObject)ResourceSwitcher.Load(this.m_CUI.SbString(new object[]
 				{
 					"Prefabs/demong_ui/demong_stage",
-					num2,
+					iSet,
 					"_set"
 				}));
 				if (gameObject == null)
@@ -174,36 +173,36 @@ public class CChildSelectMissionUI : CChildUI
 				if (this.m_CUI.GetUI(this.m_CUI.SbString(new object[]
 				{
 					"demong_stage",
-					num2,
+					iSet,
 					"_set",
-					num2
+					iSet
 				})) == null)
 				{
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject);
-					this.m_CUI.AddDynamicUI(gameObject2.transform, "map_select_list_Panel", num2.ToString());
+					goSet = (GameObject)UnityEngine.Object.Instantiate(gameObject);
+					this.m_CUI.AddDynamicUI(goSet.transform, "map_select_list_Panel", iSet.ToString());
 					this.m_CUI.SetLocalPosition(this.m_CUI.SbString(new object[]
 					{
 						"demong_stage",
-						num2,
+						iSet,
 						"_set",
-						num2
+						iSet
 					}), Vector3.zero, null);
 					foreach (int current2 in cMapControl.dicMapInfo.Keys)
 					{
 						stMapInfo stMapInfo = cMapControl.dicMapInfo[current2];
 						if (stMapInfo.iIndex != 0)
 						{
-							if ((int)stMapInfo.eDifficult == num2 - 1)
+							if ((int)stMapInfo.eDifficult == iSet - 1)
 							{
 								ushort usZoneNo = stMapInfo.usZoneNo;
 								// A stage is reachable when its order number is not beyond that of
 								// the last cleared stage. For example, with last cleared order 5,
 								// orders 1 to 5 open.
-								bool flag3 = num >= stMapInfo.iCalcOrderZoneMapSubNo;
-								bool flag4 = false;
+								bool bByOrder = iLastClearOrder >= stMapInfo.iCalcOrderZoneMapSubNo;
+								bool bConditionClear = false;
 								if (stMapInfo.iCondition > 0)
 								{
-									flag4 = cMapControl.CheckStageClear(stMapInfo.iCondition);
+									bConditionClear = cMapControl.CheckStageClear(stMapInfo.iCondition);
 									this.m_CUI.ActiveUI(this.m_CUI.SbString(new object[]
 									{
 										"Btt_mission",
@@ -211,37 +210,37 @@ public class CChildSelectMissionUI : CChildUI
 										"_",
 										stMapInfo.usSubNo,
 										usZoneNo
-									}), flag4 || flag3 || cMapControl.CheckClearZone(stMapInfo.eDifficult), true);
+									}), bConditionClear || bByOrder || cMapControl.CheckClearZone(stMapInfo.eDifficult), true);
 								}
-								bool flag5 = false;
-								bool flag6 = false;
+								bool bOpen = false;
+								bool bOpenMapClear = false;
 								if (stMapInfo.iOpenMap > 0)
 								{
-									flag6 = cMapControl.CheckStageClear(stMapInfo.iOpenMap);
+									bOpenMapClear = cMapControl.CheckStageClear(stMapInfo.iOpenMap);
 								}
 								// A stage unlocks by clear order, by its condition or open-map
 								// stage being cleared, or by a cleared hard zone. A cleared hard
 								// zone opens every normal stage and the first hard stage.
 								// Otherwise only the stage after the last cleared one opens.
-								if (flag3 || flag4 || flag6)
+								if (bByOrder || bConditionClear || bOpenMapClear)
 								{
-									flag5 = true;
+									bOpen = true;
 								}
 								else
 								{
 									// zoneStartStage here is the start stage of zone 2, so this
 									// compares against the first hard stage.
-									bool flag7 = flag2 && ((stMapInfo.eDifficult == CGlobalUI.E_DIFFICULT.normal) || (stMapInfo.eDifficult == CGlobalUI.E_DIFFICULT.hard && stMapInfo.iIndex == zoneStartStage.iIndex));
-									if (flag7)
+									bool bByHardZone = bHardZoneClear && ((stMapInfo.eDifficult == CGlobalUI.E_DIFFICULT.normal) || (stMapInfo.eDifficult == CGlobalUI.E_DIFFICULT.hard && stMapInfo.iIndex == zoneStartStage.iIndex));
+									if (bByHardZone)
 									{
-										flag5 = true;
+										bOpen = true;
 									}
 									else if (cMapControl.CheckStageClear(lastClearMapInfo.iIndex))
 									{
 										int nextStageIndex = cMapControl.GetNextStageIndex(lastClearMapInfo.iIndex);
 										if (stMapInfo.iIndex == nextStageIndex)
 										{
-											flag5 = true;
+											bOpen = true;
 										}
 									}
 								}
@@ -253,7 +252,7 @@ public class CChildSelectMissionUI : CChildUI
 									stMapInfo.usSubNo,
 									usZoneNo
 								}), cMapControl.CheckStageClear(stMapInfo.iIndex), true);
-								string text = this.m_CUI.SbString(new object[]
+								string strButton = this.m_CUI.SbString(new object[]
 								{
 									"Btt_mission",
 									stMapInfo.usMapNo,
@@ -261,20 +260,20 @@ public class CChildSelectMissionUI : CChildUI
 									stMapInfo.usSubNo,
 									usZoneNo
 								});
-								this.m_CUI.SetUIButtonEnabled(text, flag5, true);
+								this.m_CUI.SetUIButtonEnabled(strButton, bOpen, true);
 								// Only unlocked buttons get the click handler. Their data is the
 								// dictionary key, which EH_btn_GoPlayReady passes back to
 								// GetMapInfo.
-								if (flag5)
+								if (bOpen)
 								{
-									this.m_CUI.EditButtonLinkScript(text, this, UIButtonMessage.Trigger.OnClick);
-									this.m_CUI.EditButtonLinkFunction(text, "EH_btn_GoPlayReady", UIButtonMessage.Trigger.OnClick);
-									this.m_CUI.SetUIData(text, current2, UIButtonMessage.Trigger.OnClick);
+									this.m_CUI.EditButtonLinkScript(strButton, this, UIButtonMessage.Trigger.OnClick);
+									this.m_CUI.EditButtonLinkFunction(strButton, "EH_btn_GoPlayReady", UIButtonMessage.Trigger.OnClick);
+									this.m_CUI.SetUIData(strButton, current2, UIButtonMessage.Trigger.OnClick);
 								}
 							}
 						}
 					}
-					if (num2 == 3)
+					if (iSet == 3)
 					{
 						this.m_CUI.EditButtonLinkScript("Btt_mission0_03", this, UIButtonMessage.Trigger.OnClick);
 						this.m_CUI.EditButtonLinkFunction("Btt_mission0_03", "EH_btn_GoPlayReady", UIButtonMessage.Trigger.OnClick);
@@ -285,10 +284,10 @@ public class CChildSelectMissionUI : CChildUI
 					this.m_CUI.ActiveUI(this.m_CUI.SbString(new object[]
 					{
 						"demong_stage",
-						num2,
+						iSet,
 						"_set(Clone)",
-						num2
-					}), num2 == (int)(CSingleton<CGlobalUI>.Instance.eDifficult + 1), false);
+						iSet
+					}), iSet == (int)(CSingleton<CGlobalUI>.Instance.eDifficult + 1), false);
 				}
 				// Counts every stage set loaded, including one that already existed.
 				this.m_iZoneCount++;
@@ -303,25 +302,25 @@ public class CChildSelectMissionUI : CChildUI
 		this.m_CUI.EditButtonLinkScript("Btt_hard", this, UIButtonMessage.Trigger.OnClick);
 		this.m_CUI.EditButtonLinkFunction("Btt_hard", "EH_btn_MapSelectZone", UIButtonMessage.Trigger.OnClick);
 		this.m_CUI.SetUIData("Btt_hard", (ushort)2, UIButtonMessage.Trigger.OnClick);
-		this.m_CUI.SetUIButtonEnabled("Btt_hard", cMapControl.CheckClearZoneCharacter(CGlobalUI.E_DIFFICULT.normal, iCharacterIndex) || flag2 == flag, true);
+		this.m_CUI.SetUIButtonEnabled("Btt_hard", cMapControl.CheckClearZoneCharacter(CGlobalUI.E_DIFFICULT.normal, iCharacterIndex) || bHardZoneClear, true);
 		this.m_CUI.EditButtonLinkScript("Btt_hell", this, UIButtonMessage.Trigger.OnClick);
 		this.m_CUI.EditButtonLinkFunction("Btt_hell", "EH_btn_MapSelectZone", UIButtonMessage.Trigger.OnClick);
 		this.m_CUI.SetUIData("Btt_hell", (ushort)3, UIButtonMessage.Trigger.OnClick);
 		this.m_CUI.SetUIButtonEnabled("Btt_hell", cMapControl.CheckClearZoneCharacter(CGlobalUI.E_DIFFICULT.hard, iCharacterIndex), true);
-		ushort num3 = (ushort)(CSingleton<CGlobalUI>.Instance.eDifficult + 1);
-		this.CheckHiddenStage(num3);
-		this.SetSelectedButton(num3);
+		ushort usDifficultSet = (ushort)(CSingleton<CGlobalUI>.Instance.eDifficult + 1);
+		this.CheckHiddenStage(usDifficultSet);
+		this.SetSelectedButton(usDifficultSet);
 	}
 
 	private void EH_btn_SetMapArea(object data)
 	{
 		// The zone number is the text after "Btt_stage" in the button name. A suffix that is not a
 		// number makes ushort.Parse throw.
-		string text = ((GameObject)data).name.Substring("Btt_stage".Length, ((GameObject)data).name.Length - "Btt_stage".Length);
+		string strZone = ((GameObject)data).name.Substring("Btt_stage".Length, ((GameObject)data).name.Length - "Btt_stage".Length);
 		// The screen is rebuilt only when the zone actually changes.
-		if (CSingleton<CGlobalUI>.Instance.usSelectZone != ushort.Parse(text))
+		if (CSingleton<CGlobalUI>.Instance.usSelectZone != ushort.Parse(strZone))
 		{
-			CSingleton<CGlobalUI>.Instance.usSelectZone = ushort.Parse(text);
+			CSingleton<CGlobalUI>.Instance.usSelectZone = ushort.Parse(strZone);
 			this.InitScroll(0f);
 		}
 	}
@@ -412,7 +411,7 @@ public class CChildSelectMissionUI : CChildUI
 		// eDifficult + 1.
 		CSingleton<CGlobalUI>.Instance.eDifficult = (CGlobalUI.E_DIFFICULT)(usZone - 1);
 		stMapInfo zoneStartStage = cMapControl.GetZoneStartStage(usZone);
-		string text = this.m_CUI.SbString(new object[]
+		string strButton = this.m_CUI.SbString(new object[]
 		{
 			"Btt_mission",
 			zoneStartStage.usMapNo,
@@ -426,7 +425,7 @@ public class CChildSelectMissionUI : CChildUI
 		if (lastSelectMap != 0)
 		{
 			stMapInfo mapInfo = cMapControl.GetMapInfo(lastSelectMap);
-			text = this.m_CUI.SbString(new object[]
+			strButton = this.m_CUI.SbString(new object[]
 			{
 				"Btt_mission",
 				mapInfo.usMapNo,
@@ -444,21 +443,21 @@ public class CChildSelectMissionUI : CChildUI
 		// the character with that button, at its origin with z set to -100.
 		if (this.goPlayer != null)
 		{
-			this.goPlayer.transform.parent = this.m_CUI.GetUI(text).transform;
+			this.goPlayer.transform.parent = this.m_CUI.GetUI(strButton).transform;
 			CDefine.v3Temp.x = (CDefine.v3Temp.y = 0f);
 			CDefine.v3Temp.z = -100f;
 			this.goPlayer.transform.localPosition = CDefine.v3Temp;
 		}
 		// Only the stage set for the chosen zone stays active, covering sets 1 to 3.
-		for (ushort num = 1; num < 4; num += 1)
+		for (ushort usSet = 1; usSet < 4; usSet += 1)
 		{
 			this.m_CUI.ActiveUI(this.m_CUI.SbString(new object[]
 			{
 				"demong_stage",
-				num,
+				usSet,
 				"_set(Clone)",
-				num
-			}), num == usZone, false);
+				usSet
+			}), usSet == usZone, false);
 		}
 	}
 
