@@ -56,13 +56,13 @@ public class CDropItem
 	public void Update(Vector3 v3Target, float fHeight = 1f)
 	{
 		this.v3EndPos = v3Target;
-		float num = this.fScaledTime;
-		Vector3 vector = this.GetDirection(this.v3Position);
-		vector.x = this.v3StartPos.x + (this.v3EndPos.x - this.v3StartPos.x) * num;
-		vector.z = this.v3StartPos.z + (this.v3EndPos.z - this.v3StartPos.z) * num;
+		float fRate = this.fScaledTime;
+		Vector3 v3Next = this.GetDirection(this.v3Position);
+		v3Next.x = this.v3StartPos.x + (this.v3EndPos.x - this.v3StartPos.x) * fRate;
+		v3Next.z = this.v3StartPos.z + (this.v3EndPos.z - this.v3StartPos.z) * fRate;
 		// The parabola is 0 at both ends and 1 at the midpoint; with fHeight 1 the peak is 5 *
 		// sin(0.1744) above the straight line.
-		vector.y = this.v3StartPos.y + (this.v3EndPos.y - this.v3StartPos.y) * num + (-4f * (num - 0.5f) * (num - 0.5f) + 1f) * (fHeight * 5f) * Mathf.Sin(0.174444455f);
-		this.v3Position = vector;
+		v3Next.y = this.v3StartPos.y + (this.v3EndPos.y - this.v3StartPos.y) * fRate + (-4f * (fRate - 0.5f) * (fRate - 0.5f) + 1f) * (fHeight * 5f) * Mathf.Sin(0.174444455f);
+		this.v3Position = v3Next;
 	}
 }

@@ -78,22 +78,22 @@ public class CTriggerDamageAreaAngle : CTrigger
 		{
 			return;
 		}
-		float num = 0f;
+		float fDistance = 0f;
 		for (int i = 0; i < cUnitManager.lstUnit.Count; i++)
 		{
 			CUnit cUnit = cUnitManager.lstUnit[i];
 			if (!(cUnit == null))
 			{
-				bool flag = false;
+				bool bInRange = false;
 				Vector3 vPosition = cUnit.pMove.vPosition;
-				num = CDefine.GetDistance2D(this.m_v3Position, cUnit.pMove.vPosition);
-				if (num <= this.m_fRange)
+				fDistance = CDefine.GetDistance2D(this.m_v3Position, cUnit.pMove.vPosition);
+				if (fDistance <= this.m_fRange)
 				{
-					flag = true;
+					bInRange = true;
 				}
 				// If the unit's centre is out of range, any non-weapon collision part within range
 				// still counts, and the hit position moves to that part.
-				if (!flag)
+				if (!bInRange)
 				{
 					foreach (CCollisionProcess current in cUnit.lstCollisionProcess)
 					{
@@ -101,10 +101,10 @@ public class CTriggerDamageAreaAngle : CTrigger
 						{
 							if (current.COLLISION_PART != CCollisionProcess.e_CollisionPart.WEAPON)
 							{
-								num = CDefine.GetDistance2D(this.m_v3Position, current.transform.position);
-								if (num <= this.m_fRange)
+								fDistance = CDefine.GetDistance2D(this.m_v3Position, current.transform.position);
+								if (fDistance <= this.m_fRange)
 								{
-									flag = true;
+									bInRange = true;
 									vPosition = current.transform.position;
 									break;
 								}
@@ -112,11 +112,11 @@ public class CTriggerDamageAreaAngle : CTrigger
 						}
 					}
 				}
-				if (flag && cUnitManager.AttackAble(unit, cUnit, true, true) && cUnit.IsEnableCollision(CCollisionProcess.e_CollisionPart.BODY))
+				if (bInRange && cUnitManager.AttackAble(unit, cUnit, true, true) && cUnit.IsEnableCollision(CCollisionProcess.e_CollisionPart.BODY))
 				{
 					// The angle check applies only beyond the near distance; units closer than
 					// that are hit at any angle.
-					if (this.m_fNear == 0f || this.m_fNear < num)
+					if (this.m_fNear == 0f || this.m_fNear < fDistance)
 					{
 						if (this.m_fAngle > 0f)
 						{
@@ -129,44 +129,44 @@ public class CTriggerDamageAreaAngle : CTrigger
 							}
 						}
 					}
-					Vector3 zero = Vector3.zero;
+					Vector3 v3HitOffset = Vector3.zero;
 					// Skills whose names contain these strings raise the hit point and pull it
 					// back by fractions of the target's height.
 					if (!skillInfo.strName.Contains("폭격"))
 					{
 						if (skillInfo.strName.Contains("산성"))
 						{
-							zero.y = cUnit.GetHeight() / 5f;
-							zero.z = -cUnit.GetHeight() / 3f;
+							v3HitOffset.y = cUnit.GetHeight() / 5f;
+							v3HitOffset.z = -cUnit.GetHeight() / 3f;
 						}
 					}
 					else
 					{
-						zero.y = cUnit.GetHeight() / 4f;
-						zero.z = -cUnit.GetHeight() / 3f;
+						v3HitOffset.y = cUnit.GetHeight() / 4f;
+						v3HitOffset.z = -cUnit.GetHeight() / 3f;
 					}
-					float num2 = 1f;
+					float fDamagePer = 1f;
 					// Without an explicit damage percentage, the named skill does half damage to
 					// units other than the main target.
 					if (this.m_fDamagePer == 0f)
 					{
 						if (skillInfo.strName.Contains("기가 스트레이트") && cUnit.iIndex != this.m_iTargetIndex)
 						{
-							num2 = 0.5f;
+							fDamagePer = 0.5f;
 						}
 					}
 					else
 					{
-						num2 = this.m_fDamagePer;
+						fDamagePer = this.m_fDamagePer;
 					}
-					cUnitManager.DamageProcess(unit, cUnit, vPosition + zero, 0f, this.m_bFirstAttack, CCollisionProcess.e_CollisionPart.BODY, num2, 0f, skillInfo.iMissileIndex, this.m_iSkillindex, 1f, CInput.e_AutoFire.none, stMissileInfo.e_damageType.NONE);
+					cUnitManager.DamageProcess(unit, cUnit, vPosition + v3HitOffset, 0f, this.m_bFirstAttack, CCollisionProcess.e_CollisionPart.BODY, fDamagePer, 0f, skillInfo.iMissileIndex, this.m_iSkillindex, 1f, CInput.e_AutoFire.none, stMissileInfo.e_damageType.NONE);
 					if (this.m_bHitEffect)
 					{
 						CMissileManager cMissileManager = (CMissileManager)Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
 						stMissileInfo = cMissileManager.GetMissileInfo(skillInfo.iMissileIndex);
 						if (stMissileInfo.iIndex != 0)
 						{
-							cUIManager.AddDamageFX(stMissileInfo.strExplosionFile, vPosition + zero, stMissileInfo.fExplosionScale, 0f, false, false);
+							cUIManager.AddDamageFX(stMissileInfo.strExplosionFile, vPosition + v3HitOffset, stMissileInfo.fExplosionScale, 0f, false, false);
 							cSoundManager.AddPlay(stMissileInfo.strExplosionSound);
 						}
 					}

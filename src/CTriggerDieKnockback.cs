@@ -45,13 +45,13 @@ public class CTriggerDieKnockback : CTrigger
 			return;
 		}
 		Vector3 vPosition = userUnit.pMove.vPosition;
-		float num = 360f - CDefine.CalDegree(vPosition.x, vPosition.z, unit.pMove.vPosition.x, unit.pMove.vPosition.z);
+		float fDegree = 360f - CDefine.CalDegree(vPosition.x, vPosition.z, unit.pMove.vPosition.x, unit.pMove.vPosition.z);
 		// Degrees to radians; the angle is mirrored (360 minus), so x is subtracted and z added to
 		// point away from the user.
-		float num2 = num * 0.0174532924f;
+		float fRadian = fDegree * Mathf.Deg2Rad;
 		Vector3 vDestination = unit.pMove.vPosition;
-		vDestination.x = unit.pMove.vPosition.x - 2f * Mathf.Cos(num2);
-		vDestination.z = unit.pMove.vPosition.z + 2f * Mathf.Sin(num2);
+		vDestination.x = unit.pMove.vPosition.x - 2f * Mathf.Cos(fRadian);
+		vDestination.z = unit.pMove.vPosition.z + 2f * Mathf.Sin(fRadian);
 		cTriggerManager.CreateTrigger(new CTriggerMove(Time.time, 0.4f, unit.iIndex, vDestination, true, 0f));
 	}
 

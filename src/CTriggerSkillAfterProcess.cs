@@ -60,9 +60,9 @@ public class CTriggerSkillAfterProcess : CTrigger
 				if (this.m_sSkillLevel.fAfterIceDamage > 0f)
 				{
 					CTriggerManager cTriggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
-					float num = cUnitManager.CalcDamage(unit, unit2, 0f, CUnitManager.e_CriticalType.none, this.m_sSkillLevel.fAfterIceDamage, this.m_sSkillInfo.iMissileIndex, this.m_sSkillInfo.iIndex, 1f);
+					float fIceDamage = cUnitManager.CalcDamage(unit, unit2, 0f, CUnitManager.e_CriticalType.none, this.m_sSkillLevel.fAfterIceDamage, this.m_sSkillInfo.iMissileIndex, this.m_sSkillInfo.iIndex, 1f);
 					// Extra freeze damage is computed now and dealt when the freeze ends.
-					cTriggerManager.CreateTrigger(new CTriggerAfterDamage(Time.time + this.m_sSkillLevel.fAfterIceTime, 0f, this.m_iAttackIndex, this.m_iTargetIndex, this.m_sSkillInfo.iMissileIndex, num));
+					cTriggerManager.CreateTrigger(new CTriggerAfterDamage(Time.time + this.m_sSkillLevel.fAfterIceTime, 0f, this.m_iAttackIndex, this.m_iTargetIndex, this.m_sSkillInfo.iMissileIndex, fIceDamage));
 				}
 			}
 			else
@@ -85,8 +85,8 @@ public class CTriggerSkillAfterProcess : CTrigger
 			{
 				return;
 			}
-			float num2 = cUnitManager.CalcDamage(unit, unit2, 0f, CUnitManager.e_CriticalType.none, this.m_sSkillLevel.fAfterPoisonDamage, this.m_sSkillInfo.iMissileIndex, this.m_sSkillInfo.iIndex, 1f);
-			cTriggerManager2.CreateTrigger(new CTriggerDotDamage(Time.time, this.m_sSkillLevel.fAfterPoisonTime, this.m_iAttackIndex, this.m_iTargetIndex, num2, this.m_v3Point, this.m_sSkillLevel.fAfterPoisonDelay, false));
+			float fPoisonDamage = cUnitManager.CalcDamage(unit, unit2, 0f, CUnitManager.e_CriticalType.none, this.m_sSkillLevel.fAfterPoisonDamage, this.m_sSkillInfo.iMissileIndex, this.m_sSkillInfo.iIndex, 1f);
+			cTriggerManager2.CreateTrigger(new CTriggerDotDamage(Time.time, this.m_sSkillLevel.fAfterPoisonTime, this.m_iAttackIndex, this.m_iTargetIndex, fPoisonDamage, this.m_v3Point, this.m_sSkillLevel.fAfterPoisonDelay, false));
 		}
 	}
 
