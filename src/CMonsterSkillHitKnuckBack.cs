@@ -56,8 +56,8 @@ public class CMonsterSkillHitKnuckBack : CMonsterSkill
 		CUnit userUnit = cUnitManager.GetUserUnit();
 		// Direction points from the player to the monster; GetPoint(-5f) on this ray is 5 units
 		// back toward the player.
-		Vector3 vector = (m_pUnit.pVisual.pTransform.position - userUnit.pVisual.pTransform.position).normalized;
-		Ray ray = new Ray(m_pUnit.pVisual.pTransform.position, vector);
+		Vector3 v3Direction = (m_pUnit.pVisual.pTransform.position - userUnit.pVisual.pTransform.position).normalized;
+		Ray ray = new Ray(m_pUnit.pVisual.pTransform.position, v3Direction);
 		cUnitManager.SkillHitAfterOption(m_pUnit, m_pUnit.iIndex, stMonsterSkill.e_Option.knockBack, 0.3f, ray.GetPoint(-5f), 3f, 0, 0f);
 		m_bMoveFast = false;
 		m_pUnit.pMonsterInfo.fAddedSpeed = 0f;

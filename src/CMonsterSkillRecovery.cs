@@ -27,8 +27,8 @@ public class CMonsterSkillRecovery : CMonsterSkill
 			}
 			CTriggerManager cTriggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
 			// Total heal amount; 1000 max HP and 0.25 give 250, rounded down.
-			int num = Mathf.FloorToInt(this.m_pUnit.pMonsterInfo.fMaxHP * this.sMonsterSkill.fOptionValue);
-			cTriggerManager.CreateTrigger(new CTriggerRecoverHp(Time.time, this.sMonsterSkill.fOptionTime, this.m_pUnit.iIndex, num));
+			int iRecoverHp = Mathf.FloorToInt(this.m_pUnit.pMonsterInfo.fMaxHP * this.sMonsterSkill.fOptionValue);
+			cTriggerManager.CreateTrigger(new CTriggerRecoverHp(Time.time, this.sMonsterSkill.fOptionTime, this.m_pUnit.iIndex, iRecoverHp));
 		}
 		this.OnDestroy();
 	}
