@@ -63,12 +63,8 @@ public class CLoadingUI : CUI
 		
 		CSingleton<CClient>.Instance.pUser.pUserInfo.GetMainPlayer().ClearHitCount();
 
-		if(ResourceSwitcher.eResourceMode == ResourceSwitcher.eMode.eAssetbundle)
-		{
-			// Scene loading is started from Update once the downloaded content is in place.
-			m_bAssetBundleLoad = false;
-		}
-		else
+		// In asset-bundle mode Update starts the scene load once the downloaded content is in place.
+		if(ResourceSwitcher.eResourceMode != ResourceSwitcher.eMode.eAssetbundle)
 		{
 			SetSceneLoad();
 		}
