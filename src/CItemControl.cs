@@ -166,14 +166,12 @@ public class CItemControl : CControl
 								stTemp.fRecoverTime = float.Parse(attrCol[strTemp].Value, CultureInfo.InvariantCulture);
 							
 							strTemp = "확률";
-							// The rate is stored as a running total in tenths of a percent, not
-							// per row. For example, rates 2.5, 10 and 0.33 give 25, 125 and 128.
-							// GetRandDropItem compares a roll against these totals.
+							// The rate is stored per row in tenths of a percent. For example, rates
+							// 2.5, 10 and 0.33 give 25, 100 and 3. GetRandDropItem adds up the rows
+							// that apply to the monster and condition and compares a roll against
+							// the running total.
 							float fPercent = float.Parse(attrCol[strTemp].Value, CultureInfo.InvariantCulture);
-							// The total keeps growing across every row and every monster, so rows
-							// must be listed in the order they should be tested.
-							iTotalPercent += Mathf.FloorToInt(fPercent * 10.0f);
-							stTemp.iPercent = iTotalPercent;
+							stTemp.iPercent = Mathf.FloorToInt(fPercent * 10.0f);
 
 							// Add throws on a duplicate index, unlike the relic and potion
 							// sections, which keep the first row.
@@ -340,17 +338,22 @@ public class CItemControl : CControl
 
 	public stDropItem GetRandDropItem(int iIndex, CItem.e_DropCondition eCondition)
 	{
-		// The roll is in 0..999, matching the tenths-of-a-percent running totals. The first
-		// matching row whose total exceeds the roll is returned. For example, with totals 25 and
-		// 125, a roll of 30 picks the second row.
+		// The roll is in 0..999, matching the tenths-of-a-percent rates. The running total adds
+		// only the rows of this monster and condition, and the first row whose total exceeds the
+		// roll is returned. For example, with rates 25 and 100, a roll of 30 picks the second row.
 		int iRand = UnityEngine.Random.Range(0, 1000);
+		iTotalPercent = 0;
 		foreach (int iID in m_dicDropItem.Keys)
 		{
 			if (m_dicDropItem[iID].iMonsterIndex != 0)
 				if (m_dicDropItem[iID].iMonsterIndex != iIndex)
 					continue;
 
-			if (m_dicDropItem[iID].eCondition == eCondition && m_dicDropItem[iID].iPercent > iRand)
+			if (m_dicDropItem[iID].eCondition != eCondition)
+				continue;
+
+			iTotalPercent += m_dicDropItem[iID].iPercent;
+			if (iTotalPercent > iRand)
 			{
 				return m_dicDropItem[iID];
 			}

@@ -1,5 +1,5 @@
 /// <summary>
-/// One drop row of domong_dropitem_table; iPercent is the running total the roll is tested against.
+/// One drop row of domong_dropitem_table; iPercent is the row's rate in tenths of a percent.
 /// </summary>
 public struct stDropItem
 {

@@ -367,4 +367,22 @@ public class BattleTests
 			Assert.True(dicSeen.ContainsKey(strKey), strKey + " " + string.Join(",", dicSeen.Keys));
 		Assert.Matches("txt_damage[0-9]*=27\n", strOut);
 	}
+
+	[Fact]
+	public void J24_AMonstersOwnDropRowDropsAtItsTableRateNotOnTopOfTheOtherRows()
+	{
+		int iOgreCoins = 0, iPits = 0;
+		new HostRun().Play("Main", "frames 100", (Action<HostRun>)(r =>
+		{
+			object pItemControl = HostRun.Call(r.Singleton("CClient"), "Control", Enum.Parse(r.Type("CControl+EControlID"), "CI_ITEM_CONTROL"));
+			for (int i = 0; i < 2000; i++)
+			{
+				// the ogre's own coin row on a hit: 10 %; the pit row of monster 3001 after the 62 % of the rows for all monsters: 1 %
+				iOgreCoins += (int)HostRun.Get(HostRun.Call(pItemControl, "GetRandDropItem", 1003, Enum.Parse(r.Type("CItem+e_DropCondition"), "damage")), "iIndex") == 6 ? 1 : 0;
+				iPits += (int)HostRun.Get(HostRun.Call(pItemControl, "GetRandDropItem", 3001, Enum.Parse(r.Type("CItem+e_DropCondition"), "die")), "iIndex") == 7 ? 1 : 0;
+			}
+		}), "quit");
+		Assert.InRange(iOgreCoins, 120, 280);
+		Assert.InRange(iPits, 5, 45);
+	}
 }
