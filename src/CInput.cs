@@ -234,8 +234,8 @@ public class CInput {
 				break;
                 case TouchPhase.Ended:
                 case TouchPhase.Canceled: {
-                    // This read must happen before the finger ID is cleared below. After that, the
-                    // finger no longer finds its slot.
+                    // These reads and writes must happen before the finger ID is cleared last below.
+                    // After that, the finger no longer finds its slot.
                     if (false == GetTouchMoving(pTouch.fingerId)) {
                         SetTouchClick(pTouch.fingerId, true);
                     }
@@ -243,10 +243,10 @@ public class CInput {
 
 					SetTouchMovingStart(pTouch.fingerId, false );
 					SetTouchMoving(pTouch.fingerId, false );
-					SetTouchFingerID( pTouch.fingerId, -1);
 					SetTouchStartTime( pTouch.fingerId, 0.0f );
 					SetTouchEndTime( pTouch.fingerId, Time.time );
 					SetTouchDeltaPosition( pTouch.fingerId, Vector2.zero );
+					SetTouchFingerID( pTouch.fingerId, -1);
 				}
 				break;
                 // Zeroes the delta so that a finger held still does not keep reporting its last
