@@ -772,7 +772,7 @@ public class CShopControl : CControl
         // stShopPrice is a class, so sShopPriceTemp ends up pointing at the object held in the
         // dictionary, and the edits below change that entry in place. Anyone else holding a
         // reference sees the new values too.
-        stShopPrice sShopPriceTemp = new stShopPrice();
+        stShopPrice sShopPriceTemp = new stShopPrice(), sShopPriceEtc = null;
         bool bFind = false, bEtc = false;
         
         foreach (int iKey in m_dicShopGold.Keys)
@@ -785,14 +785,13 @@ public class CShopControl : CControl
             }
         }
 
-        // This search runs even when a gold match was found. If the same sku is in both tables,
-        // sShopPriceTemp now points at the etc entry, and the gold branch below edits and re-adds
-        // that etc object under the gold key.
+        // The etc match is kept apart from the gold one, so a sku found in both tables edits
+        // each table's own entry.
         foreach (int iKey in m_dicShopEtc.Keys)
         {
             if (m_dicShopEtc.ContainsKey(iKey) && m_dicShopEtc[iKey].strSkuCode == strIndex)
             {
-                sShopPriceTemp = m_dicShopEtc[iKey];
+                sShopPriceEtc = m_dicShopEtc[iKey];
                 bEtc = true;
                 break;
             }
@@ -833,6 +832,7 @@ public class CShopControl : CControl
         }
         if (bEtc)
         {
+            sShopPriceTemp = sShopPriceEtc;
             if (m_dicShopEtc.ContainsKey(sShopPriceTemp.iIndex))
             {
                 m_dicShopEtc.Remove(sShopPriceTemp.iIndex);
@@ -865,10 +865,9 @@ public class CShopControl : CControl
 
     public void ChangeShopGold( stShopPrice sShopPrice, string strIndex)
     {
-        stShopPrice sShopPriceTemp = new stShopPrice();
+        stShopPrice sShopPriceTemp = null;
         
-        // With no sku match, sShopPriceTemp stays a fresh object with iIndex 0. The remove below
-        // then drops whatever entry sits at key 0, and the Add puts the mostly empty object there.
+        // With no sku match there is nothing to change.
         foreach (int iKey in m_dicShopGold.Keys)
         {
             if (m_dicShopGold.ContainsKey(iKey) && m_dicShopGold[iKey].strSkuCode == strIndex)
@@ -876,6 +875,11 @@ public class CShopControl : CControl
                 sShopPriceTemp = m_dicShopGold[iKey];
                 break;
             }
+        }
+
+        if (sShopPriceTemp == null)
+        {
+            return;
         }
 
         if (m_dicShopGold.ContainsKey(sShopPriceTemp.iIndex))
@@ -909,10 +913,9 @@ public class CShopControl : CControl
 
     public void ChangeShopEtc( stShopPrice sShopPrice, string strIndex)
     {
-        stShopPrice sShopPriceTemp = new stShopPrice();
+        stShopPrice sShopPriceTemp = null;
         
-        // Same rule as ChangeShopGold: with no sku match the entry at key 0 is replaced by a
-        // mostly empty object built from the incoming strings.
+        // Same rule as ChangeShopGold: with no sku match there is nothing to change.
         foreach (int iKey in m_dicShopEtc.Keys)
         {
             if (m_dicShopEtc.ContainsKey(iKey) && m_dicShopEtc[iKey].strSkuCode == strIndex)
@@ -920,6 +923,11 @@ public class CShopControl : CControl
                 sShopPriceTemp = m_dicShopEtc[iKey];
                 break;
             }
+        }
+
+        if (sShopPriceTemp == null)
+        {
+            return;
         }
 
         if (m_dicShopEtc.ContainsKey(sShopPriceTemp.iIndex))
