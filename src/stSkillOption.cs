@@ -61,8 +61,8 @@ public struct stSkillOption
 	public string strCaption;
 
 	/// <summary>
-	/// Level 0 yields an empty caption. Any other level shows only fBaseValue1 rounded by
-	/// FloorPoint, so levels 1 and 5 read the same and fLevelValue fields never enter the text.
+	/// Level 0 yields an empty caption. Any other level shows fBaseValue1 plus fLevelValue1 for
+	/// each level above 1, rounded by FloorPoint.
 	/// </summary>
 	public string GetCaption( byte btLevel )
 	{
@@ -70,8 +70,8 @@ public struct stSkillOption
 		{
 			return string.Empty;
 		}
-		// With strCaption "Attack", fBaseValue1 12.7 and strValueUnit "%", the caption reads
-		// "Attack +" then the floored value then "%".
-		return strCaption + " +" + CDefine.FloorPoint( fBaseValue1, 0f ) + strValueUnit;
+		// With strCaption "Attack", fBaseValue1 12.7, fLevelValue1 5 and strValueUnit "%", level 3
+		// reads "Attack +" then the floored 22.7 then "%".
+		return strCaption + " +" + CDefine.FloorPoint( fBaseValue1 + fLevelValue1 * ( btLevel - 1 ), 0f ) + strValueUnit;
 	}
 }
