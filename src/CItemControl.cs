@@ -26,7 +26,6 @@ public class CItemControl : CControl
 
 	}
 
-	private int iTotalPercent = 0;
 	private Dictionary<int, stDropItem> m_dicDropItem = new Dictionary<int, stDropItem>();
 	public Dictionary<int, Dictionary<byte, stRelic>> dicRelicItem { get { return m_dicRelicItem; } }
 	private Dictionary<int, Dictionary<byte, stRelic>> m_dicRelicItem = new	Dictionary<int, Dictionary<byte, stRelic>>();
@@ -342,7 +341,7 @@ public class CItemControl : CControl
 		// only the rows of this monster and condition, and the first row whose total exceeds the
 		// roll is returned. For example, with rates 25 and 100, a roll of 30 picks the second row.
 		int iRand = UnityEngine.Random.Range(0, 1000);
-		iTotalPercent = 0;
+		int iTotalPercent = 0;
 		foreach (int iID in m_dicDropItem.Keys)
 		{
 			if (m_dicDropItem[iID].iMonsterIndex != 0)
