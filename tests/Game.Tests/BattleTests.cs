@@ -263,6 +263,12 @@ public class BattleTests
 				}
 			foreach (object pMissile in (IList)HostRun.Get(Mgr(r, "MI_MISSILE_MANAGER"), "m_lstMissile"))
 				dicSeen["missile:" + HostRun.Get(pMissile, "pUnit.sCardInfo.iIndex")] = true;
+			// a hit the hero takes, so the potion is wanted whatever the monsters' rolls were
+			if (!dicSeen.ContainsKey("hit") && Live(r, "btt_potion"))
+			{
+				dicSeen["hit"] = true;
+				HostRun.Set(HostRun.Get(pUser, "pUnitInfo"), "fHP", Math.Min((float)HostRun.Get(pUser, "pUnitInfo.fHP"), 200f));
+			}
 			float fHP = (float)HostRun.Get(pUser, "pUnitInfo.fHP");
 			if (fHP < 250f && Live(r, "btt_potion"))
 			{
